@@ -1,0 +1,25 @@
+using Assets.Scripts.Game.Attributes;
+using Assets.Scripts.Game.Helpers;
+using Assets.Scripts.Game.UI.Common.Canvas;
+using Evrino.MadDogs.Game.Collections;
+using Evrino.MadDogs.Game.Helpers.Clans;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.Scripts.Game.UI.Canvases
+{
+    [UiResource("Achievements/UiAchievementsInfo")]
+    [UiTopPanelDisabled]
+    public class UiAchievementsInfo : UiCanvas
+    {
+        [SerializeField]
+        private Button closeButton;
+
+        public override void Initialize()
+        {
+            base.Initialize();
+            // The close button is the only way this popup removes itself.
+            closeButton.onClick.AddListener(Destroy);
+        }
+    }
+}

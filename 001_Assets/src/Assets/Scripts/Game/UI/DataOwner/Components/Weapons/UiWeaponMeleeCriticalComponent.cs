@@ -1,0 +1,28 @@
+using Assets.Scripts.Game.UI.Common;
+using Assets.Scripts.Game.UI.Common.Labels;
+using Assets.Scripts.Game.UI.DataOwner.Owners;
+using Assets.Scripts.Game.UI.Helpers;
+using UnityEngine;
+
+namespace Assets.Scripts.Game.UI.DataOwner.Components.Weapons
+{
+    /// <summary>
+    /// Shown only for melee types; critical chance is a fraction shown as a percentage, e.g. 0.2
+    /// shows 20.
+    /// </summary>
+    [RequireComponent(typeof(UiLabel))]
+    public class UiWeaponMeleeCriticalComponent : UiDataOwnerComponent
+    {
+        public override void OnDataUpdated()
+        {
+            var dataOwner = DataOwner as UiWeaponDataOwner;
+            if (dataOwner == null || dataOwner.WeaponTemplate == null || !WeaponsHelper.IsItMeleeType(dataOwner.WeaponTemplate.Type))
+            {
+                gameObject.Disable();
+                return;
+            }
+            gameObject.Enable();
+            GetComponent<UiLabel>().Text = (dataOwner.WeaponTemplate.CriticalStrikeChance * 100f).ToString();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace Assets.Scripts.Game.UI.Utils
+{
+    using Assets.Scripts.Game.UI.Common;
+
+    using UnityEngine;
+
+    public class MobilePlatformActiveGameObject : MonoBehaviour
+    {
+        private void Start()
+        {
+            // Switched on in Start, so the object's saved active state does not decide this.
+            this.gameObject.Enable();
+        }
+    }
+}

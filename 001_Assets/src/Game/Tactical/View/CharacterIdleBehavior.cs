@@ -1,0 +1,13 @@
+using UnityEngine;
+using Assets.Scripts.Game.Tactical.Controls;
+using Assets.Core;
+
+namespace Game.Tactical.View
+{
+    /// <summary>
+    /// Empty marker component; CharacterAnimation requires it and stores it as idlePoses.
+    /// </summary>
+    public class CharacterIdleBehavior : MonoBehaviour
+    {
+    }
+}

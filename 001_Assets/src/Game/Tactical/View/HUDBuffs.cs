@@ -1,0 +1,13 @@
+using Evrino.MadDogs.GameParameters;
+using Game.Tactical.Model;
+using UnityEngine;
+
+namespace Game.Tactical.View
+{
+  /// <summary>
+  /// Adds nothing to HUDElement.
+  /// </summary>
+  public class HUDBuffs : HUDElement
+  {
+  }
+}
