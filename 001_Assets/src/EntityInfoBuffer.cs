@@ -1,4 +1,3 @@
-using Assets.Scripts.GameParameters;
 using Evrino.MadDogs.Game.Components.Tactical;
 using Evrino.MadDogs.GameParameters;
 using UnityEngine;

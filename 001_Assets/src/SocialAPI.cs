@@ -6,11 +6,9 @@ using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using com.playGenesis.VkUnityPlugin;
 using Assets.Plugins.Logs;
-using Freeger.MadDogs;
+using Evrino.MadDogs;
 using GameDevWare.Serialization;
-using GameDevWare.Serialization.Customization;
 using Odnoklassniki.HTTP;
-using Odnoklassniki;
 using Facebook.Unity;
 
 public class SocialAPI : MonoBehaviour {

@@ -1,5 +1,5 @@
 using Assets.Plugins.Logs;
-using Freeger.MadDogs;
+using Evrino.MadDogs;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

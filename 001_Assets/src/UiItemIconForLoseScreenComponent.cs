@@ -1,10 +1,8 @@
 using System;
 using Assets.Scripts.Game.UI.DataOwner;
-using Assets.Scripts.Game.UI.DataOwner.Components.Common;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
 using Assets.Scripts;
-using Freeger.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 

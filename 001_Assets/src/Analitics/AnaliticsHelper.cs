@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Game.UI;
-using Freeger.MadDogs;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 
 namespace Analitics {

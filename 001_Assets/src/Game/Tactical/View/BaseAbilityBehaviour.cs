@@ -1,9 +1,7 @@
 using Evrino.MadDogs.GameParameters;
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.Sound.Players;
-using Evrino.MadDogs.Game.Components.Static;
 using Evrino.MadDogs.Game.Events;
-using Evrino.MadDogs.Game.Tactical.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Evrino.MadDogs.Game.Events;
-using Evrino.MadDogs.Game.Components.Static;
 
 namespace Game.Tactical.View
 {

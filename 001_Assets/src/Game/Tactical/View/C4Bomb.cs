@@ -1,4 +1,3 @@
-using Game.Tactical.ClientServer;
 using UnityEngine;
 
 namespace Game.Tactical.View

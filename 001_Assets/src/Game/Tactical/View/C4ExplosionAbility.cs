@@ -1,14 +1,10 @@
 using UnityEngine;
 using Evrino.MadDogs.GameParameters;
 using System.Linq;
-using Evrino.MadDogs.Shared.View.Game;
 
-using Evrino.MadDogs.Game.Components.Shared.Triggers;
 
 using Evrino.MadDogs.Game.Components.Tactical;
-using Game.Data;
 using Evrino.MadDogs.Game.Events;
-using Evrino.MadDogs.Shared.Components;
 
 namespace Game.Tactical.View {
 	/// <summary>

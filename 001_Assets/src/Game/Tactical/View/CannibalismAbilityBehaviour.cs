@@ -2,13 +2,8 @@ using Evrino.MadDogs.GameParameters;
 using System;
 using UnityEngine;
 using Evrino.MadDogs.Game.Components.Tactical;
-using Evrino.MadDogs.Game.Components.Shared.Base;
 
-using Evrino.MadDogs.Game.Entities.Characters;
-using Evrino.MadDogs.Game.Components.Shared.Triggers;
 using Evrino.MadDogs.Game.Events;
-using Evrino.MadDogs.Shared.View.Game;
-using Game.Data;
 using Assets.Scripts.Game.Sound;
 
 

@@ -1,9 +1,5 @@
-using Evrino.MadDogs.Game.Components.Tactical;
-using Evrino.MadDogs.Game.Entities.Characters;
 using UnityEngine;
-using Evrino.MadDogs.GameParameters;
 
-using Evrino.MadDogs.Shared.View.Game;
 
 
 namespace Game.Tactical.View

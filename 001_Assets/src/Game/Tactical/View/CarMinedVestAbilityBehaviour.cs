@@ -3,7 +3,6 @@ using Evrino.MadDogs.Game.Components.Tactical;
 using Evrino.MadDogs.Game.Entities.Characters;
 using UnityEngine;
 using Evrino.MadDogs.GameParameters;
-using Game.Data;
 
 using Evrino.MadDogs.Shared.View.Game;
 using Evrino.MadDogs.Shared.Components;

@@ -1,12 +1,7 @@
 namespace Game.Tactical.View
 {
 	using UnityEngine;
-	using Assets.Scripts.Tactical.Groups.Controls;
-	using Evrino.MadDogs;
-	using Evrino.MadDogs.Game.Components.Tactical;
 	using Evrino.MadDogs.Game.Events;
-	using Evrino.MadDogs.GameParameters;
-	using Game.Model.Tactical;
 	using System.Linq;
 	using System.Collections.Generic;
 	using Assets.Scripts.Game.Sound;

@@ -9,7 +9,6 @@ using Assets.Scripts.Game.UI;
 using DG.Tweening;
 using DG.Tweening.Core;
 using Assets.Core;
-using GameDevWare.Dynamic.Expressions;
 using Assets.Plugins.Logs;
 namespace Game.Tactical.View
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Assets.Scripts.Game.Tactical.Controls;
-using Assets.Core;
 
 namespace Game.Tactical.View
 {

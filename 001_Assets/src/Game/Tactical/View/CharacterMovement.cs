@@ -3,7 +3,6 @@ using System.Linq;
 using Assets.Plugins.Logs;
 using Evrino.MadDogs;
 using Game.Tactical.Presentation;
-using HonkerLib;
 using UnityEngine;
 
 namespace Game.Tactical.View

@@ -1,7 +1,3 @@
-using Evrino.MadDogs.Game.Components.Tactical;
-using Evrino.MadDogs.Game.Entities.Characters;
-using Evrino.MadDogs.GameParameters;
-using Evrino.MadDogs.Shared.View.Game;
 using Assets.Scripts.Game.Sound;
 
 namespace Game.Tactical.View

@@ -5,12 +5,9 @@ namespace Game.Tactical.View
 	using Evrino.MadDogs.Game.Components.Tactical;
 	using Evrino.MadDogs.Game.Events;
 	using Evrino.MadDogs.GameParameters;
-	using Game.Model.Tactical;
 	using System.Collections.Generic;
-	using Assets.Scripts.Tactical.Groups.Controls;
 	using Assets.Scripts.Game.Sound;
 	using System.Linq;
-	using Assets.MadDogsAssets;
 
 	public class DetonatingBulletAbilityBehaviour : BaseAbilityBehaviour
 	{

@@ -1,11 +1,9 @@
 namespace Game.Tactical.View
 {
-	using Assets.Scripts.Tactical.Controls;
 	using Evrino.MadDogs;
 	using Evrino.MadDogs.Game.Components.Tactical;
 	using Evrino.MadDogs.Game.Events;
 	using Evrino.MadDogs.GameParameters;
-	using Game.Model.Tactical;
 	using System.Collections.Generic;
 	using System.Linq;
 	using UnityEngine;

@@ -1,7 +1,6 @@
 using Assets.Plugins.Logs;
 using Evrino.MadDogs;
 using Evrino.MadDogs.Game.Events;
-using Evrino.MadDogs.Game.Libraries.Items;
 using System;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Evrino.MadDogs.Game.Components.Tactical;
 using Evrino.MadDogs.GameParameters;
-using GameDevWare.Dynamic.Expressions;
 
 namespace Game.Tactical.View
 {

@@ -1,5 +1,4 @@
 using Evrino.MadDogs.Game.Events;
-using Evrino.MadDogs.Game.Libraries.Items;
 using System.Linq;
 
 namespace Game.Tactical.View

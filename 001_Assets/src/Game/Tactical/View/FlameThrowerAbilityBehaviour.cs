@@ -1,6 +1,4 @@
-using Evrino.MadDogs;
 using Evrino.MadDogs.Game.Events;
-using Evrino.MadDogs.Game.Libraries.Items;
 using System.Linq;
 using UnityEngine;
 

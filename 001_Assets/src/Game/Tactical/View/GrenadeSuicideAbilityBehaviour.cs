@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Evrino.MadDogs.Game.Components.Tactical;
 using Evrino.MadDogs.Game.Events;
-using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 
 namespace Game.Tactical.View

@@ -1,5 +1,3 @@
-using Evrino.MadDogs.GameParameters;
-using Game.Tactical.Model;
 using UnityEngine;
 
 namespace Game.Tactical.View

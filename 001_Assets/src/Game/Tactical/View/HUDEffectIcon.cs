@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts.Game.UI.Helpers;
 using Evrino.MadDogs.GameParameters;
-using Game.Tactical.Model;
 using UnityEngine;
 
 namespace Game.Tactical.View

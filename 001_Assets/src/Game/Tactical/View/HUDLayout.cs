@@ -5,7 +5,6 @@ namespace Game.Tactical.View
 	using System.Linq;
 	using Assets.Scripts.Game.UI.Helpers;
 	using Evrino.MadDogs.GameParameters;
-	using MadDogs.Tactical.View.HUD;
 	using UnityEngine;
 
 	public class HUDLayout : MonoBehaviour

@@ -7,7 +7,6 @@ namespace Game.Tactical.View
     using Evrino.MadDogs;
     using Evrino.MadDogs.Game.Events;
     using Evrino.MadDogs.GameParameters;
-    using Evrino.MadDogs.JSON;
     using UnityEngine;
 
     /// <summary>

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Tactical.Behaviours;
 using Evrino.MadDogs.GameParameters;
-using HonkerLib;
 using UnityEngine;
 
 namespace Game.Tactical.View

@@ -1,4 +1,3 @@
-using Evrino.MadDogs.Game.Events;
 using System;
 using Assets.Scripts.Game.Sound;
 using Engine.Helpers;

@@ -3,7 +3,6 @@ using Engine.Helpers;
 using System;
 using Object = UnityEngine.Object;
 using Assets.Scripts.Game.Sound;
-using Evrino.MadDogs.Game.Components.Battle;
 
 namespace Game.Tactical.View
 {

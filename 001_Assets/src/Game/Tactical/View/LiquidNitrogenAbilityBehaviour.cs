@@ -13,7 +13,7 @@ namespace Game.Tactical.View
 		public GameObject FrozenExplosion_prefab;
 
 		private ExtractResult<EventTarget> effects;
-		private Freeger.MadDogs.Game.Events.AbilityIsUsedEvent e;
+		private Evrino.MadDogs.Game.Events.AbilityIsUsedEvent e;
 
 		protected override void Awake()
 		{
@@ -21,10 +21,10 @@ namespace Game.Tactical.View
 
 			// Every death event for the owner is routed through DeferredDeath, so an ability used
 			// in the same link plays before the death.
-			TacticalViewInstance.Instance.EventsQueue.ReplaceActionOnExecute(x => x.evt is Freeger.MadDogs.Game.Events.EntityHasDiedEvent && x.targetId == this.Owner.Id.ToString(), DeferredDeath);
+			TacticalViewInstance.Instance.EventsQueue.ReplaceActionOnExecute(x => x.evt is Evrino.MadDogs.Game.Events.EntityHasDiedEvent && x.targetId == this.Owner.Id.ToString(), DeferredDeath);
 		}
 
-		public override void Initialize(Freeger.MadDogs.Game.Components.Tactical.Ability ability, Freeger.MadDogs.GameParameters.AbilityType type)
+		public override void Initialize(Evrino.MadDogs.Game.Components.Tactical.Ability ability, Evrino.MadDogs.GameParameters.AbilityType type)
 		{
 			base.Initialize(ability, type);
 
@@ -40,7 +40,7 @@ namespace Game.Tactical.View
 			// Stays true until Deactivate runs as the last queued action.
 			ActivatedAbility = true;
 
-			this.e = evt.evt as Freeger.MadDogs.Game.Events.AbilityIsUsedEvent;
+			this.e = evt.evt as Evrino.MadDogs.Game.Events.AbilityIsUsedEvent;
 
 			effects = ExtractAbilityEffects(evt);
 			// Null means a failed roll was found, so nothing is shown and Deactivate never runs.
@@ -111,7 +111,7 @@ namespace Game.Tactical.View
 		public override ExtractResult<EventTarget> ExtractAbilityEffects(EventWrapper evnt)
 		{
 			ExtractResult<EventTarget> res = new ExtractResult<EventTarget>();
-			var _evt = evnt.evt as Freeger.MadDogs.Game.Events.AbilityIsUsedEvent;
+			var _evt = evnt.evt as Evrino.MadDogs.Game.Events.AbilityIsUsedEvent;
 
 			res.weaponTemplateId = EventQueueHandler.GetWeaponTemplateId(_evt.Ability);
 			res.abilityTemplateId = _evt.AbilityTemplateId;
@@ -122,7 +122,7 @@ namespace Game.Tactical.View
 
 			// Any AbilityRollFailedEvent for this template, anywhere in the queue, makes the whole
 			// use return null.
-			var abilityRollEvt = events.FirstOrDefault(x => !x.isWithdrawn && x.evt is Freeger.MadDogs.Game.Events.AbilityRollFailedEvent && (x.evt as Freeger.MadDogs.Game.Events.AbilityRollFailedEvent).AbilityTemplateId == _evt.AbilityTemplateId);
+			var abilityRollEvt = events.FirstOrDefault(x => !x.isWithdrawn && x.evt is Evrino.MadDogs.Game.Events.AbilityRollFailedEvent && (x.evt as Evrino.MadDogs.Game.Events.AbilityRollFailedEvent).AbilityTemplateId == _evt.AbilityTemplateId);
 			if(abilityRollEvt != null)
 			{
 				//failed evt was skipped
@@ -147,14 +147,14 @@ namespace Game.Tactical.View
 				{
 					// The closing AbilityHasBeenUsedEvent for the same template and main target
 					// ends the scan, so later uses in the same command stay untouched.
-					if(events[i].evt is Freeger.MadDogs.Game.Events.AbilityHasBeenUsedEvent && (events[i].evt as Freeger.MadDogs.Game.Events.AbilityHasBeenUsedEvent).AbilityTemplateId == _evt.AbilityTemplateId && events[i].targetId == res.mainTargetId)
+					if(events[i].evt is Evrino.MadDogs.Game.Events.AbilityHasBeenUsedEvent && (events[i].evt as Evrino.MadDogs.Game.Events.AbilityHasBeenUsedEvent).AbilityTemplateId == _evt.AbilityTemplateId && events[i].targetId == res.mainTargetId)
 					{
 						break;
 					}
 
-					if(events[i].evt is Freeger.MadDogs.Game.Events.EntityHasDiedEvent)
+					if(events[i].evt is Evrino.MadDogs.Game.Events.EntityHasDiedEvent)
 					{
-						var deathEvt = events[i].evt as Freeger.MadDogs.Game.Events.EntityHasDiedEvent;
+						var deathEvt = events[i].evt as Evrino.MadDogs.Game.Events.EntityHasDiedEvent;
 						var entityId = EventQueueHandler.GetEntityID(deathEvt.Entity);
 
 						if(targets.ContainsKey(entityId))
@@ -172,9 +172,9 @@ namespace Game.Tactical.View
 
 						events[i].isWithdrawn = true;
 					}
-					else if(events[i].evt is Freeger.MadDogs.Game.Events.EntityHitPointsChangedEvent)
+					else if(events[i].evt is Evrino.MadDogs.Game.Events.EntityHitPointsChangedEvent)
 					{
-						var healthChangedEvt = events[i].evt as Freeger.MadDogs.Game.Events.EntityHitPointsChangedEvent;
+						var healthChangedEvt = events[i].evt as Evrino.MadDogs.Game.Events.EntityHitPointsChangedEvent;
 						var entityId = EventQueueHandler.GetEntityID(healthChangedEvt.Entity);
 
 						if(targets.ContainsKey(entityId))
@@ -193,9 +193,9 @@ namespace Game.Tactical.View
 
 						events[i].isWithdrawn = true;
 					}
-					else if(events[i].evt is Freeger.MadDogs.Game.Events.EntityArmorPointsChangedEvent)
+					else if(events[i].evt is Evrino.MadDogs.Game.Events.EntityArmorPointsChangedEvent)
 					{
-						var healthChangedEvt = events[i].evt as Freeger.MadDogs.Game.Events.EntityArmorPointsChangedEvent;
+						var healthChangedEvt = events[i].evt as Evrino.MadDogs.Game.Events.EntityArmorPointsChangedEvent;
 						var entityId = EventQueueHandler.GetEntityID(healthChangedEvt.Entity);
 
 						if(targets.ContainsKey(entityId))
@@ -213,9 +213,9 @@ namespace Game.Tactical.View
 
 						events[i].isWithdrawn = true;
 					}
-					else if(events[i].evt is Freeger.MadDogs.Game.Events.EffectIsAppliedEvent)
+					else if(events[i].evt is Evrino.MadDogs.Game.Events.EffectIsAppliedEvent)
 					{
-						var effectEvt = events[i].evt as Freeger.MadDogs.Game.Events.EffectIsAppliedEvent;
+						var effectEvt = events[i].evt as Evrino.MadDogs.Game.Events.EffectIsAppliedEvent;
 						var entityId = EventQueueHandler.GetEntityID(effectEvt.Target);
 
 						if(targets.ContainsKey(entityId))
@@ -227,7 +227,7 @@ namespace Game.Tactical.View
 							targets.Add(entityId, new EventTarget
 							{
 								Id = entityId,
-								appliedEffects = new List<Freeger.MadDogs.Game.Events.EffectIsAppliedEvent>
+								appliedEffects = new List<Evrino.MadDogs.Game.Events.EffectIsAppliedEvent>
 								{
 									effectEvt
 								}
@@ -236,9 +236,9 @@ namespace Game.Tactical.View
 
 						events[i].isWithdrawn = true;
 					}
-					else if(events[i].evt is Freeger.MadDogs.Game.Events.EntityStatusEffectsChangedEvent)
+					else if(events[i].evt is Evrino.MadDogs.Game.Events.EntityStatusEffectsChangedEvent)
 					{
-						var effectEvt = events[i].evt as Freeger.MadDogs.Game.Events.EntityStatusEffectsChangedEvent;
+						var effectEvt = events[i].evt as Evrino.MadDogs.Game.Events.EntityStatusEffectsChangedEvent;
 						var entityId = EventQueueHandler.GetEntityID(effectEvt.Entity);
 
 						if(targets.ContainsKey(entityId))
@@ -250,7 +250,7 @@ namespace Game.Tactical.View
 							targets.Add(entityId, new EventTarget
 							{
 								Id = entityId,
-								statusEffects = new List<Freeger.MadDogs.Game.Events.EntityStatusEffectsChangedEvent>
+								statusEffects = new List<Evrino.MadDogs.Game.Events.EntityStatusEffectsChangedEvent>
 								{
 									effectEvt
 								}
@@ -259,13 +259,13 @@ namespace Game.Tactical.View
 
 						events[i].isWithdrawn = true;
 					}
-					else if(events[i].evt is Freeger.MadDogs.Game.Events.EntityActionPointsChangedEvent)
+					else if(events[i].evt is Evrino.MadDogs.Game.Events.EntityActionPointsChangedEvent)
 					{
 						// Action point and magazine changes are queued for execution as they are,
 						// without being withdrawn or tied to a target.
 						TacticalViewInstance.Instance.EventsQueue.AddEventToExecute(events[i]);
 					}
-					else if(events[i].evt is Freeger.MadDogs.Game.Events.EntityWeaponMagazineShotsChangedEvent)
+					else if(events[i].evt is Evrino.MadDogs.Game.Events.EntityWeaponMagazineShotsChangedEvent)
 					{
 						TacticalViewInstance.Instance.EventsQueue.AddEventToExecute(events[i]);
 					}
@@ -284,7 +284,7 @@ namespace Game.Tactical.View
 		SequenceOfAction DeferredDeath(EventWrapper e)
 		{
 			var atId = "LiquidNitrogen";
-			var deadAbility = TacticalViewInstance.Instance.EventsQueue.events.FirstOrDefault(x => x.linkId == e.linkId && x.evt is Freeger.MadDogs.Game.Events.AbilityIsUsedEvent && (x.evt as Freeger.MadDogs.Game.Events.AbilityIsUsedEvent).AbilityTemplateId == atId && x.sourceId == this.Owner.Id.ToString());
+			var deadAbility = TacticalViewInstance.Instance.EventsQueue.events.FirstOrDefault(x => x.linkId == e.linkId && x.evt is Evrino.MadDogs.Game.Events.AbilityIsUsedEvent && (x.evt as Evrino.MadDogs.Game.Events.AbilityIsUsedEvent).AbilityTemplateId == atId && x.sourceId == this.Owner.Id.ToString());
 			if(deadAbility == null)
 			{
 				// With no matching use, the death plays unchanged.

@@ -1,6 +1,6 @@
 using UnityEngine;
-using Freeger.MadDogs.GameParameters;
-using Freeger.MadDogs;
+using Evrino.MadDogs.GameParameters;
+using Evrino.MadDogs;
 using System.Collections.Generic;
 using System.Linq;
 

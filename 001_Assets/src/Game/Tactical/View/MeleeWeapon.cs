@@ -1,11 +1,9 @@
 using Evrino.MadDogs;
 using Assets.Plugins.Logs;
-using Evrino.Ecs;
 using Evrino.MadDogs;
 using Evrino.MadDogs.Game;
 using Evrino.MadDogs.Game.Components.Tactical;
 using UnityEngine;
-using GameDevWare.Dynamic.Expressions;
 using System;
 
 namespace Game.Tactical.View

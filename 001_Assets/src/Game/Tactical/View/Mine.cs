@@ -1,6 +1,3 @@
-using Evrino.MadDogs.GameParameters;
-using Game.Tactical.ClientServer;
-using Game.Tactical.Model.Abilities;
 using UnityEngine;
 
 namespace Game.Tactical.View

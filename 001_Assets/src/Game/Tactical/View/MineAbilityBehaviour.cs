@@ -1,4 +1,4 @@
-using Freeger.MadDogs.Game.Events;
+using Evrino.MadDogs.Game.Events;
 using System;
 using System.Linq;
 using UnityEngine;

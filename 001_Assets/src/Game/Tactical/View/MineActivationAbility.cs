@@ -1,4 +1,4 @@
-using Freeger.MadDogs.Game.Events;
+using Evrino.MadDogs.Game.Events;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -21,7 +21,7 @@ namespace Game.Tactical.View
 			TacticalViewInstance.Instance.EventsQueue.ReplaceActionOnExecute(x => x.evt is EntityHasDiedEvent && x.targetId == this.Owner.Id.ToString(), DeferredDeath);
 		}
 
-		public override void Initialize(Freeger.MadDogs.Game.Components.Tactical.Ability ability, Freeger.MadDogs.GameParameters.AbilityType type)
+		public override void Initialize(Evrino.MadDogs.Game.Components.Tactical.Ability ability, Evrino.MadDogs.GameParameters.AbilityType type)
 		{
 			base.Initialize(ability, type);
 

@@ -1,11 +1,7 @@
 using System;
 using System.Linq;
-using Assets.Scripts.Game.Sounds;
-using Evrino.MadDogs.Game;
-using Evrino.MadDogs.Game.Components.State;
 using Evrino.MadDogs.Game.Components.Tactical;
 using Evrino.MadDogs.Game.Events;
-using Evrino.MadDogs.Game.Probabilities;
 using Evrino.MadDogs.GameParameters;
 using DG.Tweening;
 using UnityEngine;

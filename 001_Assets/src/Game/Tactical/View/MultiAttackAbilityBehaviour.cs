@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Game.Tactical.View.Abilities;
 using DG.Tweening;
 using Evrino.MadDogs.Game.Events;
 using Assets.Plugins.Logs;

@@ -1,5 +1,4 @@
 using System;
-using Game.Tactical.Model.Abilities;
 using UnityEngine;
 
 namespace Game.Tactical.View

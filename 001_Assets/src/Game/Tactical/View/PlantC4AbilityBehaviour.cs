@@ -1,14 +1,7 @@
 using System;
-using Evrino.MadDogs.Game.Components.Tactical;
-using Evrino.MadDogs.Game.Entities.Characters;
 using UnityEngine;
-using Evrino.MadDogs.GameParameters;
-using Evrino.MadDogs.Game.Entities.Tactical; 
-using Evrino.MadDogs.Shared.View.Game;
 using System.Linq;
-using Game.Data;
 using Evrino.MadDogs.Game.Events;
-using Game.ViewObjects.Level;
 using Assets.Scripts.Game.Sound;
 
 namespace Game.Tactical.View

@@ -4,7 +4,6 @@ using Evrino.MadDogs.Game.Events;
 using System.Linq;
 using UnityEngine;
 using Assets.Scripts.Game.Sound;
-using Evrino.MadDogs;
 
 namespace Game.Tactical.View
 {

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Game.Sound;
-using Assets.Scripts.Game.Tactical.Model;
 using Assets.Scripts.Utils;
 using Evrino.MadDogs.Game.Events;
 using Evrino.MadDogs.GameParameters;

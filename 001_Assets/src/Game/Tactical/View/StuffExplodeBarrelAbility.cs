@@ -1,4 +1,3 @@
-using Game.Core.Tactical;
 using Evrino.MadDogs;
 using Evrino.MadDogs.Game.Events;
 using UnityEngine;

@@ -1,5 +1,3 @@
-using Evrino.MadDogs.GameParameters;
-using Game.Tactical.Model.Abilities;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -1,7 +1,4 @@
 using UnityEngine;
-using Evrino.MadDogs.GameParameters;
-using Evrino.MadDogs.Game.Components.Tactical;
-using Evrino.MadDogs.Game.Templates.Character;
 using Evrino.MadDogs.Game.Events;
 using System.Linq;
 using Game.Tactical.View;

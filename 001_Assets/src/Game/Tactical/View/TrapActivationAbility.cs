@@ -1,7 +1,6 @@
 using UnityEngine;
 using Evrino.MadDogs.GameParameters;
 using Evrino.MadDogs.Game.Components.Tactical;
-using Evrino.MadDogs.Game.Templates.Character;
 using Evrino.MadDogs.Game.Events;
 using Game.Tactical.View;
 

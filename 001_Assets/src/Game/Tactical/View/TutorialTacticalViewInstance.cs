@@ -5,7 +5,6 @@ using System.Linq;
 using Assets.Scripts.Game.Tactical.Effects;
 using Assets.Scripts.Game.Tutorial;
 using Assets.Scripts.Game.UI;
-using Assets.Scripts.UI.Common;
 using Evrino.MadDogs.Game.Commands;
 using Evrino.MadDogs.Game.Commands.Tactical;
 using Evrino.MadDogs.Game.Components.Tactical;
@@ -16,10 +15,8 @@ using UnityEngine;
 using Game;
 using Evrino.MadDogs;
 using Evrino.MadDogs.GameParameters;
-using Assets.Scripts.Game.Common;
 using Evrino.MadDogs.Game;
 using Assets.Scripts.Game.State.Missions.Missions;
-using Assets.Scripts.Game.Tactical.AI;
 
 namespace Game.Tactical.View
 {

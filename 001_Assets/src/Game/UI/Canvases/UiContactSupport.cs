@@ -7,11 +7,7 @@ using Assets.Scripts.Game.UI.Canvases;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Buttons;
 using Assets.Scripts.Game.UI.Common.Canvas;
-using Attiks;
-using Freeger.MadDogs.GameParameters;
-using Freeger.MadDogs.NetworkCommands;
-using OdnoklassnikiSdk;
-using StrategyGame.Gameplay.VkInteraction;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using Assets.Scripts.Game.Attributes;
 using Assets.Scripts.Game.UI.Common.Canvas;
-using Assets.Scripts.Game.UI.Common.Ranged;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Game.UI.Helpers;
@@ -10,7 +9,6 @@ using Evrino.MadDogs.Game.Commands.Strategy.Items;
 using Evrino.MadDogs.Game.Helpers;
 using Evrino.MadDogs.GameParameters;
 using Evrino.MadDogs.Artemis;
-using Evrino.MadDogs.Game.Components.Strategy.Common;
 using Assets.Scripts.Game.UI.Common;
 using Evrino.MadDogs.Game.Components.Strategy;
 using Assets.Scripts.Game.Sound;

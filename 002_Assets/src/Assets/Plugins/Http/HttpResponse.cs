@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
-using Unity.IO.Compression;
+using System.IO.Compression;
 using UnityEngine;
 
 namespace Assets.Plugins.Http

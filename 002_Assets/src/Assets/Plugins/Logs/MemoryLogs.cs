@@ -73,7 +73,7 @@ namespace Assets.Plugins.Logs
 			foreach (var message in Messages)
 			{
 				if (string.IsNullOrEmpty(message)) continue;
-				totalBytesWritten += encoding.GetBytes(chars: message, charIndex: 0, charCount: message.Length, bytes: bytes, byteIndex: totalBytesWritten);
+				totalBytesWritten += encoding.GetBytes(s: message, charIndex: 0, charCount: message.Length, bytes: bytes, byteIndex: totalBytesWritten);
 			}
 
 			return bytes;

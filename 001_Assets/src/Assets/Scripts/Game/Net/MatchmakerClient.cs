@@ -4,7 +4,6 @@ using Assets.Plugins.Async;
 using Assets.Scripts.Game.Events;
 using Evrino.MadDogs.Game.Events;
 using Evrino.MadDogs.Server.Api.Channels.Matchmaker;
-using Log4Unity;
 
 namespace Assets.Scripts.Game.Net
 {

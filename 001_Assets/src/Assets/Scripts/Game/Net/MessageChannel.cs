@@ -12,7 +12,7 @@ using Assets.Plugins.Logs;
 using BestHTTP.WebSocket;
 using Evrino.MadDogs.Server.Api.Channels;
 using GameDevWare.Serialization;
-using Unity.IO.Compression;
+using System.IO.Compression;
 using ILog = Evrino.MadDogs.ILog;
 
 namespace Assets.Scripts.Game.Net

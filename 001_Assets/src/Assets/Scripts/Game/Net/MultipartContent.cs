@@ -4,7 +4,7 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Text;
-using Unity.IO.Compression;
+using System.IO.Compression;
 using Evrino.MadDogs;
 using Evrino.MadDogs.Server.Api.Channels;
 using GameDevWare.Serialization;

@@ -1,10 +1,10 @@
 namespace Assets.Scripts.Game.Net
 {
-    using Freeger.MadDogs;
-    using Freeger.MadDogs.Game;
-    using Freeger.MadDogs.Game.Commands;
-    using Freeger.MadDogs.Server.Api.Channels.PlayerRoom;
-    using Freeger.MadDogs.Game.Events;
+    using Evrino.MadDogs;
+    using Evrino.MadDogs.Game;
+    using Evrino.MadDogs.Game.Commands;
+    using Evrino.MadDogs.Server.Api.Channels.PlayerRoom;
+    using Evrino.MadDogs.Game.Events;
 
     using Scripts.Game.Events;
     using System;

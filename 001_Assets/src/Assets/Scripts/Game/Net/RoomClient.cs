@@ -1,8 +1,8 @@
 namespace Assets.Scripts.Game.Net
 {
-    using Freeger.MadDogs;
-    using Freeger.MadDogs.Game.Events;
-    using Freeger.MadDogs.Server.Api.Channels;
+    using Evrino.MadDogs;
+    using Evrino.MadDogs.Game.Events;
+    using Evrino.MadDogs.Server.Api.Channels;
     using Plugins.Logs;
     using System;
     using System.Threading;

@@ -14,7 +14,6 @@ using Evrino.MadDogs.Server;
 using Evrino.MadDogs.Server.Api;
 using Evrino.MadDogs.Server.Api.Rest;
 using GameDevWare.Serialization;
-using UnityEngine;
 using AuthenticateResponse = Evrino.MadDogs.Server.Api.Rest.AuthenticateResponse;
 
 namespace Assets.Scripts.Game.Net

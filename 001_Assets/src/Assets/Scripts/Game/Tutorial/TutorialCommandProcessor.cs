@@ -1,5 +1,4 @@
 using System;
-using Evrino.MadDogs.Artemis;
 using Evrino.MadDogs.Game;
 using Evrino.MadDogs.Game.Commands;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Evrino.MadDogs.Game.Components.Tactical;
 using Evrino.MadDogs.GameParameters;
-using Evrino.MadDogs.GameParameters.Missions;
 
 namespace Assets.Scripts.Game.Tutorial
 {

@@ -24,7 +24,6 @@ using Evrino.MadDogs.Game.Helpers.Tactical;
 using Evrino.MadDogs.GameParameters;
 using Evrino.MadDogs.Server.Api.Channels.BattleRoom;
 using OpponentInfo = Evrino.MadDogs.Server.Api.Channels.BattleRoom.OpponentInfo;
-using UnityEngine;
 
 namespace Assets.Scripts.Game.Tutorial {
     public sealed class TutorialTacticalGameInstance : TacticalGameInstance {

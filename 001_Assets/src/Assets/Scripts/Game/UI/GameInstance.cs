@@ -1,4 +1,3 @@
-using Assets.Scripts.Game.Ads;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.UI

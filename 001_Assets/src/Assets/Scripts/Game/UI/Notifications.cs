@@ -4,10 +4,7 @@ namespace Assets.Scripts.Game.UI
 	using System.Linq;
 	using Assets.Scripts.Game.Events;
 	using Assets.Scripts.Game.UI.Common.Canvas;
-	using Assets.Scripts.Game.UI.DataWatchers.Neighbours;
 	using Assets.Scripts.Game.UI.Enums;
-	using Assets.Scripts.Game.UI.Events;
-	using Assets.Scripts.Game.UI.Events.Services;
 	using Plugins.Async;
 	using Evrino.MadDogs.GameParameters;
 	using Evrino.MadDogs.Server.Api.Channels.PlayerRoom;
@@ -18,17 +15,11 @@ namespace Assets.Scripts.Game.UI
 	using System.Collections.Generic;
 	using UnityEngine;
 	using Assets.Scripts.Game.UI.DataOwner.Owners;
-	using Assets.Scripts.Game.UI.LazyPagination;
 	using Canvases;
 	using Canvases.Battle;
 	using Common;
-	using DataWatchers;
-	using DataWatchers.BattleLog;
 	using Events;
-	using Services;
 	using Utils;
-	using Suggestion.Events;
-	using Suggestion.Helpers.Replays;
 
 	/// <summary>
 	/// Polls the player's notification feed and keeps every message received so far, in arrival

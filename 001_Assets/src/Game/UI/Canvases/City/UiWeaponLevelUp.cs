@@ -4,8 +4,6 @@ using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Evrino.MadDogs.Artemis;
-using Evrino.MadDogs.Game.Components.Strategy;
-using Evrino.MadDogs.GameParameters;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

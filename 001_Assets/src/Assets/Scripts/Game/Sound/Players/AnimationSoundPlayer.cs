@@ -1,5 +1,4 @@
 using System;
-using Evrino.MadDogs.Game.Components.Tactical;
 using Evrino.MadDogs.GameParameters;
 using Game.Tactical.View;
 using UnityEngine;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Game.Sound.Players;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 
@@ -44,7 +44,7 @@ namespace Assets.Scripts.Game.Sound.Players
             }
         }
 
-        protected Freeger.MadDogs.GameParameters.GameData GameData
+        protected Evrino.MadDogs.GameParameters.GameData GameData
         {
             get
             {

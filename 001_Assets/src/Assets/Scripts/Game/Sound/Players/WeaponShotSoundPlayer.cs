@@ -1,5 +1,5 @@
 using System;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.GameParameters;
 using Game.Tactical.View;
 
 namespace Assets.Scripts.Game.Sound.Players

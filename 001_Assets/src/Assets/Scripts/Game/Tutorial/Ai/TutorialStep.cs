@@ -3,10 +3,10 @@ namespace Assets.Scripts.Game.Tutorial.Ai
     using System;
     using System.Collections.Generic;
 
-    using Freeger.MadDogs;
-    using Freeger.MadDogs.Game.Commands;
-    using Freeger.MadDogs.Game.Helpers.Tactical;
-    using Freeger.MadDogs.GameParameters;
+    using Evrino.MadDogs;
+    using Evrino.MadDogs.Game.Commands;
+    using Evrino.MadDogs.Game.Helpers.Tactical;
+    using Evrino.MadDogs.GameParameters;
 
     using JetBrains.Annotations;
 

@@ -4,8 +4,6 @@ using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.Common.Tabs;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Evrino.MadDogs.Game.Components;
-using Evrino.MadDogs.Game.Components.General;
 using UnityEngine;
 using UnityEngine.UI;
 

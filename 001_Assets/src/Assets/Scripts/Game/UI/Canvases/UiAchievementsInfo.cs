@@ -1,8 +1,6 @@
 using Assets.Scripts.Game.Attributes;
 using Assets.Scripts.Game.Helpers;
 using Assets.Scripts.Game.UI.Common.Canvas;
-using Evrino.MadDogs.Game.Collections;
-using Evrino.MadDogs.Game.Helpers.Clans;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -14,7 +14,6 @@ using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
 using Evrino.MadDogs.Game.Events;
 using Evrino.MadDogs.GameParameters;
-using Evrino.MadDogs.Server.Reporting;
 using UnityEngine;
 using UnityEngine.UI;
 using Log = Assets.Scripts.Game.UI.Common.Log;

@@ -12,7 +12,6 @@ using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.Helpers;
 using Assets.Scripts.Game.UI.Road;
-using Evrino.MadDogs.Game.Commands.Tactical;
 using Evrino.MadDogs.Game.Events;
 using Evrino.MadDogs.GameParameters;
 using Evrino.MadDogs.Server.Api.Channels.BattleRoom;

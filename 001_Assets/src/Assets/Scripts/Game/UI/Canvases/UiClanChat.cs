@@ -11,10 +11,8 @@ using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.Helpers;
 using Evrino.MadDogs.Artemis;
 using Evrino.MadDogs.Game.Events;
-using Evrino.MadDogs.Main.API.EntityComponents;
 using Evrino.MadDogs.Server.Api.Channels.ClanRoom;
 using Evrino.MadDogs.Server.Api.Rest;
-using Evrino.MadDogs.Strategy;
 using UnityEngine;
 using UnityEngine.UI;
 

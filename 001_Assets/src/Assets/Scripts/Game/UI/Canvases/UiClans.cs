@@ -2,7 +2,6 @@ using System;
 using Assets.Plugins.Async;
 using Assets.Scripts.Game.Attributes;
 using Assets.Scripts.Game.Events;
-using Assets.Scripts.Game.Profiles;
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;

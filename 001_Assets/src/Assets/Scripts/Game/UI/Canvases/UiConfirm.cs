@@ -7,14 +7,12 @@ using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.DataOwner.Components.ShopLots;
 using Assets.Scripts.Game.UI.Helpers;
 using Evrino.MadDogs.Game;
-using Evrino.MadDogs.Game.Data;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Color = UnityEngine.Color;
 using Object = UnityEngine.Object;
 using System;
-using GameData;
 using Utils;
 
 namespace Assets.Scripts.Game.UI.Canvases

@@ -5,8 +5,6 @@ using Assets.Scripts.Game.UI.Common.Tabs;
 using Assets.Scripts.Game.UI.Custom.Tabs.DataOwnerTabs;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
-using Evrino.PelmeFen.Game.Events;
-using Evrino.PelmeFen.GameParameters;
 using System;
 using System.Linq;
 using UnityEngine;

@@ -2,7 +2,6 @@ using Assets.Scripts.Game.Attributes;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.Events;
-using Evrino.PelmeFen.Game.Events;
 using UnityEngine.UI;
 using UnityEngine;
 

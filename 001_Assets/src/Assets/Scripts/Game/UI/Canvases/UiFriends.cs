@@ -1,7 +1,6 @@
 using Assets.Scripts.Game.Attributes;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;
-using Evrino.PelmeFen.Artemis;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.UI.Canvases

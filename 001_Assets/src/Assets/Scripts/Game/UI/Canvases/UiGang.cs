@@ -10,12 +10,11 @@ using Assets.Scripts.Game.UI.DataOwner.Components.Drag;
 using Assets.Scripts.Game.UI.DataOwner.Components.Playcards;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
-using Freeger.MadDogs.Artemis;
-using Freeger.MadDogs.Game.Components.Strategy;
-using Freeger.MadDogs.Game.Events;
-using Freeger.MadDogs.Game.Helpers.Strategy;
-using Freeger.MadDogs.GameParameters;
-using Freeger.MadDogs.GameParameters.Structs;
+using Evrino.MadDogs.Artemis;
+using Evrino.MadDogs.Game.Components.Strategy;
+using Evrino.MadDogs.Game.Events;
+using Evrino.MadDogs.Game.Helpers.Strategy;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -10,7 +10,6 @@ namespace Assets.Scripts.Game.UI.Canvases {
     using Assets.Scripts.Game.UI.Helpers;
     using Assets.Scripts.Game.UI.Items;
     using Evrino.MadDogs.Artemis;
-    using Evrino.MadDogs.Game.Commands;
     using Evrino.MadDogs.Game.Commands.Strategy;
     using Evrino.MadDogs.Game.Commands.Strategy.Raids;
     using Evrino.MadDogs.Game.Components.Strategy;

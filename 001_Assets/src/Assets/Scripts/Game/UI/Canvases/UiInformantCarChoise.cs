@@ -9,12 +9,10 @@ namespace Assets.Scripts.Game.UI.Canvases {
     using Assets.Scripts.Game.UI.Custom.Tabs.DataOwnerTabs;
     using Assets.Scripts.Game.UI.Items;
     using Evrino.MadDogs.Artemis;
-    using Evrino.MadDogs.Game.Commands;
     using Evrino.MadDogs.Game.Commands.Character;
     using Evrino.MadDogs.Game.Components.Strategy;
     using Evrino.MadDogs.Game.Data;
     using Evrino.MadDogs.Game.Data.Templates;
-    using Evrino.MadDogs.Game.Helpers.Strategy;
     using System;
     using System.Collections.Generic;
     using System.Linq;

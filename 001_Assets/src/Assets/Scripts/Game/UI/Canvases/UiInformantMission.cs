@@ -11,32 +11,25 @@ namespace Assets.Scripts.Game.UI.Canvases
     using Common.Canvas;
     using DataOwner.Components.RaidMissions;
     using DataOwner.Owners;
-    using Freeger.MadDogs.Game;
-    using Game.Helpers.Strategy;
+    using Evrino.MadDogs.Game;
     using Helpers;
     using Sound;
-    using Freeger.MadDogs.Artemis;
-    using Freeger.MadDogs.Game.Commands.Strategy.Raids;
-    using Freeger.MadDogs.Game.Commands.Strategy.Tiers;
-    using Freeger.MadDogs.Game.Components.Strategy;
-    using Freeger.MadDogs.Game.Events;
-    using Freeger.MadDogs.GameParameters;
+    using Evrino.MadDogs.Artemis;
+    using Evrino.MadDogs.Game.Commands.Strategy.Raids;
+    using Evrino.MadDogs.Game.Commands.Strategy.Tiers;
+    using Evrino.MadDogs.Game.Components.Strategy;
+    using Evrino.MadDogs.Game.Events;
+    using Evrino.MadDogs.GameParameters;
     using Game.UI.Common.Tooltips.Elements;
-    using Strategy;
-    using Strategy.RaidMission;
     using UnityEngine;
     using UnityEngine.UI;
-    using OnboardingSteps.AuroraOnboarding;
     using Game.UI.Helpers;
-    using Game.OnboardingSteps.CommonSteps;
-    using Freeger.MadDogs.Game.Requirements;
-    using Freeger.MadDogs.Game.Requirements.Context;
+    using Evrino.MadDogs.Game.Requirements;
+    using Evrino.MadDogs.Game.Requirements.Context;
     using Game.UI.Strategy.Infringement;
     using Game.UI.Common.Eventhandler;
-    using Game.OnboardingSteps.InputInterception;
     using Game.UI.Strategy.Experience;
     using UiNotificationEventhandlerExtensions = Game.UI.Helpers.UiNotificationEventhandlerExtensions;
-    using Game.Components;
 
     [UiResource("Informant/UiInformantMission")]
     [UiTopPanelDisabled]

@@ -1,7 +1,5 @@
 using Assets.Scripts.Game.Attributes;
-using Assets.Scripts.Game.Data;
 using Assets.Scripts.Game.Events;
-using Assets.Scripts.Game.Navigation;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Buttons;
 using Assets.Scripts.Game.UI.Common.Canvas;
@@ -10,10 +8,7 @@ using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
 using Evrino.MadDogs.Artemis;
 using Evrino.MadDogs.Common.Extensions;
-using Evrino.MadDogs.Game.Commands.Advertisment;
 using Evrino.MadDogs.Game.Commands.Strategy.Items;
-using Evrino.MadDogs.Game.Components.Account;
-using Evrino.MadDogs.Game.Components.Misc;
 using Evrino.MadDogs.Game.Components.Strategy;
 using Evrino.MadDogs.Game.Events;
 using Evrino.MadDogs.GameParameters;

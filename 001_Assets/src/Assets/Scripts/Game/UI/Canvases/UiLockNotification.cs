@@ -1,13 +1,10 @@
 using Assets.Scripts.Game.Attributes;
-using Assets.Scripts.Game.Behaviors;
-using Assets.Scripts.Game.Localization;
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Buttons;
 using Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
 using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.Helpers;
-using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -7,11 +7,11 @@ using Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
 using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.DataOwner.Components.ShopLots;
 using Assets.Scripts.Game.UI.Items;
-using Freeger.MadDogs.Artemis;
-using Freeger.MadDogs.Game.Commands.Strategy.Items;
-using Freeger.MadDogs.Game.Components.Strategy;
-using Freeger.MadDogs.Game.Events;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.Artemis;
+using Evrino.MadDogs.Game.Commands.Strategy.Items;
+using Evrino.MadDogs.Game.Components.Strategy;
+using Evrino.MadDogs.Game.Events;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -9,11 +9,11 @@ using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.Common.Tabs;
 using Assets.Scripts.Game.UI.Custom.Tabs.DataOwnerTabs;
 using Assets.Scripts.Game.UI.Items;
-using Freeger.MadDogs.Artemis;
-using Freeger.MadDogs.Game;
-using Freeger.MadDogs.Game.Commands.Strategy.Items;
-using Freeger.MadDogs.Game.Components.Strategy;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.Artemis;
+using Evrino.MadDogs.Game;
+using Evrino.MadDogs.Game.Commands.Strategy.Items;
+using Evrino.MadDogs.Game.Components.Strategy;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 

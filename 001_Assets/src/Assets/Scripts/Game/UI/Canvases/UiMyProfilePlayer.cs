@@ -14,14 +14,13 @@ namespace Assets.Scripts.Game.UI.Canvases
     using Assets.Scripts.Game.UI.DataOwner.Owners;
     using Assets.Scripts.Game.UI.Helpers;
     using Assets.Scripts.Game.UI.Profiles;
-    using Freeger.MadDogs.Game;
-    using Freeger.MadDogs.Game.Components.Strategy;
-    using Freeger.MadDogs.Game.Helpers.Strategy;
-    using Freeger.MadDogs.GameParameters;
-    using Freeger.MadDogs.Server.Api;
-    using Freeger.MadDogs.Server.Api.Channels.ClanRoom;
-    using Freeger.MadDogs.Server.Api.Rest;
-    using Freeger.MadDogs.Utils;
+    using Evrino.MadDogs.Game.Components.Strategy;
+    using Evrino.MadDogs.Game.Helpers.Strategy;
+    using Evrino.MadDogs.GameParameters;
+    using Evrino.MadDogs.Server.Api;
+    using Evrino.MadDogs.Server.Api.Channels.ClanRoom;
+    using Evrino.MadDogs.Server.Api.Rest;
+    using Evrino.MadDogs.Utils;
     using Have;
     using UnityEngine;
     using UnityEngine.UI;
@@ -631,19 +630,19 @@ namespace Assets.Scripts.Game.UI.Canvases
             // The server permission is split back into the two toggles, e.g. Both selects both and
             // None selects neither. These SetSelection calls may go through OnSelectionChange and
             // send the same value back.
-            var clanInviteAllowed = this.profileInfo.NotificationPermissions == Freeger.MadDogs.Server.Api.Rest.ProfileNotificationPermissions.ClanOnly
-                                    || this.profileInfo.NotificationPermissions == Freeger.MadDogs.Server.Api.Rest.ProfileNotificationPermissions.Both;
+            var clanInviteAllowed = this.profileInfo.NotificationPermissions == Evrino.MadDogs.Server.Api.Rest.ProfileNotificationPermissions.ClanOnly
+                                    || this.profileInfo.NotificationPermissions == Evrino.MadDogs.Server.Api.Rest.ProfileNotificationPermissions.Both;
             this.clanInviteAllowedButton.SetSelection(clanInviteAllowed);
 
-            var battleInviteAllowed = this.profileInfo.NotificationPermissions == Freeger.MadDogs.Server.Api.Rest.ProfileNotificationPermissions.BattleOnly
-                                      || this.profileInfo.NotificationPermissions == Freeger.MadDogs.Server.Api.Rest.ProfileNotificationPermissions.Both;
+            var battleInviteAllowed = this.profileInfo.NotificationPermissions == Evrino.MadDogs.Server.Api.Rest.ProfileNotificationPermissions.BattleOnly
+                                      || this.profileInfo.NotificationPermissions == Evrino.MadDogs.Server.Api.Rest.ProfileNotificationPermissions.Both;
             this.battleInviteAllowedButton.SetSelection(battleInviteAllowed);
             // Moving the label to the last sibling draws it above the squad cards that the pool
             // added.
             this.playcardsCountLabel.transform.SetAsLastSibling();
         }
 
-        private void OnRatingsLoaded(Plugins.Async.Promise<Freeger.MadDogs.Server.Api.Rest.RatingsResponse> promise)
+        private void OnRatingsLoaded(Plugins.Async.Promise<Evrino.MadDogs.Server.Api.Rest.RatingsResponse> promise)
         {
 
             if (promise.HasErrors)
@@ -681,7 +680,7 @@ namespace Assets.Scripts.Game.UI.Canvases
             this.ratingCountText.text = value;
         }
         
-        public override void OnEvent(Freeger.MadDogs.Game.Events.IEvent eventObject)
+        public override void OnEvent(Evrino.MadDogs.Game.Events.IEvent eventObject)
         {
             base.OnEvent(eventObject);
 

@@ -1,13 +1,12 @@
 using System.Linq;
 using Assets.Scripts.Game.Attributes;
-using Assets.Scripts.Game.NativeInterfaces;
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.Common.Tabs;
 using Assets.Scripts.Game.UI.Custom.Tabs.DataOwnerTabs;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -61,7 +60,7 @@ namespace Assets.Scripts.Game.UI.Canvases
 			}
 		}
 
-		public void SetPlaycard(Freeger.MadDogs.GameParameters.EntityInfo playcardEntityInfo)
+		public void SetPlaycard(Evrino.MadDogs.GameParameters.EntityInfo playcardEntityInfo)
 		{
 			playcardDataOwner.EntityInfo = playcardEntityInfo;
 		}
@@ -93,7 +92,7 @@ namespace Assets.Scripts.Game.UI.Canvases
 			var wdo = tab.GetComponent<UiWeaponDataOwner>();
 			// Finds the owned weapon entity whose WeaponComponent is the same instance shown in
 			// the tab. This is null when the tab holds only a template.
-			var weaponEntity = GameWorld.Strategy.Items.List(e => e.HasComponent<Freeger.MadDogs.Game.Components.Strategy.WeaponComponent>() && e.GetComponent<Freeger.MadDogs.Game.Components.Strategy.WeaponComponent>() == wdo.WeaponComponent).FirstOrDefault();
+			var weaponEntity = GameWorld.Strategy.Items.List(e => e.HasComponent<Evrino.MadDogs.Game.Components.Strategy.WeaponComponent>() && e.GetComponent<Evrino.MadDogs.Game.Components.Strategy.WeaponComponent>() == wdo.WeaponComponent).FirstOrDefault();
 
 			weaponCard.Entity = weaponEntity;
 			if(weaponEntity == null)

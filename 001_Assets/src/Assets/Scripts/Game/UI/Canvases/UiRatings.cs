@@ -2,12 +2,10 @@ using System.Collections;
 using System.Collections.Generic;
 using Assets.Plugins.Async;
 using Assets.Scripts.Game.Attributes;
-using Assets.Scripts.Game.NativeInterfaces;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;
-using Assets.Scripts.Game.UI.Common.Cells;
 using Assets.Scripts.Game.UI.Profiles;
-using Freeger.MadDogs.Server.Api.Rest;
+using Evrino.MadDogs.Server.Api.Rest;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -7,7 +7,7 @@ using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.DataOwner.Components.Weapons;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 

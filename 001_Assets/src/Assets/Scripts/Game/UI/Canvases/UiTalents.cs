@@ -5,10 +5,10 @@ using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Buttons;
 using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.Items;
-using Freeger.MadDogs.Artemis;
-using Freeger.MadDogs.Game.Commands.Strategy.Playcards;
-using Freeger.MadDogs.Game.Components.Strategy;
-using Freeger.MadDogs.Game.Events;
+using Evrino.MadDogs.Artemis;
+using Evrino.MadDogs.Game.Commands.Strategy.Playcards;
+using Evrino.MadDogs.Game.Components.Strategy;
+using Evrino.MadDogs.Game.Events;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.UI.Canvases

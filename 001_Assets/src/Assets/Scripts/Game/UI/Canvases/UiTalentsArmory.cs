@@ -7,11 +7,11 @@ using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.Common.Helpers;
 using Assets.Scripts.Game.UI.Custom;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Freeger.MadDogs.Artemis;
-using Freeger.MadDogs.Game;
-using Freeger.MadDogs.Game.Components.Strategy;
-using Freeger.MadDogs.Game.Events;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.Artemis;
+using Evrino.MadDogs.Game;
+using Evrino.MadDogs.Game.Components.Strategy;
+using Evrino.MadDogs.Game.Events;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -9,8 +9,8 @@ using Assets.Scripts.Game.UI.Custom;
 using Assets.Scripts.Game.UI.Custom.Tabs.DataOwnerTabs;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
-using Freeger.MadDogs.Game.Events;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.Game.Events;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,13 +1,10 @@
 using Assets.Scripts.Game.Attributes;
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.UI.Common.Canvas;
-using Assets.Scripts.Game.UI.Common.Fonts;
 using Assets.Scripts.Game.UI.Common.Labels;
-using Assets.Scripts.Game.UI.Common.Screens;
 using Assets.Scripts.Game.UI.Custom.Tabs;
-using Freeger.MadDogs.Game.Events;
-using Freeger.MadDogs.Game.Requests.Item;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.Game.Events;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using Assets.Scripts.Game.UI.Common.Canvas;
-using Assets.Scripts.Utility;
 
 
 using Evrino.MadDogs.GameParameters;

@@ -1,6 +1,6 @@
-using Freeger.MadDogs;
-using Freeger.MadDogs.Game;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs;
+using Evrino.MadDogs.Game;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.UI.DataOwner

@@ -1,11 +1,10 @@
 using System;
-using Freeger.MadDogs;
-using Freeger.MadDogs.Artemis;
-using Freeger.MadDogs.Artemis.Interface;
-using Freeger.MadDogs.Game;
-using Freeger.MadDogs.Game.Components.Strategy;
-using Freeger.MadDogs.Game.Helpers.Strategy;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs;
+using Evrino.MadDogs.Artemis;
+using Evrino.MadDogs.Game;
+using Evrino.MadDogs.Game.Components.Strategy;
+using Evrino.MadDogs.Game.Helpers.Strategy;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using Assets.Plugins.Logs;
 

@@ -1,7 +1,7 @@
 using System;
 using Assets.Plugins.Logs;
 using Assets.Scripts.Game.Sound;
-using Freeger.MadDogs;
+using Evrino.MadDogs;
 using UnityEngine;
 using UnityEngine.Audio;
 

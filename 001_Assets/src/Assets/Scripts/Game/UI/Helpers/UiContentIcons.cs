@@ -1,5 +1,5 @@
 using System;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.UI.Helpers

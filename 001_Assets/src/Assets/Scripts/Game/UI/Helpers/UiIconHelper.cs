@@ -1,5 +1,5 @@
 using Assets.Scripts.Game.Utils;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.UI.Helpers

@@ -1,15 +1,15 @@
 namespace Assets.Scripts.Game.UI.Helpers
 {
-    using Freeger.MadDogs;
-    using Freeger.MadDogs.Artemis;
-    using Freeger.MadDogs.Game;
-    using Freeger.MadDogs.Game.Commands;
-    using Freeger.MadDogs.Game.Commands.Tactical;
-    using Freeger.MadDogs.Game.Components.Strategy;
-    using Freeger.MadDogs.Game.Components.Tactical;
-    using Freeger.MadDogs.Game.Helpers.Strategy;
-    using Freeger.MadDogs.Game.Helpers.Tactical;
-    using Freeger.MadDogs.GameParameters;
+    using Evrino.MadDogs;
+    using Evrino.MadDogs.Artemis;
+    using Evrino.MadDogs.Game;
+    using Evrino.MadDogs.Game.Commands;
+    using Evrino.MadDogs.Game.Commands.Tactical;
+    using Evrino.MadDogs.Game.Components.Strategy;
+    using Evrino.MadDogs.Game.Components.Tactical;
+    using Evrino.MadDogs.Game.Helpers.Strategy;
+    using Evrino.MadDogs.Game.Helpers.Tactical;
+    using Evrino.MadDogs.GameParameters;
     using Plugins.Logs;
     using System;
     using System.Collections.Generic;

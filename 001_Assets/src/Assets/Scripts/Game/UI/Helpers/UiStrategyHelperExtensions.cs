@@ -2,10 +2,10 @@ namespace Assets.Scripts.Game.UI.Helpers
 {
     using System;
     using System.Collections.Generic;
-    using Freeger.MadDogs.Artemis;
-    using Freeger.MadDogs.Game.Components.Strategy;
-    using Freeger.MadDogs.Game.Helpers.Strategy;
-    using Freeger.MadDogs.GameParameters;
+    using Evrino.MadDogs.Artemis;
+    using Evrino.MadDogs.Game.Components.Strategy;
+    using Evrino.MadDogs.Game.Helpers.Strategy;
+    using Evrino.MadDogs.GameParameters;
 
     public static class UiStrategyHelperExtensions
     {

@@ -1,8 +1,8 @@
 namespace Assets.Scripts.Game.UI.Helpers
 {
     using System.Linq;
-    using Freeger.MadDogs.Game;
-    using Freeger.MadDogs.GameParameters;
+    using Evrino.MadDogs.Game;
+    using Evrino.MadDogs.GameParameters;
 
     public static class UiTalentsHelper
     {

@@ -1,7 +1,6 @@
 namespace Assets.Scripts.Game.UI.Helpers
 {
     using System;
-    using Freeger.MadDogs.GameParameters;
 
     /// <summary>Хелпер для работы со временем. <see cref="UiTimeHelper"/></summary>
     public static class UiTimeHelper

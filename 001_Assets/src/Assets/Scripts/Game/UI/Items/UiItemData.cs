@@ -1,6 +1,5 @@
 using Assets.Scripts.Game.UI.Common;
 using Evrino.MadDogs.Artemis;
-using Evrino.MadDogs.Game.Commands.Strategy;
 using Evrino.MadDogs.Game.Components.Strategy;
 using Evrino.MadDogs.GameParameters;
 

@@ -1,7 +1,5 @@
 using Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
-using Assets.Scripts.Game.UI.DataWatchers;
 using JetBrains.Annotations;
-using Evrino.MadDogs.Game;
 
 namespace Assets.Scripts.Game.UI.Profiles
 {
@@ -19,7 +17,6 @@ namespace Assets.Scripts.Game.UI.Profiles
 	using Navigation;
 
 	using Evrino.MadDogs.Server.Api.Channels.ClanRoom;
-	using Services;
 
 	/// <summary>
 	/// One join-request entry. The leader can accept or reject the request, or open the player's

@@ -1,10 +1,7 @@
 using Assets.Scripts.Game.UI.Canvases;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;
-using Assets.Scripts.Game.UI.Common.Loading;
-using Assets.Scripts.Game.UI.DataWatchers;
 using Assets.Scripts.Game.UI.Helpers;
-using Assets.Scripts.Game.UI.UiOverlayPanel;
 using Evrino.MadDogs.GameParameters;
 
 namespace Assets.Scripts.Game.UI.Profiles
@@ -13,13 +10,11 @@ namespace Assets.Scripts.Game.UI.Profiles
 	using UnityEngine;
 	using UnityEngine.UI;
 
-	using Core.Log;
 
 	using DataOwner;
 
 	using Evrino.MadDogs.Server.Api.Channels.ClanRoom;
 
-	using Services;
 
 	/// <summary>
 	/// One row of the clan list. The info button opens the full clan profile for this clan.

@@ -1,5 +1,4 @@
 using Assets.Scripts.Game.UI.Common;
-using Assets.Scripts.Game.UI.Common.Cells;
 
 namespace Assets.Scripts.Game.UI.Profiles
 {
@@ -10,7 +9,6 @@ namespace Assets.Scripts.Game.UI.Profiles
 
 	using DataOwner;
 	using Evrino.MadDogs.GameParameters;
-	using Services;
 	using Evrino.MadDogs.Server.Api.Channels.ClanRoom;
 
 	/// <summary>

@@ -1,12 +1,11 @@
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.UI.DataOwner;
-using Assets.Scripts.Game.UI.DataOwner.Components.Common;
 using Assets.Scripts.Game.UI.DataOwner.Components.Playcards.WeaponManagement;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
-using Application = Freeger.MadDogs.Game.Commands.Strategy.Playcards.UnequipItemCommand;
+using Application = Evrino.MadDogs.Game.Commands.Strategy.Playcards.UnequipItemCommand;
 
 namespace Game.UI.DataOwner.Components.Items
 {

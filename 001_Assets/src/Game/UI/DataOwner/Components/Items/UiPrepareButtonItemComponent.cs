@@ -1,6 +1,5 @@
 using Assets.Scripts.Game.UI.DataOwner;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Assets.Scripts.Game.UI.DataOwner.Owners.PlaycardOwners;
 using Assets.Scripts.Game.UI.Helpers;
 using UnityEngine;
 using UnityEngine.UI;

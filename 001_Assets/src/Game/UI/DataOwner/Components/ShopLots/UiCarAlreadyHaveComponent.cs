@@ -1,7 +1,6 @@
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.DataOwner;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 

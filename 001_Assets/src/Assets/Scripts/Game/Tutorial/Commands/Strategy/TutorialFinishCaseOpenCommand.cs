@@ -2,15 +2,14 @@ namespace Assets.Scripts.Game.Tutorial.Commands.Strategy
 {
     using System.Linq;
 
-    using Freeger.MadDogs.Artemis;
-    using Freeger.MadDogs.Game;
-    using Freeger.MadDogs.Game.Commands;
-    using Freeger.MadDogs.Game.Commands.Strategy;
-    using Freeger.MadDogs.Game.Commands.Strategy.Cases;
-    using Freeger.MadDogs.Game.Components.Strategy;
-    using Freeger.MadDogs.Game.Events;
-    using Freeger.MadDogs.Game.Helpers.Strategy;
-    using Freeger.MadDogs.GameParameters;
+    using Evrino.MadDogs.Game;
+    using Evrino.MadDogs.Game.Commands;
+    using Evrino.MadDogs.Game.Commands.Strategy;
+    using Evrino.MadDogs.Game.Commands.Strategy.Cases;
+    using Evrino.MadDogs.Game.Components.Strategy;
+    using Evrino.MadDogs.Game.Events;
+    using Evrino.MadDogs.Game.Helpers.Strategy;
+    using Evrino.MadDogs.GameParameters;
 
     public class TutorialFinishCaseOpenCommand : FinishCaseOpenCommand
     {      

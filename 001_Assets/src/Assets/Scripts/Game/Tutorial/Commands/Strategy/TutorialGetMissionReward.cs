@@ -1,14 +1,13 @@
 namespace Assets.Scripts.Game.Tutorial.Commands.Strategy
 {
     using System;
-    using Freeger.MadDogs.Game;
-    using Freeger.MadDogs.Game.Commands;
-    using Freeger.MadDogs.Game.Commands.Strategy;
-    using Freeger.MadDogs.Game.Components;
-    using Freeger.MadDogs.Game.Events;
-    using Freeger.MadDogs.Game.Helpers.Strategy;
-    using Freeger.MadDogs.GameParameters;
-    using Freeger.MadDogs.Utils;
+    using Evrino.MadDogs.Game;
+    using Evrino.MadDogs.Game.Commands;
+    using Evrino.MadDogs.Game.Commands.Strategy;
+    using Evrino.MadDogs.Game.Events;
+    using Evrino.MadDogs.Game.Helpers.Strategy;
+    using Evrino.MadDogs.GameParameters;
+    using Evrino.MadDogs.Utils;
 
     /// <summary>
     /// Tutorial mission reward: grants a fixed score, the template's drops and four stars without

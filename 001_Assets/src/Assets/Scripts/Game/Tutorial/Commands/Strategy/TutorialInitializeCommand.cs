@@ -2,13 +2,13 @@ namespace Assets.Scripts.Game.Tutorial.Commands.Strategy
 {
     using System;
     using System.Linq;
-    using Freeger.MadDogs.Game;
-    using Freeger.MadDogs.Game.Commands;
-    using Freeger.MadDogs.Game.Commands.Strategy;
-    using Freeger.MadDogs.Game.Components.Strategy;
-    using Freeger.MadDogs.Game.Events;
-    using Freeger.MadDogs.Game.Helpers.Strategy;
-    using Freeger.MadDogs.GameParameters;
+    using Evrino.MadDogs.Game;
+    using Evrino.MadDogs.Game.Commands;
+    using Evrino.MadDogs.Game.Commands.Strategy;
+    using Evrino.MadDogs.Game.Components.Strategy;
+    using Evrino.MadDogs.Game.Events;
+    using Evrino.MadDogs.Game.Helpers.Strategy;
+    using Evrino.MadDogs.GameParameters;
 
     using Assets.Scripts.Game.UI.Helpers;
 

@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using Evrino.MadDogs;
-using Evrino.MadDogs.Artemis;
-using Evrino.MadDogs.Game;
 using Evrino.MadDogs.Game.Commands;
 using Evrino.MadDogs.Game.Commands.Strategy;
 using Evrino.MadDogs.Game.Commands.Strategy.Cases;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Game.Attributes;
-using Assets.Scripts.Game.DataObjects;
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.Tutorial;
 using Assets.Scripts.Game.UI.Common;

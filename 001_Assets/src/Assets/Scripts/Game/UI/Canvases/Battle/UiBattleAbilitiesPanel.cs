@@ -1,6 +1,5 @@
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Helpers;
-using Evrino.MadDogs;
 using Evrino.MadDogs.Game.Components.Tactical;
 using Evrino.MadDogs.GameParameters;
 using UnityEngine;

@@ -1,12 +1,9 @@
-using Assets.Scripts.Components.Tactical.Specialization;
-using Assets.Scripts.Game.UI.Animations.Special;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Labels;
 using Assets.Scripts.Game.UI.Helpers;
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Utils;
 using DG.Tweening;
-using Evrino.MadDogs;
 using Evrino.MadDogs.Game.Components.Tactical;
 using Evrino.MadDogs.GameParameters;
 using UnityEngine;

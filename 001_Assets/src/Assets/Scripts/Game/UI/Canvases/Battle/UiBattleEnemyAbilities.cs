@@ -2,7 +2,6 @@ using System.Linq;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Labels;
 using Assets.Scripts.Game.UI.Helpers;
-using Evrino.MadDogs;
 using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;

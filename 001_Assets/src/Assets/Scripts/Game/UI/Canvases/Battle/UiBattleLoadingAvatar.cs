@@ -1,5 +1,4 @@
 using Assets.Scripts.Game.UI.Helpers;
-using Evrino.MadDogs;
 using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,10 +3,8 @@ using System.Collections;
 using System.Linq;
 
 using Evrino.MadDogs.Game.Commands.Tactical;
-using Evrino.MadDogs.Game.Commands.Tactical.Commons;
 using Evrino.MadDogs.Game.Components.Tactical;
 using Evrino.MadDogs.Game.Helpers.Tactical;
-using Evrino.MadDogs.Game.Views.Tactical;
 using Evrino.MadDogs.Server.Api.Channels.BattleRoom;
 
 using Assets.Scripts.Game.Attributes;
@@ -16,12 +14,10 @@ using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.Common.Labels;
 using Assets.Scripts.Game.UI.Helpers;
-using Assets.Scripts.Game.UI.UiScreens.Modals;
 
 using UnityEngine;
 using UnityEngine.UI;
 
-using Evrino.MadDogs;
 using Evrino.MadDogs.GameParameters;
 
 namespace Assets.Scripts.Game.UI.Canvases.Battle

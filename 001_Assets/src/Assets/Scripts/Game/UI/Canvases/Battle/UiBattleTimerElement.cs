@@ -3,7 +3,6 @@ using System;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Helpers;
 
-using Evrino.MadDogs.Game.Commands.Tactical;
 using Evrino.MadDogs.Game.Components.Tactical;
 
 using UnityEngine;

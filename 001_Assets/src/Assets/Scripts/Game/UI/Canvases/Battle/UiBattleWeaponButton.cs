@@ -1,5 +1,4 @@
 using System.Linq;
-using Evrino.MadDogs;
 using Evrino.MadDogs.Game.Commands.Tactical;
 using Evrino.MadDogs.Game.Components.Tactical;
 using Evrino.MadDogs.GameParameters;

@@ -1,5 +1,4 @@
 using Assets.Scripts.Game.Attributes;
-using Assets.Scripts.Game.Data.Serializable;
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.UI.Common.Canvas;
 using UnityEngine;

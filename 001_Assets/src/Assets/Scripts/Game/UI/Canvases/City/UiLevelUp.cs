@@ -4,9 +4,7 @@ using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Buttons;
 using Assets.Scripts.Game.UI.Common.Canvas;
-using Assets.Scripts.Game.UI.Common.Popups;
 using Assets.Scripts.Game.UI.Helpers;
-using Evrino.MadDogs.Game.Helpers.Strategy;
 using UnityEngine;
 using UnityEngine.UI;
 

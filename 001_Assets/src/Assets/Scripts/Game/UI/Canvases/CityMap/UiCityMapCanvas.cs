@@ -1,5 +1,4 @@
 using Assets.Scripts.Game.Attributes;
-using Assets.Scripts.Game.Common;
 using Game.UI.Helpers;
 using Assets.Scripts.Game.UI.Canvases.ChooseAction;
 using Assets.Scripts.Game.UI.Canvases.DailyQuests;
@@ -20,18 +19,11 @@ using System.Linq;
 using Assets.Scripts.Game.Events;
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.Sound.Players;
-using Game.UI.Canvases.GarageBuy;
 using Evrino.MadDogs;
 using Evrino.MadDogs.Game.Commands.Strategy;
-using Evrino.MadDogs.Game.Components.Battle;
-using Evrino.MadDogs.Game.Helpers.Strategy;
-using Evrino.MadDogs.Strategy;
-using TMPro;
-using TMProLocalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Assets.Scripts.Game.UI.Canvases.Mail;
 
 namespace Assets.Scripts.Game.UI.Canvases.CityMap
 {

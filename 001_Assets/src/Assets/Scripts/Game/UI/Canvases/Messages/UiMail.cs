@@ -10,7 +10,6 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 using Assets.Scripts.Game.UI.Items;
-using Evrino.MadDogs;
 using Evrino.MadDogs.Game.Components.Strategy;
 using Time = System.Threading.Thread;
 

@@ -3,9 +3,7 @@ using System.Linq;
 using Assets.Scripts.Game.Attributes;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Evrino.MadDogs.Artemis;
 using Evrino.MadDogs.Game.Components.Strategy;
-using Evrino.MadDogs.Game.Helpers.Strategy;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using Assets.Scripts.Game.Attributes;
 using Assets.Scripts.Game.UI.Common.Labels;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Evrino.MadDogs.Game.Components.Strategy;
-using Evrino.MadDogs.Game.Helpers.Strategy;
 using UnityEngine;
 using UnityEngine.UI;
 

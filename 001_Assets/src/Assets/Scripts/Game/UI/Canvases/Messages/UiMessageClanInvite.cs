@@ -1,7 +1,5 @@
 using Assets.Scripts.Game.Attributes;
 using Assets.Scripts.Game.UI.Common.Buttons;
-using Evrino.MadDogs.Game;
-using Evrino.MadDogs.Game.Components.Strategy;
 using UnityEngine;
 using UnityEngine.UI;
 

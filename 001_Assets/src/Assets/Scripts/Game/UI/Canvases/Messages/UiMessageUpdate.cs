@@ -1,7 +1,5 @@
 using Assets.Scripts.Game.Attributes;
-using Assets.Scripts.Game.Net.Maintenance;
 using Assets.Scripts.Game.UI.Common.Buttons;
-using Assets.Scripts.Game.UI.DataController;
 using UnityEngine;
 using UnityEngine.UI;
 

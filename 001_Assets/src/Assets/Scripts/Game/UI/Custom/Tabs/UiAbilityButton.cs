@@ -7,9 +7,9 @@ using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Labels;
 using Assets.Scripts.Game.UI.Helpers;
 
-using Freeger.MadDogs.Game.Components.Tactical;
-using Freeger.MadDogs.GameParameters;
-using Freeger.MadDogs.Utils;
+using Evrino.MadDogs.Game.Components.Tactical;
+using Evrino.MadDogs.GameParameters;
+using Evrino.MadDogs.Utils;
 
 using UnityEngine;
 using UnityEngine.UI;

@@ -5,8 +5,8 @@ using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Labels;
 using Assets.Scripts.Game.UI.Helpers;
 
-using Freeger.MadDogs.Game.Components.Tactical;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.Game.Components.Tactical;
+using Evrino.MadDogs.GameParameters;
 
 using UnityEngine;
 using UnityEngine.UI;

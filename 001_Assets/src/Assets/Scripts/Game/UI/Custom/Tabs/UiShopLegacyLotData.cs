@@ -3,10 +3,9 @@ using System.Linq;
 
 using Assets.Scripts.Game.UI.Items;
 
-using Freeger.MadDogs.Game;
-using Freeger.MadDogs.Game.Components.Strategy;
-using Freeger.MadDogs.Game.Helpers.Strategy;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.Game;
+using Evrino.MadDogs.Game.Components.Strategy;
+using Evrino.MadDogs.GameParameters;
 
 namespace Assets.Scripts.Game.UI.Custom.Tabs
 {

@@ -1,6 +1,5 @@
 using System.Collections;
 using Assets.Plugins.Async;
-using Assets.Scripts.Game.UI.Canvases.Login;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Buttons;
 using Assets.Scripts.Game.UI.Common.Canvas;

@@ -1,4 +1,3 @@
-using Evrino.MadDogs.Game.Components.Strategy;
 using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 

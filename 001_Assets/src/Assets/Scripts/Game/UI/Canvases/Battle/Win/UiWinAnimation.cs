@@ -3,7 +3,6 @@ using System.Linq;
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.UI.Common;
 using DG.Tweening;
-using Evrino.MadDogs.Game;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -1,6 +1,5 @@
 using System;
 
-using Assets.Scripts.Game.UI.Canvases.Strategy;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Tabs;
 using Assets.Scripts.Game.UI.Helpers;

@@ -1,7 +1,6 @@
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
-using Evrino.MadDogs.Game.Components.Strategy;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,11 +4,8 @@ using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
 using Evrino.MadDogs.Game.Commands.Strategy.Cases;
-using Evrino.MadDogs.Game.Components.Features;
 using Evrino.MadDogs.Game.Components.Strategy;
-using Evrino.MadDogs.Game.Rng;
 using Evrino.MadDogs.GameParameters;
-using Evrino.MadDogs.GameParameters.Strings;
 using UnityEngine;
 using UnityEngine.UI;
 namespace Assets.Scripts.Game.UI.DataOwner.Components.Cases

@@ -1,4 +1,3 @@
-using Evrino.MadDogs.Game.Components.Strategy;
 
 namespace Assets.Scripts.Game.UI.DataOwner.Components.Cases
 {

@@ -1,10 +1,6 @@
 using System;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Labels;
-using Evrino.MadDogs.Game.Components;
-using Evrino.MadDogs.Game.Components.Strategy;
-using Evrino.MadDogs.Game.Entities;
-using Evrino.MadDogs.GameParameters;
 using Evrino.MadDogs.Utils;
 using UnityEngine;
 

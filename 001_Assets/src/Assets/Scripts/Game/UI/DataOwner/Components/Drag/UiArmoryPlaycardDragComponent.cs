@@ -11,7 +11,6 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Drag
 
     using global::Evrino.MadDogs.Game.Commands.Strategy.Playcards;
     using global::Evrino.MadDogs.Game.Commands.Strategy;
-    using global::Evrino.MadDogs.GameParameters.Factories;
     using global::Evrino.MadDogs.GameParameters;
 
     /// <summary>

@@ -1,13 +1,10 @@
 namespace Assets.Scripts.Game.UI.DataOwner.Components.Drag
 {
-    using Assets.Scripts.Game.Artemis.Components.Common;
     using Assets.Scripts.Game.Sound;
     using Assets.Scripts.Game.UI.Canvases;
     using Assets.Scripts.Game.UI.Common;
     using Assets.Scripts.Game.UI.Common.Buttons;
     using Assets.Scripts.Game.UI.DataOwner.Owners;
-    using Evrino.MadDogs.Artemis;
-    using Evrino.MadDogs.Game.Commands.Strategy;
     using Evrino.MadDogs.Game.Commands.Strategy.Playcards;
     using Evrino.MadDogs.Game.Components.Strategy;
     using Evrino.MadDogs.GameParameters;

@@ -1,6 +1,5 @@
 using System.Linq;
 using Assets.Scripts.Game.Sound;
-using Assets.Scripts.Game.UI.Canvases.Weapons;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Evrino.MadDogs.Game.Commands.Strategy;

@@ -1,9 +1,7 @@
 using System;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Common;
-using Assets.Scripts.Game.UI.DataOwner.Components.Common;
 using Assets.Scripts.Game.UI.Helpers;
-using Freeger.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using System;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Assets.Scripts.Game.UI.DataOwner.Components.Common;
 using UnityEngine;
 using UnityEngine.UI;
 

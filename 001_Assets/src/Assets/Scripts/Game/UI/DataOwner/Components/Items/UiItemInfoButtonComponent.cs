@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.Sound;
-using Assets.Scripts.Game.UI.DataOwner.Components.Common;
 using UnityEngine;
 using UnityEngine.UI;
 

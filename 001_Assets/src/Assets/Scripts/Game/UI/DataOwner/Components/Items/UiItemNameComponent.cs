@@ -1,6 +1,5 @@
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Assets.Scripts.Game.UI.DataOwner.Components.Common;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.Game.UI.DataOwner.Components.Items

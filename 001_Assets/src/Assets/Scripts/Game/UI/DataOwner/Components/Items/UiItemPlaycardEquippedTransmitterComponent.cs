@@ -1,6 +1,6 @@
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Freeger.MadDogs.Game.Commands.Strategy;
-using Freeger.MadDogs.Game.Components.Strategy;
+using Evrino.MadDogs.Game.Commands.Strategy;
+using Evrino.MadDogs.Game.Components.Strategy;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.UI.DataOwner.Components.Items

@@ -3,10 +3,10 @@ using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.DataOwner.Components.ShopLots;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Freeger.MadDogs.Game.Commands.Strategy;
-using Freeger.MadDogs.Game.Commands.Strategy.Playcards;
-using Freeger.MadDogs.Game.Commands.Strategy.Shop;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.Game.Commands.Strategy;
+using Evrino.MadDogs.Game.Commands.Strategy.Playcards;
+using Evrino.MadDogs.Game.Commands.Strategy.Shop;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -74,9 +74,9 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Items
                 throw new System.ArgumentOutOfRangeException("Equiped item is strange");
             }
             var slot = ItemSlot.Utility;
-            Freeger.MadDogs.Game.Commands.Strategy.Playcards.UnequipItemCommand unequip = new Freeger.MadDogs.Game.Commands.Strategy.Playcards.UnequipItemCommand
+            Evrino.MadDogs.Game.Commands.Strategy.Playcards.UnequipItemCommand unequip = new Evrino.MadDogs.Game.Commands.Strategy.Playcards.UnequipItemCommand
             {
-                PlaycardItemId = itemDataOwner.Entity.GetComponent<Freeger.MadDogs.Game.Components.Strategy.EquipedItemComponent>().OwnerId,
+                PlaycardItemId = itemDataOwner.Entity.GetComponent<Evrino.MadDogs.Game.Components.Strategy.EquipedItemComponent>().OwnerId,
                 Slot = slot
             };
 
@@ -139,7 +139,7 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Items
 
             // Cars can be sold only when they are out of the squad and have no occupation; other
             // item types are always shown here.
-            gameObject.SetActiveFast(dataOwner.ItemTemplate.Type != ItemType.Car || (!dataOwnerCar.CarComponent.IsInSquad && dataOwnerCar.Entity.GetComponent<Freeger.MadDogs.Game.Components.Strategy.OccupationComponent>() == null));
+            gameObject.SetActiveFast(dataOwner.ItemTemplate.Type != ItemType.Car || (!dataOwnerCar.CarComponent.IsInSquad && dataOwnerCar.Entity.GetComponent<Evrino.MadDogs.Game.Components.Strategy.OccupationComponent>() == null));
 			sellPrice = dataOwner.GameWorld.Strategy.Items.GetSellingPrice(dataOwner.ItemTemplate.Id, 1);
 
 			// The currency style comes from the item's shop lot, so every sellable item needs a

@@ -3,12 +3,11 @@ using System.Linq;
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Buttons;
-using Assets.Scripts.Game.UI.DataOwner.Components.Common;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
-using Freeger.MadDogs.Game.Commands.Strategy;
-using Freeger.MadDogs.Game.Components.Strategy;
-using Freeger.MadDogs.GameParameters;
+using Evrino.MadDogs.Game.Commands.Strategy;
+using Evrino.MadDogs.Game.Components.Strategy;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -53,7 +52,7 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Items
 		    // throws.
 		    var playcardComponent = GetComponentInParent<UiPlaycardDataOwner>().PlaycardComponent;
 
-			var unequip = new Freeger.MadDogs.Game.Commands.Strategy.Playcards.UnequipItemCommand
+			var unequip = new Evrino.MadDogs.Game.Commands.Strategy.Playcards.UnequipItemCommand
 			{
 				PlaycardItemId = playcardComponent.Id,
 				Slot = slot

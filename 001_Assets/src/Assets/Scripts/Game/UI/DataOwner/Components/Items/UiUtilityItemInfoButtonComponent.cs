@@ -1,7 +1,6 @@
 using Assets.Scripts.Game.Attributes;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
-using Evrino.MadDogs.GameParameters.Loc;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

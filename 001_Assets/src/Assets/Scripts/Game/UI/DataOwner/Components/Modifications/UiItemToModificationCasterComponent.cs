@@ -1,5 +1,4 @@
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Assets.Scripts.Game.UI.DataOwner.Owners.PlaycardOwners;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.UI.DataOwner.Components.Modifications

@@ -5,8 +5,6 @@ using UnityEngine.UI;
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Canvases;
-using Assets.Scripts.Game.UI.DataOwner.Owners.PlaycardOwners;
-using Assets.Scripts.Game.UI.DataOwner.Owners.UiModificationCanvas;
 
 namespace Assets.Scripts.Game.UI.DataOwner.Components.Modifications
 {

@@ -1,4 +1,3 @@
-using Evrino.MadDogs.Game.Helpers.Strategy;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 

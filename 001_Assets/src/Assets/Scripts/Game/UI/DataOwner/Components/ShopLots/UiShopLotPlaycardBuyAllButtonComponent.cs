@@ -1,5 +1,4 @@
 using Assets.Scripts.Game.UI.Common;
-using Evrino.MadDogs.GameParameters;
 
 namespace Assets.Scripts.Game.UI.DataOwner.Components.ShopLots
 {

@@ -1,6 +1,5 @@
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Evrino.MadDogs.Game.Commands.Strategy.Shop;
 using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;

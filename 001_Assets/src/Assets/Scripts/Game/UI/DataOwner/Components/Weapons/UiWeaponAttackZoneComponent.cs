@@ -1,7 +1,6 @@
 using Assets.Scripts.Game.UI.Common.Labels;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
-using Assets.Scripts.Game.UI.Localization;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.UI.DataOwner.Components.Weapons

@@ -1,8 +1,6 @@
 using Assets.Scripts.Game.UI.Canvases.Battle;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
-using Assets.Scripts.Game.UI.Localization;
-using Evrino.MadDogs.Game;
 using UnityEngine;
 using UnityEngine.UI;
 

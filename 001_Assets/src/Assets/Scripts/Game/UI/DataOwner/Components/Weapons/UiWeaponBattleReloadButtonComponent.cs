@@ -5,7 +5,6 @@ using Assets.Scripts.Game.UI.Common.Labels;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
 using Evrino.MadDogs.Game.Commands.Tactical;
-using Evrino.MadDogs.Game.Common;
 using Evrino.MadDogs.Game.Components.Tactical;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,8 +3,6 @@ using Assets.Scripts.Game.UI.Common.Labels;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
 using Evrino.MadDogs.Game.Components.Strategy;
-using Evrino.MadDogs.Game.Helpers.Strategy;
-using Assets.Scripts.Game.UI.Canvases.LevelUp;
 using Evrino.MadDogs.GameParameters;
 using System;
 using System.Linq;

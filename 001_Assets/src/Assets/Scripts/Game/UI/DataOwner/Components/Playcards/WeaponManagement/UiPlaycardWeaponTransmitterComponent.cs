@@ -1,4 +1,3 @@
-using Evrino.MadDogs.Game.Components.Tactical;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Evrino.MadDogs.Game.Components.Strategy;
-using Evrino.MadDogs.Game.Components.Tactical;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,8 +1,6 @@
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Labels;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Evrino.MadDogs.Game.Components.Tactical;
-using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,0 +1,9 @@
+namespace Evrino.MadDogs.Api.Data.Match
+{
+	public enum MovementType
+	{
+		Standart,
+		Teleport,
+		PushWall
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Evrino.MadDogs
+{
+    public interface ILogManager
+    {
+        ILog GetLogger(Type loggerType);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Evrino.MadDogs.Server.Api
+{
+	public sealed class AuthTokenValidationResponse : IResponse
+	{
+	}
+}

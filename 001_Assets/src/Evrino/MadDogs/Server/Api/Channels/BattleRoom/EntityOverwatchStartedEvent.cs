@@ -1,0 +1,10 @@
+using Evrino.MadDogs.Game.Components.Tactical;
+using Evrino.MadDogs.Game.Events;
+
+namespace Evrino.MadDogs.Server.Api.Channels.BattleRoom
+{
+	public sealed class EntityOverwatchStartedEvent : IEvent
+	{
+		public Identity Entity { get; set; }
+	}
+}

@@ -1,0 +1,8 @@
+using Evrino.MadDogs.Game.Events;
+
+namespace Evrino.MadDogs.Server.Api.Channels.BattleRoom
+{
+	public sealed class PlaycardIsSpawnedEvent : IEvent
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace Evrino.MadDogs.Server.Api.Channels.BattleRoom
+{
+	public enum SoundSpeech
+	{
+		SpeechReaction_Death,
+		SpeechReaction_Hit_AB
+	}
+}

@@ -1,0 +1,14 @@
+namespace Evrino.MadDogs.Server.Api.Channels.ClanRoom
+{
+	public enum ClanCreationResult
+	{
+		Ok,
+		FailedToSend,
+		InvalidParameters,
+		NameIsNotUnique,
+		DescriptionIsInvalid,
+		AlreadyInClan,
+		NotEnoughMoney,
+		FailedToCreateClan
+	}
+}

@@ -1,0 +1,11 @@
+namespace Evrino.MadDogs.Server.Api.Channels.ClanRoom
+{
+	public enum ClanDonationResult
+	{
+		Success,
+		UnknownError,
+		AlreadyFulfilledOrExpired,
+		AskerNotInClan,
+		NotEnoughCards
+	}
+}

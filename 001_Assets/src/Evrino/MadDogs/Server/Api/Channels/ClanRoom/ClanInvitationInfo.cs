@@ -1,0 +1,8 @@
+namespace Evrino.MadDogs.Server.Api.Channels.ClanRoom
+{
+	public sealed class ClanInvitationInfo
+	{
+		public string Id { get; set; }
+		public string Name { get; set; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace Evrino.MadDogs.Server.Api.Channels.ClanRoom
+{
+	public sealed class ClanInviteResponse
+	{
+	}
+}

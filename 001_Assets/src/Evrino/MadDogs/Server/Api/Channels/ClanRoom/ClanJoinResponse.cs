@@ -1,0 +1,7 @@
+namespace Evrino.MadDogs.Server.Api.Channels.ClanRoom
+{
+	public sealed class ClanJoinResponse
+	{
+		public ClanJoinResult JoinResult { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Evrino.MadDogs.Server.Api.Channels.ClanRoom
+{
+	public sealed class ClanUpdateResponse
+	{
+		public ClanUpdateResult UpdateResult { get; set; }
+	}
+}

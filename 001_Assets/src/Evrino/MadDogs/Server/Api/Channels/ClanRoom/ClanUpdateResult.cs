@@ -1,0 +1,14 @@
+namespace Evrino.MadDogs.Server.Api.Channels.ClanRoom
+{
+	public enum ClanUpdateResult
+	{
+		Ok,
+		FailedToSend,
+		InvalidParameters,
+		NameIsNotUnique,
+		DescriptionIsInvalid,
+		NoRights,
+		NotEnoughMoney,
+		FailedToUpdateClan
+	}
+}

@@ -1,0 +1,7 @@
+namespace Evrino.MadDogs.Server.Api.Channels
+{
+	public sealed class DestinationUnavalableEvent
+	{
+		public string Destination { get; set; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace Evrino.MadDogs.Server.Api.Channels.Matchmaker
+{
+	public sealed class ChallengeResponse
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Evrino.MadDogs.Server.Api.Channels.Matchmaker
+{
+	public enum MatchType
+	{
+		Casual
+	}
+}

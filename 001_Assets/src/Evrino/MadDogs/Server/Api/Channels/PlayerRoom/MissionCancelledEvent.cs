@@ -1,0 +1,8 @@
+using Evrino.MadDogs.Game.Events;
+
+namespace Evrino.MadDogs.Server.Api.Channels.PlayerRoom
+{
+	public sealed class MissionCancelledEvent : IEvent
+	{
+	}
+}

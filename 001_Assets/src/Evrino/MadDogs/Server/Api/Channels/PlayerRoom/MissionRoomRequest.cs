@@ -1,0 +1,6 @@
+namespace Evrino.MadDogs.Server.Api.Channels.PlayerRoom
+{
+	public sealed class MissionRoomRequest
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Evrino.MadDogs.Server.Api.Channels.PlayerRoom.RoomCommands.MissionRoomCommands
+{
+	public enum AccountLockStatus
+	{
+		None,
+		Locked,
+		Banned
+	}
+}

@@ -1,0 +1,7 @@
+namespace Evrino.MadDogs.Server.Api.Channels
+{
+	public enum RoomJoinResult
+	{
+		Success
+	}
+}

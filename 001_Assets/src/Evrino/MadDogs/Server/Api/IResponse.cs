@@ -1,0 +1,6 @@
+namespace Evrino.MadDogs.Server.Api
+{
+	public interface IResponse
+	{
+	}
+}

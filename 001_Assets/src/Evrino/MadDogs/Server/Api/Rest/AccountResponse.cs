@@ -1,0 +1,7 @@
+namespace Evrino.MadDogs.Server.Api.Rest
+{
+	public sealed class AccountResponse
+	{
+		public AccountData Account { get; set; }
+	}
+}

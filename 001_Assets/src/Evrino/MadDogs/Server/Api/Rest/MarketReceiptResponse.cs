@@ -1,0 +1,6 @@
+namespace Evrino.MadDogs.Server.Api.Rest
+{
+	public sealed class MarketReceiptResponse
+	{
+	}
+}

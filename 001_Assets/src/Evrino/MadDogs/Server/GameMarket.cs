@@ -1,0 +1,10 @@
+namespace Evrino.MadDogs.Server
+{
+	public enum GameMarket
+	{
+		Apple,
+		Facebook,
+		Google,
+		Test
+	}
+}

@@ -1,0 +1,8 @@
+namespace Evrino.MadDogs.Server
+{
+	public enum ServerErrorSeverity
+	{
+		Error,
+		UserFriendly
+	}
+}

@@ -1,0 +1,4 @@
+namespace Assets.Plugins.Async
+{
+    public delegate void ActionContinuation<T>(Promise<T> promise);
+}

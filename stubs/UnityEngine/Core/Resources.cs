@@ -1,0 +1,257 @@
+// Stand-in for the Unity engine: UnityEngine.Resources. No art ships, so a GameObject path yields a blank prefab built
+// from the script that names the path, and any other asset type yields a blank placeholder named by its path.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        private const int MaxDepth = 3;
+        private static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
+        private static List<KeyValuePair<string, Type>> s_PathAttributes;
+        private static Dictionary<string, Type> s_ByName;
+        private static int s_AssemblyCount;
+
+        public static Object Load(string path)
+        {
+            return Load(path, typeof(Object));
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return (T)Load(path, typeof(T));
+        }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (path == null || systemTypeInstance == null)
+                return null;
+            var type = systemTypeInstance;
+            bool prefab = type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+            string key = (prefab ? "GameObject" : type.FullName) + "|" + path;
+            Object cached;
+            if (!s_Cache.TryGetValue(key, out cached) || !cached)
+            {
+                if (prefab)
+                    cached = BuildPrefab(path, type);
+                else if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type))
+                    return null;
+                else
+                {
+                    cached = type == typeof(Sprite)
+                        ? Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f))
+                        : (Object)Lifecycle.CreateInstance(type);
+                    cached.name = path;
+                }
+                s_Cache[key] = cached;
+            }
+            var go = cached as GameObject;
+            if (go != null && typeof(Component).IsAssignableFrom(type))
+                return go.GetComponent(type);
+            return cached;
+        }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            var operation = new AsyncOperation();
+            operation.Complete();
+            return operation;
+        }
+
+        internal static void Clear()
+        {
+            foreach (var asset in s_Cache.Values)
+            {
+                if (asset)
+                    Lifecycle.DestroyNow(asset);
+            }
+            s_Cache.Clear();
+        }
+
+        private static GameObject BuildPrefab(string path, Type requested)
+        {
+            string name = path.Substring(path.LastIndexOf('/') + 1);
+            var main = FindScript(path, name);
+            if (main == null && typeof(MonoBehaviour).IsAssignableFrom(requested) && !requested.IsAbstract)
+                main = requested;
+            var root = new GameObject(name, main != null && UsesUi(main), true);
+            if (main != null)
+                AddBlank(root, main, 1);
+            Stretch(root);
+            Lifecycle.RefreshActive(root);
+            return root;
+        }
+
+        private static bool UsesUi(Type script)
+        {
+            var used = new List<Type>();
+            for (var t = script; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                used.Add(t);
+                foreach (RequireComponent require in t.GetCustomAttributes(typeof(RequireComponent), false))
+                    used.Add(require.m_Type0);
+                foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var type = field.FieldType;
+                    if (type.IsArray)
+                        type = type.GetElementType();
+                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                        type = type.GetGenericArguments()[0];
+                    if (Cloner.IsSerialized(field, false))
+                        used.Add(type);
+                }
+            }
+            return used.Exists(t => t != null && (t == typeof(RectTransform) || t.FullName == "UnityEngine.Canvas"
+                || t.Namespace == "UnityEngine.UI" || t.Namespace == "UnityEngine.EventSystems"));
+        }
+
+        private static Component AddBlank(GameObject go, Type type, int depth)
+        {
+            var before = new HashSet<Component>(go.m_Components);
+            var component = Lifecycle.AddComponent(go, type);
+            foreach (var c in go.m_Components.ToArray())
+            {
+                if (c is MonoBehaviour && !before.Contains(c))
+                    Fill(go, c, depth);
+            }
+            return component;
+        }
+
+        private static void Fill(GameObject go, Component component, int depth)
+        {
+            for (var t = component.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!Cloner.IsSerialized(field, false))
+                        continue;
+                    var value = field.GetValue(component);
+                    var type = field.FieldType;
+                    if (value != null && !(value is Object && !(Object)value))
+                        continue;
+                    if (type == typeof(string))
+                        field.SetValue(component, string.Empty);
+                    else if (type.IsArray && type.GetArrayRank() == 1)
+                        field.SetValue(component, Array.CreateInstance(type.GetElementType(), 0));
+                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                        field.SetValue(component, Activator.CreateInstance(type));
+                    else if (typeof(Object).IsAssignableFrom(type))
+                        field.SetValue(component, BlankReference(go, field.Name, type, depth));
+                    else if (type.IsClass && type.IsSerializable && type.GetConstructor(Type.EmptyTypes) != null)
+                        field.SetValue(component, Activator.CreateInstance(type));
+                }
+            }
+        }
+
+        private static Object BlankReference(GameObject go, string name, Type type, int depth)
+        {
+            if (depth > MaxDepth)
+                return null;
+            if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract
+                || type == typeof(MonoBehaviour) || type == typeof(Behaviour) || type == typeof(Component)))
+                return null;
+            if (!typeof(Transform).IsAssignableFrom(type) && type != typeof(GameObject))
+            {
+                var existing = go.GetComponent(type);
+                if (existing != null)
+                    return existing;
+            }
+            var child = new GameObject(name, go.m_Transform is RectTransform, true);
+            child.m_Transform.SetParent(go.m_Transform, false);
+            Stretch(child);
+            if (type == typeof(GameObject))
+                return child;
+            if (typeof(Transform).IsAssignableFrom(type))
+            {
+                if (type == typeof(RectTransform))
+                    Lifecycle.ConvertToRectTransform(child);
+                return child.m_Transform;
+            }
+            return AddBlank(child, type, depth + 1);
+        }
+
+        private static void Stretch(GameObject go)
+        {
+            var rect = go.m_Transform as RectTransform;
+            if (rect == null)
+                return;
+            rect.m_AnchorMin = Vector2.zero;
+            rect.m_AnchorMax = Vector2.one;
+            rect.m_SizeDelta = Vector2.zero;
+            rect.m_AnchoredPosition = Vector2.zero;
+        }
+
+        private static Type FindScript(string path, string name)
+        {
+            var assemblies = AppDomain.CurrentDomain.GetAssemblies();
+            if (s_PathAttributes == null || assemblies.Length != s_AssemblyCount)
+                Index(assemblies);
+            foreach (var pair in s_PathAttributes)
+            {
+                if (pair.Key == path)
+                    return pair.Value;
+            }
+            foreach (var pair in s_PathAttributes)
+            {
+                if (pair.Key.EndsWith("/" + path, StringComparison.Ordinal) || path.EndsWith("/" + pair.Key, StringComparison.Ordinal))
+                    return pair.Value;
+            }
+            Type byName;
+            return s_ByName.TryGetValue(name, out byName) ? byName : null;
+        }
+
+        private static void Index(Assembly[] assemblies)
+        {
+            s_AssemblyCount = assemblies.Length;
+            s_PathAttributes = new List<KeyValuePair<string, Type>>();
+            s_ByName = new Dictionary<string, Type>();
+            var engine = typeof(MonoBehaviour).Assembly;
+            foreach (var assembly in assemblies.OrderBy(a => a == engine ? 1 : 0))
+            {
+                if (assembly.IsDynamic || assembly != engine && !assembly.GetReferencedAssemblies().Any(n => n.Name == engine.GetName().Name))
+                    continue;
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types.Where(t => t != null).ToArray();
+                }
+                foreach (var type in types)
+                {
+                    if (type.IsAbstract || type.IsGenericTypeDefinition || !typeof(MonoBehaviour).IsAssignableFrom(type))
+                        continue;
+                    if (!s_ByName.ContainsKey(type.Name))
+                        s_ByName[type.Name] = type;
+                    foreach (var attribute in type.GetCustomAttributes(false))
+                    {
+                        if (attribute.GetType().Assembly == engine)
+                            continue;
+                        foreach (var text in StringsOf(attribute))
+                            s_PathAttributes.Add(new KeyValuePair<string, Type>(text, type));
+                    }
+                }
+            }
+        }
+
+        private static IEnumerable<string> StringsOf(object attribute)
+        {
+            var type = attribute.GetType();
+            foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if (field.FieldType == typeof(string) && field.GetValue(attribute) != null)
+                    yield return (string)field.GetValue(attribute);
+            }
+            foreach (var property in type.GetProperties(BindingFlags.Instance | BindingFlags.Public))
+            {
+                if (property.PropertyType == typeof(string) && property.GetIndexParameters().Length == 0 && property.GetValue(attribute) != null)
+                    yield return (string)property.GetValue(attribute);
+            }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+// Stand-in for the Unity engine: an audio clip is its sample count, channels and frequency; no sound data.
+namespace UnityEngine
+{
+    public sealed class AudioClip : Object
+    {
+        private AudioClip()
+        {
+        }
+
+        public int samples { get; private set; }
+
+        public int channels { get; private set; }
+
+        public int frequency { get; private set; }
+
+        public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            var clip = new AudioClip();
+            clip.name = name;
+            clip.samples = lengthSamples;
+            clip.channels = channels;
+            clip.frequency = frequency;
+            return clip;
+        }
+    }
+}

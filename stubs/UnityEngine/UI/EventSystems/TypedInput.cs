@@ -1,0 +1,200 @@
+// Stand-in for the Unity engine's input device: typed command lines drive the UI.
+//   click <object path>        pointer down, up and click on the object, as the event system sends them
+//   type <object path> <text>  types into an InputField (onValueChanged, then onEndEdit) or picks a Dropdown option
+//   wait <frames>              asks the caller to run that many frames (WaitFrames)
+//   quit                       Execute returns false
+// A path is an active object's full path from its root ("Canvas/Panel/Button") or a unique ending of one;
+// same-named siblings after the first are told apart as "Name#2", "Name#3".
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine.UI;
+
+namespace UnityEngine.EventSystems
+{
+    public static class TypedInput
+    {
+        public static int WaitFrames { get; private set; }
+
+        public static bool Execute(string line)
+        {
+            WaitFrames = 0;
+            line = (line ?? string.Empty).Trim();
+            if (line.Length == 0)
+                return true;
+            int space = line.IndexOf(' ');
+            string command = space < 0 ? line : line.Substring(0, space);
+            string rest = space < 0 ? string.Empty : line.Substring(space + 1).Trim();
+            switch (command)
+            {
+                case "quit":
+                    return false;
+                case "wait":
+                    int frames = 1;
+                    if (rest.Length > 0 && !int.TryParse(rest, NumberStyles.None, CultureInfo.InvariantCulture, out frames))
+                        Console.WriteLine("wait: not a frame count: " + rest);
+                    else
+                        WaitFrames = frames;
+                    return true;
+                case "click":
+                    GameObject target;
+                    string error = Find(rest, out target);
+                    if (error != null)
+                        Console.WriteLine("click: " + error);
+                    else
+                        Click(target);
+                    return true;
+                case "type":
+                    TypeText(rest);
+                    return true;
+                default:
+                    Console.WriteLine("unknown command: " + command + " (click <path>, type <path> <text>, wait <frames>, quit)");
+                    return true;
+            }
+        }
+
+        private static string Find(string path, out GameObject found)
+        {
+            found = null;
+            path = path.Trim('/');
+            if (path.Length == 0)
+                return "no object path given";
+            List<Transform> exact = new List<Transform>();
+            List<Transform> ending = new List<Transform>();
+            foreach (Transform t in Object.FindObjectsOfType<Transform>())
+            {
+                if (t == null || !t.gameObject.activeInHierarchy)
+                    continue;
+                string full = ScreenPrinter.PathOf(t);
+                if (full == path)
+                    exact.Add(t);
+                else if (full.EndsWith("/" + path, StringComparison.Ordinal))
+                    ending.Add(t);
+            }
+            List<Transform> matches = exact.Count > 0 ? exact : ending;
+            if (matches.Count == 0)
+                return "no active object at '" + path + "'";
+            if (matches.Count > 1)
+                return "'" + path + "' is ambiguous: " + string.Join(", ", matches.Select(ScreenPrinter.PathOf).Take(5));
+            found = matches[0].gameObject;
+            return null;
+        }
+
+        private static void Click(GameObject target)
+        {
+            PointerEventData data = new PointerEventData(EventSystem.current);
+            data.button = PointerEventData.InputButton.Left;
+            data.position = ScreenPosition(target.transform);
+            data.pressPosition = data.position;
+            data.clickCount = 1;
+            data.pointerEnter = target;
+            RaycastResult hit = new RaycastResult();
+            hit.gameObject = target;
+            hit.screenPosition = data.position;
+            data.pointerCurrentRaycast = hit;
+
+            GameObject clickHandler = HandlerAbove<IPointerClickHandler>(target);
+            GameObject downHandler = HandlerAbove<IPointerDownHandler>(target);
+            GameObject press = downHandler ?? clickHandler;
+            if (press == null)
+            {
+                Console.WriteLine("click: nothing at '" + ScreenPrinter.PathOf(target.transform) + "' takes clicks");
+                return;
+            }
+            Selectable selectable = press.GetComponent<Selectable>();
+            if (selectable != null && !selectable.IsInteractable())
+                Console.WriteLine("click: '" + ScreenPrinter.PathOf(press.transform) + "' is not interactable");
+            data.pointerPress = press;
+            Send<IPointerDownHandler>(downHandler, h => h.OnPointerDown(data));
+            Send<IPointerUpHandler>(press, h => h.OnPointerUp(data));
+            if (press == clickHandler)
+                Send<IPointerClickHandler>(press, h => h.OnPointerClick(data));
+        }
+
+        private static void TypeText(string rest)
+        {
+            string[] words = rest.Split(' ');
+            for (int n = words.Length; n >= 1; n--)
+            {
+                GameObject target;
+                if (Find(string.Join(" ", words, 0, n), out target) != null)
+                    continue;
+                string text = string.Join(" ", words, n, words.Length - n);
+                InputField field = target.GetComponent<InputField>();
+                Dropdown dropdown = target.GetComponent<Dropdown>();
+                try
+                {
+                    if (field != null && field.IsActive() && field.IsInteractable())
+                        field.Type(text);
+                    else if (dropdown != null && dropdown.IsActive() && dropdown.IsInteractable())
+                        Choose(dropdown, text);
+                    else
+                        Console.WriteLine("type: no interactable input field or dropdown at '" + ScreenPrinter.PathOf(target.transform) + "'");
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+                return;
+            }
+            GameObject none;
+            Console.WriteLine("type: " + Find(rest, out none));
+        }
+
+        private static void Choose(Dropdown dropdown, string text)
+        {
+            int index = dropdown.options.FindIndex(o => string.Equals(o.text, text, StringComparison.OrdinalIgnoreCase));
+            if (index < 0 && !(int.TryParse(text, NumberStyles.None, CultureInfo.InvariantCulture, out index) && index < dropdown.options.Count))
+            {
+                Console.WriteLine("type: the dropdown has no option '" + text + "'");
+                return;
+            }
+            dropdown.value = index;
+        }
+
+        private static GameObject HandlerAbove<T>(GameObject target) where T : class, IEventSystemHandler
+        {
+            for (Transform t = target.transform; t != null; t = t.parent)
+            {
+                if (t.gameObject.GetComponents<Component>().Any(c => c is T && Receives(c)))
+                    return t.gameObject;
+            }
+            return null;
+        }
+
+        private static void Send<T>(GameObject target, Action<T> call) where T : class, IEventSystemHandler
+        {
+            if (target == null)
+                return;
+            foreach (Component component in target.GetComponents<Component>())
+            {
+                T handler = component as T;
+                if (handler == null || !Receives(component))
+                    continue;
+                try
+                {
+                    call(handler);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+
+        private static bool Receives(Component component)
+        {
+            Behaviour behaviour = component as Behaviour;
+            return component != null && (behaviour == null || behaviour.isActiveAndEnabled);
+        }
+
+        private static Vector2 ScreenPosition(Transform transform)
+        {
+            Canvas canvas = transform.GetComponentInParent<Canvas>();
+            if (canvas != null && canvas.renderMode != RenderMode.ScreenSpaceOverlay && canvas.worldCamera != null)
+                return canvas.worldCamera.WorldToScreenPoint(transform.position);
+            return transform.position;
+        }
+    }
+}

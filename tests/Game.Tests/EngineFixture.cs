@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    // Every test starts from an empty engine whose data folder is a fresh temporary one.
+    public abstract class EngineTest : IDisposable
+    {
+        protected readonly string DataDir;
+
+        protected EngineTest()
+        {
+            this.DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(this.DataDir);
+            Environment.SetEnvironmentVariable("UNITY_DATA_DIR", this.DataDir);
+            EngineLoop.Reset();
+            EngineLoop.Initialize();
+        }
+
+        protected static void Frames(int count)
+        {
+            for (var i = 0; i < count; i++)
+                EngineLoop.RunFrame(0.02f);
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            try { Directory.Delete(this.DataDir, true); } catch (IOException) { }
+        }
+    }
+}
