@@ -48,6 +48,8 @@ public class Pool {
         return null;
     }
 
+    public static GameObject GetItem(string id, Vector3 position) { return GetItem(id, position, Quaternion.identity); }
+
     public static GameObject GetItem(string id, Vector3 position, Quaternion rotation, bool enable = true) {
         if ( _pools.ContainsKey(id) ) {
             GameObject go = ( _pools[id] as SubPool ).GetItem();

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Application, facts about the running player and its folders.
 using System;
+using System.Linq;
 using System.Globalization;
 using System.IO;
 using System.Net.NetworkInformation;
@@ -99,7 +100,13 @@ namespace UnityEngine
 
         public static NetworkReachability internetReachability
         {
-            get { return NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
+            get
+            {
+                // Any interface that is up counts, loopback included: the game's server may run on this machine.
+                return NetworkInterface.GetAllNetworkInterfaces().Any(i => i.OperationalStatus == OperationalStatus.Up)
+                    ? NetworkReachability.ReachableViaLocalAreaNetwork
+                    : NetworkReachability.NotReachable;
+            }
         }
 
         public static SystemLanguage systemLanguage

@@ -82,7 +82,7 @@ namespace Game.Tests.Async
             var coroutine = new Coroutine<string>(Login(server));
 
             server.SetFailed(new TimeoutException());
-            Frames(2);
+            Frames(3);
 
             Assert.Equal("retry", coroutine.GetResult());
         }

@@ -110,6 +110,8 @@ namespace Game.Tactical
             return Vector3Extend.From(new Vector3(), point);
         }
 
+        public static float GetSideAngle(Vector3 startOrthoPos, Vector3 endOrthoPos) { return GetSideAngle(startOrthoPos, endOrthoPos, Forward); }
+
         public static float GetSideAngle(Vector3 startOrthoPos, Vector3 endOrthoPos, Vector3 forward)
         {
             if (startOrthoPos == endOrthoPos)
@@ -151,7 +153,7 @@ namespace Game.Tactical
             return OrthoToUnit(UnitToOrtho(unit));
         }
 
-        public static float SnapNumber(float value, float snapValue)
+        public static float SnapNumber(this float value, float snapValue = 45f)
         {
             // snapValue must be non-zero; otherwise the division makes the result invalid.
             return snapValue * Mathf.Round(value / snapValue);

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Evrino.MadDogs.Extensions;
 using Evrino.MadDogs.Game.Components.Tactical;
 using Point = Evrino.MadDogs.GameParameters.Point;
 
@@ -30,6 +29,7 @@ namespace Game.Tactical.View
         public bool ActivatedAbility { get; protected set; }
 
         public const string baseAnimationNode = "Base Layer.Idles.Idle";
+        public const int weaponLayer = 0;
         public RuntimeAnimatorController _controller;
         public RuntimeAnimatorController _targetController;
         public string attackAimNode = "Base Layer.Fire";

@@ -1,10 +1,8 @@
 using System;
 using Evrino.MadDogs.Game.Events;
 using Evrino.MadDogs.Game.Components.Tactical;
-using Evrino.MadDogs.Game.Entities.Characters;
 using UnityEngine;
 using Evrino.MadDogs.GameParameters;
-using Game.Data;
 using Assets.Scripts.Game.Sound;
 
 namespace Game.Tactical.View

@@ -1,11 +1,8 @@
 using System;
 using Evrino.MadDogs.Game.Components.Tactical;
-using Evrino.MadDogs.Game.Entities.Characters;
 using UnityEngine;
 using Evrino.MadDogs.GameParameters;
 
-using Evrino.MadDogs.Shared.View.Game;
-using Evrino.MadDogs.Shared.Components;
 using System.Linq;
 using Evrino.MadDogs.Game.Events;
 using Evrino.MadDogs.Shared.Components.Well;

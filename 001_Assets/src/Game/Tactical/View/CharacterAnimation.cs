@@ -156,7 +156,7 @@ namespace Game.Tactical.View
             PlayIdle(IdleType.None);
         }
 
-        public void PlayIdle(IdleType type)
+        public void PlayIdle(IdleType type = IdleType.None)
         {
             // The OnChangeIdle event fires only when the controller has an IdleType int, so
             // listeners never hear of an idle that was not applied.
@@ -246,7 +246,7 @@ namespace Game.Tactical.View
         /// target; LateUpdate does the slerp; Pending is returned until it finishes, then the flags
         /// reset for the next rotation.
         /// </summary>
-        public SequenceOfAction.ActionStatus RotateTorso(float yaw, float pitch)
+        public SequenceOfAction.ActionStatus RotateTorso(float yaw, float pitch = 0)
         {
 
             if (!_firstTorsoRotate)

@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.Linq;
+using Assets.Core;
 using Assets.Plugins.Logs;
 using Evrino.MadDogs;
 using Game.Tactical.Presentation;

@@ -265,7 +265,7 @@ namespace Game.Tactical.View
             layout.AddFloatValue(CreateTextWhithBackgroundElement(text, textColor, bgColor, fontSize));
         }
 
-        public void ShowAbilityLighting(string id, bool isPositive)
+        public void ShowAbilityLighting(string id, bool isPositive = false)
         {
             // The id must parse as an integer, unlike other entry points there is no empty check
             // before parsing.
@@ -396,7 +396,7 @@ namespace Game.Tactical.View
         /// Applies hit point and armour deltas to the cached character info and shows them.
         /// Negative values are damage, positive values are healing.
         /// </summary>
-        public void VisualizeDamage(string targetId, string changeSource, int attemptedHitValue, int attemptedArmorValue, DamageType damageType, AttackType attackType, bool playHitAnim = true)
+        public void VisualizeDamage(string targetId, string changeSource, int attemptedHitValue, int attemptedArmorValue, DamageType damageType, AttackType attackType = AttackType.Attack1, bool playHitAnim = true)
         {
           
             var target = TacticalViewInstance.Instance.GetEntityByID(int.Parse(targetId)) as ICharacter;

@@ -2,9 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Game.Common.Utils;
 using Assets.Scripts.Game.Sound;
-using Engine.Helpers;
 using Evrino.MadDogs.Game.Events;
 
 namespace Game.Tactical.View

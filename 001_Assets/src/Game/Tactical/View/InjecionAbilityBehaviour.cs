@@ -1,6 +1,5 @@
 using Evrino.MadDogs.Game.Events;
 using Assets.Scripts.Game.Sound;
-using Engine.Helpers;
 using UnityEngine;
 using System;
 

@@ -1,4 +1,3 @@
-using Engine.Helpers;
 using Evrino.MadDogs.Game.Events;
 using Object = UnityEngine.Object;
 using Assets.Scripts.Game.Sound;
@@ -31,7 +30,7 @@ namespace Game.Tactical.View
             // Pools and warms up one particle instance during initialisation, so the first use
             // does not spawn it on demand.
             Pool.CreatePool(particlesEffect, 1, EmptyActionType.create);
-            Engine.Helpers.WarmUp.Up(particlesEffect);
+            WarmUp.Up(particlesEffect);
         }
 
         public override SequenceOfAction Use(EventWrapper evt)

@@ -1,6 +1,5 @@
 using System;
 using Assets.Scripts.Game.Sound;
-using Engine.Helpers;
 using Object = UnityEngine.Object;
 
 namespace Game.Tactical.View

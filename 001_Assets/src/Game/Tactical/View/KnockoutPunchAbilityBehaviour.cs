@@ -1,5 +1,4 @@
 using Evrino.MadDogs.Game.Events;
-using Engine.Helpers;
 using System;
 using Object = UnityEngine.Object;
 using Assets.Scripts.Game.Sound;

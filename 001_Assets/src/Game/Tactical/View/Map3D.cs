@@ -384,7 +384,7 @@ namespace Game.Tactical.View
         /// the screen through the merged meshes built in CombineMesh. _tiles holds both, so its
         /// length is twice the number of squares; for example, a 10 by 8 map gives 160 entries.
         /// </summary>
-        public void CreateGrid(int mapWidth, int mapHeight, GameParameters.CellState[][] gridData = null)
+        public void CreateGrid(int mapWidth, int mapHeight, CellState[][] gridData = null)
         {
             this.mapWidth = mapWidth;
             this.mapHeight = mapHeight;
@@ -589,7 +589,7 @@ namespace Game.Tactical.View
                                     visualTileType = (VisualTileType)historyData.Value.type;
                                     borders = historyData.Value.borders;
                                 }
-                                var cellState = TacticalViewInstance.Instance.GetCellState(p.X, p.Y);
+                                var cellState = TacticalViewInstance.Instance.GetCellState(p);
                                 VisualTileType visualType = CellStatic.VolumeObjectZone(cellState);
 
                                 // A side gets the zone's type when the neighbour on that side is

@@ -87,7 +87,7 @@ namespace Game.Tactical.View
                 }
                 if (this.Trail != null)
                 {
-                    Evrino.MadDogs.Pool.CreatePool(this.Trail, 3, EmptyActionType.create);
+                    Pool.CreatePool(this.Trail, 3, EmptyActionType.create);
                     WarmUp.Up(this.Trail);
                 }
             }

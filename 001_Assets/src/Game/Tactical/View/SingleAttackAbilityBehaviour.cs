@@ -4,12 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Game.Sound;
-using Assets.Scripts.Utils;
 using Evrino.MadDogs.Game.Events;
 using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 
-using AbilityAnimationData = Evrino.MadDogs.Game.GameData.AbilityAnimationData;
 
 #endregion
 

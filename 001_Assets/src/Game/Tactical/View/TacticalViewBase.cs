@@ -12,12 +12,8 @@ using Evrino.MadDogs.Game.Commands;
 using Evrino.MadDogs.Game.Commands.Tactical;
 using Assets.Scripts.Game.UI;
 using Assets.Scripts.Game.UI.Canvases.Battle;
-using Assets.Scripts.Game.UI.Canvases.Introduction;
 using Assets.Scripts.Game.Events;
-using Assets.Scripts.Game.Tactical.Cards;
 using Assets.Scripts.Game;
-using Assets.Scripts.Game.Analytics;
-using Assets.Scripts.Game.UI.Atlases;
 
 
 namespace Game.Tactical.View

@@ -4,15 +4,12 @@ using Evrino.MadDogs.Artemis;
 using Evrino.MadDogs.Game.Commands.Tactical;
 using Evrino.MadDogs.Game.Components.Tactical;
 using Evrino.MadDogs.GameParameters;
-using Evrino.MadDogs.Http;
-using Evrino.MadDogs.Http.V2;
 using Evrino.MadDogs.Server.Api.Channels.BattleRoom;
 using System.Collections.Generic;
 using System.Linq;
 using System;
 using Evrino.MadDogs.Game.Commands;
 using Evrino.MadDogs.Game.Events;
-using Evrino.MadDogs.Api.Responses;
 using Assets.Scripts.Game;
 using Evrino.MadDogs.Game;
 using Assets.Scripts.Game.Events;
@@ -47,7 +44,7 @@ namespace Game.Tactical.View
         public bool IsMapInitialized { get; set; }
         public bool IsMissionStarted { get; set; }
 
-        public enum ActionState { None, Move, Target, Ground, Selected}
+        public enum ActionState { None, Move, Target, Ground, Selected, Invalid }
 
         public AnimationSoundPlayer animationSoundPlayer { get; protected set; }
         public WeaponShotSoundPlayer weaponShotSoundPlayer { get; protected set; }

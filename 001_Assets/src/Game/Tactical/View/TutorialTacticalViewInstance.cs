@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Assets.Scripts.Game.Events;
 using System.Linq;
-using Assets.Scripts.Game.Tactical.Effects;
 using Assets.Scripts.Game.Tutorial;
 using Assets.Scripts.Game.UI;
 using Evrino.MadDogs.Game.Commands;
@@ -16,7 +15,6 @@ using Game;
 using Evrino.MadDogs;
 using Evrino.MadDogs.GameParameters;
 using Evrino.MadDogs.Game;
-using Assets.Scripts.Game.State.Missions.Missions;
 
 namespace Game.Tactical.View
 {

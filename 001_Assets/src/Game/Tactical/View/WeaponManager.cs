@@ -1,5 +1,4 @@
 using Assets.Plugins.Logs;
-using Evrino.Ecs;
 using Evrino.MadDogs;
 using Evrino.MadDogs.Game;
 using Evrino.MadDogs.Game.Components.Tactical;
@@ -8,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Event = Evrino.Ecs.Event;
 
 namespace Game.Tactical.View
 {

@@ -10,6 +10,7 @@ using Assets.Scripts.Game.UI.Common.Canvas;
 using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
+using BuyButton = Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
 
 namespace Game.UI.Canvases
 {

@@ -2,19 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Evrino.MadDogs.EC._Core;
 
 using UnityEngine;
 
 using Game.Tactical.View;
 using Evrino.MadDogs.Game.Helpers.Strategy;
 using Evrino.MadDogs.Game.Components.Strategy;
-using Assets.Scripts.Game.UI.Screens.UiPraparation;
 using Assets.Scripts.Game.UI.Common;
 
 using Assets.Scripts.Game.Sound;
 
-using Evrino.MadDogs.Game.Tactical;
 using Evrino.MadDogs.GameParameters;
 
 using PlaycardTemplate = Evrino.MadDogs.GameParameters.PlaycardTemplate;

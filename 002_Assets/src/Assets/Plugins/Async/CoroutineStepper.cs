@@ -25,9 +25,8 @@ namespace Assets.Plugins.Async
         public static void Start(Promise owner, IEnumerable coroutine, Action<object> setResult)
         {
             var stepper = new CoroutineStepper(owner, coroutine.GetEnumerator(), setResult);
-            // Like StartCoroutine, the first step runs at once; the rest run once per frame.
-            if (!stepper.Step()) return;
-
+            // Every step, the first included, runs in the frame loop, so a constructor that starts a
+            // coroutine finishes setting up its object before the coroutine sees it.
             UnitySynchronizationContext.GetOrCreate();
             lock (Running) Running.Add(stepper);
         }

@@ -5,7 +5,6 @@ using Assets.Scripts.Game.Commands;
 using Assets.Scripts.Game.Events;
 using Evrino.MadDogs.Game;
 using Evrino.MadDogs.Game.Commands;
-using Evrino.MadDogs.Game.Components.Spatial;
 using UnityEngine;
 using Evrino.MadDogs.Server.Api.Channels.BattleRoom;
 using Evrino.MadDogs.Game.Events;

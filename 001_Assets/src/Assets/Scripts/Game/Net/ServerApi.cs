@@ -59,6 +59,7 @@ namespace Assets.Scripts.Game.Net
 		/// instance.
 		/// </summary>
 		public TimeSpan Timeout { get { return this.httpClient.Timeout; } set { this.httpClient.Timeout = value; } }
+		public ProfileRatingInfo CachedUserInfo { get; private set; }
 
 		private readonly HttpClient httpClient;
 
@@ -146,6 +147,7 @@ namespace Assets.Scripts.Game.Net
 				ContinueWith<AuthenticateResponse>(p => {
 					var rsaEncryptedResponse = p.GetResult();
 					var authToken = SecurityCredentials.RsaDecrypt(privateKey, rsaEncryptedResponse.EncryptedAuthToken);
+					this.httpClient.DefaultHeaders[ServerApi.AUTHENTICATION_TOKEN_HEADER_NAME] = authToken;
 
 					return new AuthenticateResponse { AccountId = rsaEncryptedResponse.AccountId, AuthToken = authToken };
 				});
@@ -412,7 +414,8 @@ namespace Assets.Scripts.Game.Net
 			};
 
 			return this.httpClient.DownloadAsStream(requestUri, responseHeaders)
-				.ContinueWith(ServerApi.ReadMsgPackResponse<RatingsResponse>);
+				.ContinueWith(ServerApi.ReadMsgPackResponse<RatingsResponse>)
+				.ContinueWith(p => { this.CachedUserInfo = p.GetResult().User; return p.GetResult(); });
 		}
 
 		public Promise<Uri> SendIssueReport(String reporter, String type, String description, IEnumerable<KeyValuePair<NameValueCollection, Byte[]>> attachments)
@@ -506,6 +509,7 @@ namespace Assets.Scripts.Game.Net
 			// Runs after the server response has been read, so the log entry marks a completed
 			// sign-in response.
 			UnityLogManager.Default.GetLogger(typeof(ServerApi)).Debug("FinishAuthentication");
+			this.httpClient.DefaultHeaders[ServerApi.AUTHENTICATION_TOKEN_HEADER_NAME] = authPromise.GetResult().AuthToken;
 			// GetResult rethrows any earlier failure, so a failed sign-in never produces a
 			// PlayerApi.
 			return new PlayerApi(this, authPromise.GetResult());

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
 using System;
-using SoundData;
+using static SoundData;
 
 
 namespace Assets.Scripts.Game.Sound

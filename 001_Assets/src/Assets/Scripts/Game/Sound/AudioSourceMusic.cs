@@ -4,7 +4,7 @@ using System.CodeDom.Compiler;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
-using SoundData;
+using static SoundData;
 
 namespace Assets.Scripts.Game.Sound
 {

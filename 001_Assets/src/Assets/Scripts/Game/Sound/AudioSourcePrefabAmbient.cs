@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 using Assets.Scripts.Game.UI.Helpers;
-using SoundData;
+using static SoundData;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.Sound

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using SoundData;
+using static SoundData;
 
 namespace Assets.Scripts.Game.Sound
 {

@@ -6,7 +6,7 @@ namespace Assets.Scripts.Game.Sound
   using System.Runtime.Serialization;
   using System.Xml.Serialization;
   using System.Linq;
-  using SoundData;
+  using static SoundData;
   using Assets.Scripts.Game.Sound;
 
   [DataContract]

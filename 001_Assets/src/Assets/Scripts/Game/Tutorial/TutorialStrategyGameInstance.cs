@@ -11,6 +11,7 @@ using Assets.Scripts.Game.Net;
 using Evrino.MadDogs;
 using Evrino.MadDogs.Artemis;
 using Evrino.MadDogs.Game;
+using Evrino.MadDogs.Game.Commands;
 using Evrino.MadDogs.Game.Events;
 using Evrino.MadDogs.Game.Helpers;
 using Evrino.MadDogs.Game.Helpers.Strategy;

@@ -11,6 +11,7 @@ using Assets.Scripts.Game.Tutorial.Commands.Tactical;
 using Assets.Scripts.Game.UI;
 using Assets.Scripts.Game.UI.Canvases;
 using Assets.Scripts.Game.UI.Helpers;
+using Evrino.MadDogs;
 using Evrino.MadDogs.Artemis;
 using Evrino.MadDogs.Game;
 using Evrino.MadDogs.Game.Ai;

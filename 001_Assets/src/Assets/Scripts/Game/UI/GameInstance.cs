@@ -1,3 +1,4 @@
+using Ads;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.UI

@@ -4,7 +4,6 @@ namespace Assets.Scripts.Game.UI
 	using System.Linq;
 	using Assets.Scripts.Game.Events;
 	using Assets.Scripts.Game.UI.Common.Canvas;
-	using Assets.Scripts.Game.UI.Enums;
 	using Plugins.Async;
 	using Evrino.MadDogs.GameParameters;
 	using Evrino.MadDogs.Server.Api.Channels.PlayerRoom;
@@ -70,9 +69,9 @@ namespace Assets.Scripts.Game.UI
 				// from coming back again. At most 100 messages come per call, and the next poll
 				// resumes after the last of them.
 				var promiseNotifications = uiManager.RealStrategyGameInstance.Player.RequestNotifications(
-					from: lastDate.AddTicks(1),
-					to: DateTime.MaxValue,
-					limit: 100);
+					fromTime: lastDate.AddTicks(1),
+					toTime: DateTime.MaxValue,
+					limitCount: 100);
 				promiseNotifications.ContinueWith(new ActionContinuation<NotificationFeedResponse>(OnNotificationsLoaded));
 			} catch (Exception ex) {
 				Debug.LogError ("Notiviaction cant update " + ex);

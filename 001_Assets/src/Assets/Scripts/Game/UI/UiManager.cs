@@ -774,14 +774,14 @@ namespace Assets.Scripts.Game.UI
             if (saveLanguage)
             {
                 CustomState.SetCustomState("Language", currentLanguage, true);
-                Utils.LanguageHelper.SaveLanguage(currentLanguage);
+                global::Utils.LanguageHelper.SaveLanguage(currentLanguage);
             }
             Log.Info("UiManager : SetCurrentLanguage " + lang);
         }
 
         private string GetDefaultLanguage()
         {
-            return Utils.LanguageHelper.IsRussianSystemLanguage()
+            return global::Utils.LanguageHelper.IsRussianSystemLanguage()
                 ? GameData.Languages.ru_RU
                 : GameData.Languages.en_US;
         }

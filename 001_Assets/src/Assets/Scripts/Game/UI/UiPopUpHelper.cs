@@ -7,6 +7,7 @@ using Assets.Scripts.Game.UI.Common.Buttons;
 using Evrino.MadDogs.Game.Events;
 using Evrino.MadDogs.GameParameters;
 using UnityEngine.Events;
+using BuyButton = Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
 
 
 namespace Assets.Scripts.Game.UI {

@@ -8,7 +8,6 @@ namespace Assets.Scripts.Game.UI
     using Assets.Scripts.Game.Tutorial.Commands.Strategy;
     using Assets.Scripts.Game.UI.Canvases;
     using Assets.Scripts.Game.UI.Helpers;
-    using Assets.Scripts.Game.UI.Popups;
 
     using Evrino.MadDogs.Game.Commands.Strategy.Cars;
     using Evrino.MadDogs.Game.Commands.Strategy.Cases;

@@ -1,4 +1,5 @@
 using System;
+using Evrino.MadDogs.Game.Components.Tactical;
 using Evrino.MadDogs.GameParameters;
 using Game.Tactical.View;
 using UnityEngine;

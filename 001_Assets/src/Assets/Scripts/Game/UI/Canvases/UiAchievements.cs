@@ -32,7 +32,7 @@ namespace Assets.Scripts.Game.UI.Canvases
             base.Initialize();
 
             // The tasks tab comes first, so selection 0 opens the tasks tab.
-            tabPanel = new UiTabPanel<UiTab>(tasksTab, showTopBar: false);
+            tabPanel = new UiTabPanel<UiTab>(tasksTab, useFirstElementAsPatternOnly: false);
             tabPanel.AddCustomTab(medalsTab);
             tabPanel.OnTabSelected = OnTabSelected;
             tabPanel.SetSelection(0);

@@ -1,5 +1,4 @@
 using Assets.Scripts.Game.Attributes;
-using Assets.Scripts.Game.Helpers;
 using Assets.Scripts.Game.UI.Common.Canvas;
 using UnityEngine;
 using UnityEngine.UI;

@@ -22,7 +22,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Log = Evrino.FreeLogger.Log;
 using Object = UnityEngine.Object;
 using Random = System.Random;
 

@@ -71,7 +71,7 @@ namespace Assets.Scripts.Game.UI.Canvases
 			// kept in the field.
 			messageRegEx = new Regex(GameData.ClanSettings.MessageOfTheDayRegex);
 
-			StrategyGameInstance.Clan.RequestMessages().ContinueWith(OnRequestMessageComplete);
+			StrategyGameInstance.Clan.RequestMessages(null, null, null).ContinueWith(OnRequestMessageComplete);
 			askPlaycardButton.OnClick.AddListener(OnAskClicked);
 
 			inputField.onValueChanged.AddListener(OnInputValueChanged);

@@ -9,7 +9,6 @@ using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.Common.Labels;
 using Assets.Scripts.Game.UI.Helpers;
 using Assets.Scripts.Game.UI.Profiles;
-using Assets.Scripts.Game.Utils;
 using Evrino.MadDogs;
 using Evrino.MadDogs.GameParameters;
 using Evrino.MadDogs.Server.Api.Channels.ClanRoom;

@@ -12,6 +12,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Color = UnityEngine.Color;
 using Object = UnityEngine.Object;
+using UiBuyButtonComponent = Assets.Scripts.Game.UI.Common.Buttons.BuyButton.UiBuyButtonComponent;
 using System;
 using Utils;
 
@@ -137,7 +138,7 @@ namespace Assets.Scripts.Game.UI.Canvases
         /// then close, then the action; with needInternetConnection and no connection the pop-up
         /// stays open but the action still runs.
         /// </summary>
-        public UiButtonComponent AddTextButton(UiButtonStyleEnum style, string text, UnityAction action, UiSound sound = UiSound.CancelButton, bool needInternetConnection = false)
+        public UiButtonComponent AddTextButton(UiButtonStyleEnum style, string text, UnityAction action = null, UiSound sound = UiSound.CancelButton, bool needInternetConnection = false)
         {
             if (string.IsNullOrEmpty(text))
             {

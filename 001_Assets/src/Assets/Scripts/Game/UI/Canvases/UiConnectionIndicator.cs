@@ -25,6 +25,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Utils;
 using Object = UnityEngine.Object;
+using BuyButton = Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
 
 namespace Assets.Scripts.Game.UI.Canvases
 {

@@ -4,8 +4,8 @@ using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.Items;
 using Assets.Scripts.Game.UI.Helpers;
-using Evrino.PelmeFen.Artemis;
-using Evrino.PelmeFen.Game.Events;
+using Evrino.MadDogs.Artemis;
+using Evrino.MadDogs.Game.Events;
 using UnityEngine.UI;
 using UnityEngine;
 

@@ -7,6 +7,8 @@ using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
 using System;
 using System.Linq;
+using Evrino.MadDogs.Game.Events;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 

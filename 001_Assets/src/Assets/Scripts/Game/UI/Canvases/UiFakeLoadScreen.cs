@@ -2,6 +2,7 @@ using Assets.Scripts.Game.Attributes;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.Events;
+using Evrino.MadDogs.Game.Events;
 using UnityEngine.UI;
 using UnityEngine;
 

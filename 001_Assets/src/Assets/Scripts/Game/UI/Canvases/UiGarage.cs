@@ -1,13 +1,9 @@
 using Assets.Scripts.Game.Attributes;
-using Assets.Scripts.Game.Constants;
-using Assets.Scripts.Game.Helpers;
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Buttons;
 using Assets.Scripts.Game.UI.Common.Canvas;
-using Assets.Scripts.Game.UI.Common.Connections;
 using Assets.Scripts.Game.UI.Common.Tabs;
-using Assets.Scripts.Game.UI.Common.UiParticle;
 using Assets.Scripts.Game.UI.Custom.Tabs.DataOwnerTabs;
 using Assets.Scripts.Game.UI.DataOwner.Components.Cars;
 using Assets.Scripts.Game.UI.DataOwner.Components.Items;

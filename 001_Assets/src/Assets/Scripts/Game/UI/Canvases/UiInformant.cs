@@ -13,11 +13,9 @@ namespace Assets.Scripts.Game.UI.Canvases {
     using Evrino.MadDogs.Game.Commands.Strategy;
     using Evrino.MadDogs.Game.Commands.Strategy.Raids;
     using Evrino.MadDogs.Game.Components.Strategy;
-    using Evrino.MadDogs.Game.Data;
     using Evrino.MadDogs.Game.Events;
     using Evrino.MadDogs.Game.Helpers.Strategy;
-    using Evrino.MadDogs.Game.Requests;
-    using Game.UI.Road;
+    using global::Game.UI.Road;
     using System;
     using System.Collections;
     using System.Collections.Generic;

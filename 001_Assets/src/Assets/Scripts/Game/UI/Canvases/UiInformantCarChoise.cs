@@ -1,6 +1,5 @@
 namespace Assets.Scripts.Game.UI.Canvases {
     using Assets.Scripts.Game.Attributes;
-    using Assets.Scripts.Game.Data;
     using Assets.Scripts.Game.Events;
     using Assets.Scripts.Game.Sound;
     using Assets.Scripts.Game.UI.Common;
@@ -9,10 +8,8 @@ namespace Assets.Scripts.Game.UI.Canvases {
     using Assets.Scripts.Game.UI.Custom.Tabs.DataOwnerTabs;
     using Assets.Scripts.Game.UI.Items;
     using Evrino.MadDogs.Artemis;
-    using Evrino.MadDogs.Game.Commands.Character;
+    using Evrino.MadDogs.Game.Helpers.Strategy;
     using Evrino.MadDogs.Game.Components.Strategy;
-    using Evrino.MadDogs.Game.Data;
-    using Evrino.MadDogs.Game.Data.Templates;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -20,16 +20,12 @@ namespace Assets.Scripts.Game.UI.Canvases
     using Evrino.MadDogs.Game.Components.Strategy;
     using Evrino.MadDogs.Game.Events;
     using Evrino.MadDogs.GameParameters;
-    using Game.UI.Common.Tooltips.Elements;
     using UnityEngine;
     using UnityEngine.UI;
-    using Game.UI.Helpers;
-    using Evrino.MadDogs.Game.Requirements;
-    using Evrino.MadDogs.Game.Requirements.Context;
-    using Game.UI.Strategy.Infringement;
-    using Game.UI.Common.Eventhandler;
-    using Game.UI.Strategy.Experience;
-    using UiNotificationEventhandlerExtensions = Game.UI.Helpers.UiNotificationEventhandlerExtensions;
+    using global::Game.UI.Helpers;
+    using Evrino.MadDogs.Game.Commands.Strategy;
+    using Evrino.MadDogs.Game.Helpers.Strategy;
+    using BuyButton = Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
 
     [UiResource("Informant/UiInformantMission")]
     [UiTopPanelDisabled]

@@ -8,7 +8,6 @@ using Assets.Scripts.Game.UI.Custom.Tabs;
 using Assets.Scripts.Game.UI.Custom.Tabs.DataOwnerTabs;
 using Assets.Scripts.Game.UI.Helpers;
 using Evrino.MadDogs.Artemis;
-using Evrino.MadDogs.Common.Extensions;
 using Evrino.MadDogs.Game.Components.Strategy;
 using Evrino.MadDogs.Game.Helpers.Strategy;
 using Evrino.MadDogs.GameParameters;

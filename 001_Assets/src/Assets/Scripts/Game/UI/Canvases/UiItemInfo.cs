@@ -7,7 +7,6 @@ using Assets.Scripts.Game.UI.DataOwner;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
 using Evrino.MadDogs.Artemis;
-using Evrino.MadDogs.Common.Extensions;
 using Evrino.MadDogs.Game.Commands.Strategy.Items;
 using Evrino.MadDogs.Game.Components.Strategy;
 using Evrino.MadDogs.Game.Events;

@@ -3,7 +3,6 @@ namespace Assets.Scripts.Game.UI.Canvases
     using System;
     using System.Linq;
     using Assets.Scripts.Game.Attributes;
-    using Assets.Scripts.Game.Cameras;
     using Assets.Scripts.Game.Events;
     using Assets.Scripts.Game.Tutorial;
     using Assets.Scripts.Game.UI.Canvases.Battle;
@@ -14,6 +13,8 @@ namespace Assets.Scripts.Game.UI.Canvases
     using Assets.Scripts.Game.UI.DataOwner.Owners;
     using Assets.Scripts.Game.UI.Helpers;
     using Assets.Scripts.Game.UI.Profiles;
+    using Evrino.MadDogs;
+    using Evrino.MadDogs.Game;
     using Evrino.MadDogs.Game.Components.Strategy;
     using Evrino.MadDogs.Game.Helpers.Strategy;
     using Evrino.MadDogs.GameParameters;
@@ -21,10 +22,9 @@ namespace Assets.Scripts.Game.UI.Canvases
     using Evrino.MadDogs.Server.Api.Channels.ClanRoom;
     using Evrino.MadDogs.Server.Api.Rest;
     using Evrino.MadDogs.Utils;
-    using Have;
+    using JetBrains.Annotations;
     using UnityEngine;
     using UnityEngine.UI;
-    using Log = Assets.Plugins.Log;
     using Object = UnityEngine.Object;
 
     [UiTopPanelDisabled]
@@ -613,7 +613,7 @@ namespace Assets.Scripts.Game.UI.Canvases
                               ? null
                               : profile.ShowcaseCars.First(c => profile.ShowcaseCars.Count == 1 || c.IsInSquad);
 
-            var carTemplate = car is { } ? this.GameData.GetCarTemplate(car.TemplateId) : null;
+            var carTemplate = car != null ? this.GameData.GetCarTemplate(car.TemplateId) : null;
             this.carIconImage.sprite = carTemplate == null ? null : UiResourcesHelper.Load<Sprite>(carTemplate.IconSet.FrontSmall.Id);
             if (carTemplate == null)
             {

@@ -12,7 +12,6 @@ using Assets.Scripts.Game.UI.Items;
 using Evrino.MadDogs.Game.Components.Tactical;
 using Evrino.MadDogs.Game.Events;
 using Evrino.MadDogs.GameParameters;
-using Evrino.MadDogs.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -10,6 +10,7 @@ using Evrino.MadDogs.Game.Commands.Strategy.Playcards;
 using Evrino.MadDogs.Game.Components.Strategy;
 using Evrino.MadDogs.Game.Events;
 using UnityEngine;
+using BuyButton = Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
 
 namespace Assets.Scripts.Game.UI.Canvases
 {

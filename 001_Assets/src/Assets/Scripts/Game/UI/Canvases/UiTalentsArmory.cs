@@ -4,7 +4,7 @@ using Assets.Scripts.Game.Attributes;
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;
-using Assets.Scripts.Game.UI.Common.Helpers;
+using Assets.Scripts.Game.UI.Helpers;
 using Assets.Scripts.Game.UI.Custom;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Evrino.MadDogs.Artemis;

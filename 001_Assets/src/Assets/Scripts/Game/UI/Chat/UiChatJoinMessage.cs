@@ -1,5 +1,4 @@
 using System.Linq;
-using Assets.Scripts.Extentions;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Helpers;
 using Evrino.MadDogs.Server.Api.Channels.ClanRoom;

@@ -2,8 +2,7 @@ using Game.Tactical.View;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Debug = Assets.Plugins.Logs.DebugEx;
-using Utils = Assets.Scripts.Game.UI.Helpers.UiExtensions;
+using Utils = Assets.Scripts.Game.UI.Common.UiExtensions;
 
 namespace Assets.Scripts.Game.UI.Common
 {
@@ -25,7 +24,7 @@ namespace Assets.Scripts.Game.UI.Common
         {
             // Hooked to a static event; OnDestroy must unhook it or the handler outlives the
             // object.
-            Canvas.willRenderCanvases += Rescale;
+            UnityEngine.Canvas.willRenderCanvases += Rescale;
         }
 
         public void SetCameraController(CameraController controller)
@@ -66,7 +65,7 @@ namespace Assets.Scripts.Game.UI.Common
         private void OnDestroy()
         {
             cameraController = null;
-            Canvas.willRenderCanvases -= Rescale;
+            UnityEngine.Canvas.willRenderCanvases -= Rescale;
         }
     }
 }

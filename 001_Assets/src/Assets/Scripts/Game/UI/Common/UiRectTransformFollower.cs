@@ -49,7 +49,7 @@ namespace Assets.Scripts.Game.UI.Common
 
             // Subscribes to a static event; OnDestroy removes it so a destroyed follower is not
             // called.
-            Canvas.willRenderCanvases += Move;
+            UnityEngine.Canvas.willRenderCanvases += Move;
         }
 
         public void SetTransformToFollow(Transform tr, Camera cam = null)
@@ -165,7 +165,7 @@ namespace Assets.Scripts.Game.UI.Common
 
         private void OnDestroy()
         {
-            Canvas.willRenderCanvases -= Move;
+            UnityEngine.Canvas.willRenderCanvases -= Move;
         }
     }
 }

@@ -1,4 +1,3 @@
-using Assets.Scripts.Game.Utils;
 using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 
@@ -189,7 +188,7 @@ namespace Assets.Scripts.Game.UI.Helpers
             return UiResourcesHelper.Load<T>(UiResourcesHelper.IconNotFoundSource);
         }
 
-        public static T GetSmallIcon<T>(ShopLot shopLot) where T : Object
+        public static T GetSmallIcon<T>(this ShopLot shopLot) where T : Object
         {
             return UiResourcesHelper.Load<T>(GetSmallIconPath(shopLot));
         }
@@ -224,7 +223,7 @@ namespace Assets.Scripts.Game.UI.Helpers
             return shopLot.ItemIconOverride.Big.Id;
         }
 
-        public static T GetBigIcon<T>(ShopLot shopLot) where T : Object
+        public static T GetBigIcon<T>(this ShopLot shopLot) where T : Object
         {
             return UiResourcesHelper.Load<T>(GetBigIconPath(shopLot));
         }

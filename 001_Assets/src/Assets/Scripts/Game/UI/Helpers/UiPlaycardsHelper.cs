@@ -14,6 +14,7 @@ namespace Assets.Scripts.Game.UI.Helpers
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using PlaycardComponent = Evrino.MadDogs.Game.Components.Strategy.PlaycardComponent;
 
     /// <summary>
     /// Static helpers over the squad's playcards and a single cached offline world used to preview

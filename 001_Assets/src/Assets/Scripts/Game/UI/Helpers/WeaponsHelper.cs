@@ -76,7 +76,7 @@ namespace Assets.Scripts.Game.UI.Helpers {
         /// <summary>
         /// Melee maps to the Fist tab. Club and Knife keep their own tabs.
         /// </summary>
-        public static UiEquipmentType GetUiEquipmentType(WeaponType type)
+        public static UiEquipmentType GetUiEquipmentType(this WeaponType type)
         {
 	        switch (type)
 	        {
@@ -105,7 +105,7 @@ namespace Assets.Scripts.Game.UI.Helpers {
         /// Throws for any value not listed, so a new WeaponType must be added here and in
         /// IsItMeleeType.
         /// </summary>
-        public static Boolean IsItRangedType(WeaponType type)
+        public static Boolean IsItRangedType(this WeaponType type)
         {
 	        switch (type)
 	        {
@@ -128,7 +128,7 @@ namespace Assets.Scripts.Game.UI.Helpers {
         /// None is neither melee nor ranged, so callers cannot treat these two results as
         /// complements.
         /// </summary>
-        public static Boolean IsItMeleeType(WeaponType type)
+        public static Boolean IsItMeleeType(this WeaponType type)
         {
 	        switch (type)
 	        {

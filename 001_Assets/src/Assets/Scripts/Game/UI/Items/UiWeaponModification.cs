@@ -12,8 +12,6 @@ namespace Assets.Scripts.Game.UI.Items
 	using Common.Canvas;
 	using Components;
 	using DataOwner;
-	using Enums;
-	using Suggestion.Helpers;
 
 	/// <summary>
     /// Элемент, реализующий взаимодействие с доспуным оружием для модернизации в кампусе

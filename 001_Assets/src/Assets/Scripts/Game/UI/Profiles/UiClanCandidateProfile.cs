@@ -6,15 +6,10 @@ namespace Assets.Scripts.Game.UI.Profiles
 	using Assets.Scripts.Game.UI.Common;
 	using Canvases;
 	using Common.Canvas;
-	using Common.Notifications;
 	using UnityEngine;
 	using UnityEngine.UI;
 
-	using Core.Log;
-
 	using DataOwner;
-
-	using Navigation;
 
 	using Evrino.MadDogs.Server.Api.Channels.ClanRoom;
 

@@ -1,5 +1,4 @@
 using Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
-using Assets.Scripts.Game.UI.DataWatchers;
 using Assets.Scripts.Game.UI.Helpers;
 using JetBrains.Annotations;
 
@@ -14,8 +13,6 @@ namespace Assets.Scripts.Game.UI.Profiles
 	using UnityEngine.UI;
 
 	using DataOwner;
-
-	using Services;
 
 	using Evrino.MadDogs.Server.Api.Channels.ClanRoom;
 	using Evrino.MadDogs.Server.Api.Rest;

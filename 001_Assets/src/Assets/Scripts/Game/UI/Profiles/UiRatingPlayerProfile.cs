@@ -1,8 +1,6 @@
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.Helpers;
-using Assets.Scripts.Game.UI.Popups.Windows;
-using Assets.Scripts.Game.UI.Stats;
 using Evrino.MadDogs.Server.Api.Rest;
 using Assets.Scripts.Game.UI.Canvases;
 
@@ -58,6 +56,10 @@ namespace Assets.Scripts.Game.UI.Profiles
 		protected GameObject IsMyProfileGameObject;
 
 		protected String Id;
+
+		public ProfileRatingInfo userRatingInfo { set { SetProfileInfo(value, value != null && value.AccountId == GetComponentInParent<UiCanvas>().StrategyGameInstance.AccountId); } }
+
+		public int userLevel { set { profileLevel.text = value.ToString(); } }
 
 		private void Start()
 		{

@@ -1,3 +1,5 @@
+using System.Runtime.Serialization;
+
 namespace Evrino.MadDogs.Server.Api.Rest
 {
 	public sealed class ProfileRatingInfo
@@ -11,5 +13,8 @@ namespace Evrino.MadDogs.Server.Api.Rest
 		public int Value { get; set; }
 		public int Wins { get; set; }
 		public int Defeats { get; set; }
+		public string UserBackgroundTemplateId { get; set; }
+		[IgnoreDataMember]
+		public int Score { get { return this.Value; } }
 	}
 }

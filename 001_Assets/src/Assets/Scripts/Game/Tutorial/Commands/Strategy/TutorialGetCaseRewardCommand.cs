@@ -5,6 +5,7 @@ namespace Assets.Scripts.Game.Tutorial.Commands.Strategy
 
     using Evrino.MadDogs.Game;
     using Evrino.MadDogs.Game.Commands;
+    using Evrino.MadDogs.Game.Components.Strategy;
     using Evrino.MadDogs.Game.Commands.Strategy;
     using Evrino.MadDogs.Game.Events;
     using Evrino.MadDogs.Game.Helpers.Strategy;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Evrino.MadDogs.Artemis.Interface;
 using Evrino.MadDogs.Game;
 using Evrino.MadDogs.Game.Commands;
 using Evrino.MadDogs.Game.Commands.Tactical;

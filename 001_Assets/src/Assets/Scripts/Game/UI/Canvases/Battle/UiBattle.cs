@@ -11,6 +11,7 @@ using Assets.Scripts.Game.UI.Custom.Tabs;
 using Assets.Scripts.Game.UI.Helpers;
 using Evrino.MadDogs.Artemis;
 using Evrino.MadDogs.Game.Components.Tactical;
+using Evrino.MadDogs;
 using Evrino.MadDogs.Game.Events;
 using Evrino.MadDogs.GameParameters;
 using Evrino.MadDogs.Server.Api.Channels.BattleRoom;
@@ -18,7 +19,6 @@ using Evrino.MadDogs.Server.Api.Rest;
 using Game.Tactical.View;
 using UnityEngine;
 using UnityEngine.UI;
-using Player = GameWorld.Selector.Player;
 
 namespace Assets.Scripts.Game.UI.Canvases.Battle
 {

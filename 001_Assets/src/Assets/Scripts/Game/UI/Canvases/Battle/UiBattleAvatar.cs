@@ -2,7 +2,6 @@ using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Labels;
 using Assets.Scripts.Game.UI.Helpers;
 using Assets.Scripts.Game.Sound;
-using Assets.Scripts.Utils;
 using DG.Tweening;
 using Evrino.MadDogs.Game.Components.Tactical;
 using Evrino.MadDogs.GameParameters;
@@ -281,7 +280,7 @@ namespace Assets.Scripts.Game.UI.Canvases.Battle
         /// Returns the points label transform in both cases, so callers can target it whether
         /// highlighting is turned on or off.
         /// </summary>
-        public Transform HighlightTurnPoints(bool b)
+        public Transform HighlightTurnPoints(bool b = true)
         {
             notHideTurns = b;
             if (!b)

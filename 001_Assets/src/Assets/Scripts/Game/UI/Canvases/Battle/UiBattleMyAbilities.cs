@@ -1,12 +1,10 @@
 using System.Linq;
 using Assets.Scripts.Game.Attributes;
-using Assets.Scripts.Game.UI.Canvases.Battle.Controllers;
 using Assets.Scripts.Game.UI.Custom.Tabs;
 using Evrino.MadDogs.Game.Commands.Tactical.Abilities;
 using Evrino.MadDogs.Game.Components.Tactical;
 using Evrino.MadDogs.GameParameters;
 using UnityEngine;
-using Evrino.MadDogs.Game.Commands.Tactical.Status;
 using Assets.Scripts.Game.UI.Common;
 
 namespace Assets.Scripts.Game.UI.Canvases.Battle

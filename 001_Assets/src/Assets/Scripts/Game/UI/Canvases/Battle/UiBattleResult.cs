@@ -5,10 +5,8 @@ using Ads;
 using Assets.Scripts.Game.Attributes;
 using Assets.Scripts.Game.Events;
 using Assets.Scripts.Game.Sound;
-using Assets.Scripts.Game.UI.Canvases.Common;
 using Assets.Scripts.Game.UI.Common.Buttons;
 using Assets.Scripts.Game.UI.Common.Canvas;
-using Assets.Scripts.Game.UI.Common.Canvas.Exceptions;
 using Assets.Scripts.Game.UI.Common.Labels;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
@@ -17,11 +15,11 @@ using Evrino.MadDogs.Game;
 using Evrino.MadDogs.Game.Commands.Strategy.Missions;
 using Evrino.MadDogs.Game.Components.Strategy;
 using Evrino.MadDogs.Game.Events;
-using Evrino.MadDogs.Game.Missions;
 using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Scripts.Game.UI.Common;
+using BuyButton = Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
 
 namespace Assets.Scripts.Game.UI.Canvases.Battle
 {

@@ -8,7 +8,6 @@ using Evrino.MadDogs.Game.Helpers.Tactical;
 using Evrino.MadDogs.Server.Api.Channels.BattleRoom;
 
 using Assets.Scripts.Game.Attributes;
-using Assets.Scripts.Game.Commands.Utilities;
 using Assets.Scripts.Game.Events;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;

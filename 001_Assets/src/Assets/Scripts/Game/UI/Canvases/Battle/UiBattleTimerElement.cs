@@ -1,6 +1,7 @@
 using System;
 
 using Assets.Scripts.Game.UI.Common;
+using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.Helpers;
 
 using Evrino.MadDogs.Game.Components.Tactical;

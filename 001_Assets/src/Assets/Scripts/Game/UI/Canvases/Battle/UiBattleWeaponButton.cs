@@ -11,7 +11,6 @@ using Assets.Scripts.Game.UI.Helpers;
 
 using UnityEngine;
 using UnityEngine.UI;
-using Playcard = Evrino.MadDogs.Game.Components.Tactical.Playcard;
 
 namespace Assets.Scripts.Game.UI.Canvases.Battle
 {

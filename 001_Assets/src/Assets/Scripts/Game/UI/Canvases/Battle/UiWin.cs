@@ -80,7 +80,7 @@ namespace Assets.Scripts.Game.UI.Canvases.Battle
             animator.OnSkullEarned.AddListener(this.OnSkullEarned);
             // The counter starts at the stars owned before this battle, for example 7 owned with 3
             // earned starts at 4, and each skull landing in the chest adds one.
-            this.starCount = Items.GetQuantity("Star") - starCount;
+            this.starCount = GameWorld.Strategy.Items.GetQuantity("Star") - starCount;
             this.UpdateStars(this.starCount);
         }
 

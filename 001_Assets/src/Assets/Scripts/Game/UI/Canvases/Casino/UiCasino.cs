@@ -3,6 +3,7 @@ using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
 using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.Common.Labels;
+using Assets.Scripts.Game.UI.Common;
 using Evrino.MadDogs.Game.Events;
 using System;
 using UnityEngine;

@@ -1,11 +1,8 @@
 using Assets.Scripts.Game.Attributes;
 using Game.UI.Helpers;
 using Assets.Scripts.Game.UI.Canvases.ChooseAction;
-using Assets.Scripts.Game.UI.Canvases.DailyQuests;
-using Assets.Scripts.Game.UI.Canvases.MyProfile;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;
-using Assets.Scripts.Game.UI.Common.Tutorial;
 using Assets.Scripts.Game.UI.Helpers;
 using Evrino.MadDogs.Artemis;
 using Evrino.MadDogs.Game.Commands.Strategy.Cases;

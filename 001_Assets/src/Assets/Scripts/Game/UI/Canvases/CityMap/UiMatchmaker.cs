@@ -8,7 +8,7 @@ using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Helpers;
 using Evrino.MadDogs;
 using Evrino.MadDogs.Game.Events;
-using Evrino.MadDogs.GameParameters.GameData;
+using static Evrino.MadDogs.GameParameters.GameData;
 using Evrino.MadDogs.Server.Api.Channels.Matchmaker;
 using UnityEngine;
 using UnityEngine.EventSystems;

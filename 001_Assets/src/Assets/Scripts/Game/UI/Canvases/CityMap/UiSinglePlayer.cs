@@ -9,6 +9,7 @@ using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Canvas;
 using Assets.Scripts.Game.UI.Items;
 using Evrino.MadDogs;
+using Evrino.MadDogs.Game;
 using Evrino.MadDogs.Game.Commands.Strategy;
 using Evrino.MadDogs.Game.Commands.Strategy.Missions;
 using Evrino.MadDogs.Game.Helpers.Strategy;

@@ -6,7 +6,6 @@ namespace Assets.Scripts.Game.UI.Common.Buttons.BuyButton
     using Assets.Scripts.Game.Sound;
     using Assets.Scripts.Game.UI.Common.Buttons.Styles;
     using Assets.Scripts.Game.UI.DataOwner.Components.ShopLots;
-    using Assets.Scripts.Game.UI.DataOwner.DataObjects;
     using Evrino.MadDogs.Artemis;
     using Evrino.MadDogs.Game.Helpers.Strategy;
     using Evrino.MadDogs.GameParameters;

@@ -5,13 +5,11 @@ using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.DataOwner.Components.ShopLots;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
-using Assets.Scripts.Game.UI.PopUps.GameStore;
+using UiTutorialStep = Assets.Scripts.Game.UI.TutorialStep;
 using Evrino.MadDogs.Game;
 using Evrino.MadDogs.Game.Commands.Strategy;
 using Evrino.MadDogs.Game.Components.Strategy;
 using Evrino.MadDogs.GameParameters;
-using Evrino.MadDogs.GameParameters.Strings;
-using Evrino.MadDogs.GameParameters.Strings.Custom.Settings;
 using UnityEngine;
 using UnityEngine.UI;
 

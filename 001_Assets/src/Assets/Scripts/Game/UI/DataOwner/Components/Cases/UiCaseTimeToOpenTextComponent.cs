@@ -1,5 +1,6 @@
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
+using Assets.Scripts.Game.UI.Common;
 using UnityEngine;
 using UnityEngine.UI;
 

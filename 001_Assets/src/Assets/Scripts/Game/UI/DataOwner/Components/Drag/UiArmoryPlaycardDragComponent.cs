@@ -8,6 +8,7 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Drag
     using global::Assets.Scripts.Game.UI.DataOwner.Owners;
 
     using UnityEngine.EventSystems;
+    using BuyButton = Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
 
     using global::Evrino.MadDogs.Game.Commands.Strategy.Playcards;
     using global::Evrino.MadDogs.Game.Commands.Strategy;

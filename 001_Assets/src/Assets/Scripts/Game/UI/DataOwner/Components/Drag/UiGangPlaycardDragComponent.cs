@@ -6,6 +6,8 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Drag
     using UnityEngine.EventSystems;
     using Assets.Scripts.Game.UI.DataOwner.Owners;
     using Assets.Scripts.Game.UI.Canvases;
+    using Assets.Scripts.Game.UI.Common;
+    using BuyButton = Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
     using global::Assets.Scripts.Game.Sound;
     using global::Evrino.MadDogs.GameParameters;
     using global::Assets.Scripts.Game.UI.Helpers;

@@ -10,6 +10,7 @@ using Evrino.MadDogs.Game.Components.Strategy;
 using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
+using BuyButton = Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
 
 namespace Assets.Scripts.Game.UI.DataOwner.Components.Items
 {

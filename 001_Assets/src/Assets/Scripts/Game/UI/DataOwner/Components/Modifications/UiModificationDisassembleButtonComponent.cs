@@ -1,4 +1,3 @@
-using Assets.Scripts.Game.Extensions;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
@@ -11,7 +10,6 @@ using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Assets.Scripts.Game.UI.DataOwner.Owners.PlaycardOwners;
 
 namespace Assets.Scripts.Game.UI.DataOwner.Components.Modifications
 {

@@ -2,6 +2,7 @@ using System;
 using Assets.Scripts.Game.UI.Common;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
+using Evrino.MadDogs.Game.Components.Strategy;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.UI.DataOwner.Components.Processes

@@ -3,6 +3,7 @@ using System.Reflection;
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
+using Assets.Scripts.Game.UI.Common;
 using Evrino.MadDogs.Game;
 using Evrino.MadDogs.Game.Commands.Strategy.Shop;
 using Evrino.MadDogs.Game.Components.Strategy;

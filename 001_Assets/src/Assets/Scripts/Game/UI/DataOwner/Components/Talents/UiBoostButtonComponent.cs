@@ -3,6 +3,7 @@ using System.Linq;
 using Assets.Scripts.Game.Sound;
 using Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
+using Assets.Scripts.Game.UI.Common;
 using Evrino.MadDogs.Game.Commands.Strategy;
 using Evrino.MadDogs.Game.Components.Strategy;
 using UnityEngine;

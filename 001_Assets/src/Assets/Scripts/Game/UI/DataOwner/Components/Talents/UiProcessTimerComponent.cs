@@ -1,6 +1,7 @@
 using System;
 using Assets.Scripts.Game.UI.Common.Labels;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
+using Assets.Scripts.Game.UI.Common;
 using Evrino.MadDogs.Game.Components.Strategy;
 using UnityEngine;
 

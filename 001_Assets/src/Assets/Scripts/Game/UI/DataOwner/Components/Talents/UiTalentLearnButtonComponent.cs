@@ -2,6 +2,7 @@ using System.Linq;
 using Assets.Scripts.Game.UI.Canvases;
 using Assets.Scripts.Game.UI.Common.Buttons.BuyButton;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
+using Assets.Scripts.Game.UI.Common;
 using Evrino.MadDogs.Game.Commands.Strategy.Playcards;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,7 @@
 using Assets.Scripts.Game.UI.Common.Labels;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Assets.Scripts.Game.UI.Helpers;
+using Assets.Scripts.Game.UI.Common;
 using UnityEngine;
 
 namespace Assets.Scripts.Game.UI.DataOwner.Components.Weapons

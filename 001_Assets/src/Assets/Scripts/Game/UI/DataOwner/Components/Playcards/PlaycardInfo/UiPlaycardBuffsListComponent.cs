@@ -5,7 +5,6 @@ using Assets.Scripts.Game.UI.Common.Labels;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Evrino.MadDogs.Artemis;
 using Evrino.MadDogs.Game.Components.Tactical;
-using Evrino.MadDogs.Game.GameModes;
 using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Game.Sound
+{
+    public interface IAudioClip
+    {
+        string Id { get; }
+
+        AudioClip Load();
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Game.Sound
+{
+    public interface IAudioSourcePrefab
+    {
+        string Id { get; }
+
+        GameObject Instantiate();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Game.Sound.Players
+{
+    public enum SurfaceType
+    {
+        Ground,
+        Body
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Game.Sound
+{
+    public enum SoundAmbients
+    {
+        Comics,
+        UiCasesLockPicking
+    }
+}

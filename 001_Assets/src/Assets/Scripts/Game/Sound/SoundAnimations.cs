@@ -1,0 +1,36 @@
+namespace Assets.Scripts.Game.Sound
+{
+    public enum SoundAnimations
+    {
+        AbilityAugieAnt,
+        AbilityBobmerEnd,
+        AbilityBobmerStart,
+        AbilityCannibal,
+        AbilityChainEnd,
+        AbilityChainStart,
+        AbilityDouble,
+        AbilityGas,
+        AbilityKnockout,
+        AbilityPrunk,
+        AbilityPrunkBodyFall,
+        Animation_AbilityConsumable_GrenadeWhoosh,
+        Animation_Ability_BitStart,
+        Animation_Ability_Flame,
+        Animation_Ability_FlamethrowerStart,
+        Animation_Ability_FreezeStrat,
+        Animation_Ability_LauncherEnd,
+        Animation_Ability_LauncherStart,
+        Animation_Ability_MolotovStart,
+        Animation_Ability_SyringeStart,
+        Animation_FootstepsShot,
+        Animation_FootstepsShotRun,
+        Animation_Reload_Glock,
+        Animation_Reload_Machingun,
+        Animation_Reload_Shotgun_Reload,
+        Animation_Reload_Sniper,
+        Common_Animation_Equip,
+        Common_Animation_UnEquip,
+        NegativeAbilityAffect,
+        PositiveAbilityAffect
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.Sound
+{
+    public enum SoundMusic
+    {
+        CityMusic,
+        WinMusic,
+        LossMusic,
+        DrawMusic
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Game.UI.Custom.Tabs
+{
+    public enum UiTabIconType
+    {
+        Money,
+        Gold,
+        Weapons
+    }
+}

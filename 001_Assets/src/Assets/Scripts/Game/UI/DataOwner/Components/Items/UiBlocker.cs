@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Game.UI.DataOwner.Components.Items
+{
+    using UnityEngine;
+    using UnityEngine.UI;
+
+    [RequireComponent(typeof(Image))]
+    public class UiBlocker : MonoBehaviour
+    {
+    }
+}

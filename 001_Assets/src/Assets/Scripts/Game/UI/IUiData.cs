@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Game.UI
+{
+    public interface IUiData
+    {
+        string Id { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Assets.Scripts.Game.UI.Items
+{
+    public interface IUiCardBaseData : IUiBaseItemData
+    {
+        int MasteryPoints { get; }
+
+        int CollectionValue { get; }
+
+        int CollectionMaximum { get; }
+    }
+}

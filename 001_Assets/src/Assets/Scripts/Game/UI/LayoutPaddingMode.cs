@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Game.UI
+{
+    public enum LayoutPaddingMode
+    {
+        DropToZero,
+        ExcludeFromWidth,
+        SplitSpacingOnPaddings
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Game.UI.Screens
+{
+    public enum CanvasSortingLayer
+    {
+        Default = 0,
+        ConnectionIndicator = 100
+    }
+}

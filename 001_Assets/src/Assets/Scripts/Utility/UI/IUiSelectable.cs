@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Utility.UI
+{
+    public interface IUiSelectable
+    {
+        bool IsSelected { get; }
+
+        void SetSelection(bool selection);
+    }
+}

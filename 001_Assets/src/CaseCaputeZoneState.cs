@@ -1,0 +1,7 @@
+public enum CaseCaputeZoneState
+{
+    Inactive,
+    ReadyToWin,
+    WillBeCaptured,
+    WillNotBeCaptured
+}

@@ -1,0 +1,6 @@
+public enum EmptyActionType
+{
+    ignore,
+    reuse,
+    create
+}

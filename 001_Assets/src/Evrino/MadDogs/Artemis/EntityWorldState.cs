@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace Evrino.MadDogs.Artemis
+{
+	public sealed class EntityWorldState
+	{
+		public int NextEntityId { get; set; }
+		public List<EntityState> Entities { get; set; }
+	}
+}

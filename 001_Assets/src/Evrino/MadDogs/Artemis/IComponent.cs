@@ -1,0 +1,6 @@
+namespace Evrino.MadDogs.Artemis
+{
+	public interface IComponent
+	{
+	}
+}

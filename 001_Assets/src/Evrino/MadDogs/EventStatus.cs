@@ -1,0 +1,9 @@
+namespace Evrino.MadDogs
+{
+	public enum EventStatus
+	{
+		Accepted,
+		AcceptedAsLast,
+		Postponed
+	}
+}

@@ -1,0 +1,10 @@
+namespace Evrino.MadDogs.Game.Ai
+{
+	public enum SurrenderReason
+	{
+		Player,
+		NoPlaycard,
+		Timer,
+		Victory
+	}
+}

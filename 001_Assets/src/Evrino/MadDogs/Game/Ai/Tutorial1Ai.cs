@@ -1,0 +1,6 @@
+namespace Evrino.MadDogs.Game.Ai
+{
+	public sealed class Tutorial1Ai : RuleAi
+	{
+	}
+}

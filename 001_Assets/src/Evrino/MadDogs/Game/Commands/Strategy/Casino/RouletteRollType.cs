@@ -1,0 +1,9 @@
+namespace Evrino.MadDogs.Game.Commands.Strategy.Casino
+{
+	public enum RouletteRollType
+	{
+		Normal,
+		Free,
+		Advertisement
+	}
+}

@@ -1,0 +1,6 @@
+namespace Evrino.MadDogs.Game.Commands.Strategy.Shop
+{
+	public sealed class PurchaseItemCommand : ShopLotPurchaseCommand
+	{
+	}
+}

@@ -1,0 +1,12 @@
+using Evrino.MadDogs.GameParameters;
+
+namespace Evrino.MadDogs.Game.Commands.Strategy.Shop
+{
+	public sealed class PurchaseWeaponCommand : ShopLotPurchaseCommand
+	{
+		protected override ItemType? GetLotItemType()
+		{
+			return ItemType.Weapon;
+		}
+	}
+}

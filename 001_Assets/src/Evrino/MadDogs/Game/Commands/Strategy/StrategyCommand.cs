@@ -1,0 +1,6 @@
+namespace Evrino.MadDogs.Game.Commands.Strategy
+{
+	public abstract partial class StrategyCommand : Command
+	{
+	}
+}

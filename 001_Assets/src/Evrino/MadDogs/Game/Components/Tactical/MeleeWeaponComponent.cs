@@ -1,0 +1,6 @@
+namespace Evrino.MadDogs.Game.Components.Tactical
+{
+	public sealed class MeleeWeaponComponent : WeaponComponent
+	{
+	}
+}

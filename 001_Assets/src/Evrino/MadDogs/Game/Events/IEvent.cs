@@ -1,0 +1,6 @@
+namespace Evrino.MadDogs.Game.Events
+{
+	public interface IEvent
+	{
+	}
+}

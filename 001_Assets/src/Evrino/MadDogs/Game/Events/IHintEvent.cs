@@ -1,0 +1,7 @@
+namespace Evrino.MadDogs.Game.Events
+{
+	public interface IHintEvent : IEvent
+	{
+		int hintIndex { get; set; }
+	}
+}

@@ -1,0 +1,29 @@
+using Evrino.MadDogs.GameParameters;
+
+namespace Evrino.MadDogs.Game.Events
+{
+	public sealed class ItemUnequipedEvent : IEvent
+	{
+		public ItemUnequipedEvent()
+		{
+		}
+
+		public ItemUnequipedEvent(int itemId, string itemTemplateId, int playcardItemId, ItemSlot slot)
+		{
+			this.ItemId = itemId;
+			this.ItemTemplateId = itemTemplateId;
+			this.PlaycardItemId = playcardItemId;
+			this.Slot = slot;
+		}
+
+		public int ItemId { get; set; }
+		public string ItemTemplateId { get; set; }
+		public int PlaycardItemId { get; set; }
+		public ItemSlot Slot { get; set; }
+
+		public override string ToString()
+		{
+			return string.Format("ItemUnequipedEvent ItemId: {0}, ItemTemplateId: {1}, PlaycardItemId: {2}, Slot: {3}", this.ItemId, this.ItemTemplateId, this.PlaycardItemId, this.Slot);
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace Evrino.MadDogs.Game.Events.Tactical
+{
+	public enum EffectApplicationMethod
+	{
+		Add,
+		Multiply
+	}
+}

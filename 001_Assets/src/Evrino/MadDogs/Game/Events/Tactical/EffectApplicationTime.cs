@@ -1,0 +1,8 @@
+namespace Evrino.MadDogs.Game.Events.Tactical
+{
+	public enum EffectApplicationTime
+	{
+		BeforeEvent,
+		AfterEvent
+	}
+}

@@ -1,0 +1,10 @@
+namespace Evrino.MadDogs.Game.Events.Tactical
+{
+	public enum EntityEvent
+	{
+		BeginingOfRound,
+		BeginingOfTurn,
+		EndOfTurn,
+		EndOfRound
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Evrino.MadDogs.Game.Logic.CommonUtil
+{
+	[Flags]
+	public enum RuleShowGridTile
+	{
+		Move = 1,
+		Ability = 2
+	}
+}

@@ -1,0 +1,13 @@
+namespace Evrino.MadDogs.GameParameters
+{
+    public enum AbilityType
+    {
+        Targeted,
+        Ground,
+        Self,
+        Buff,
+        Command,
+        Target,
+        Targetless
+    }
+}

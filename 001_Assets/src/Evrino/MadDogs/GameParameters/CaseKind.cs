@@ -1,0 +1,18 @@
+namespace Evrino.MadDogs.GameParameters
+{
+    public enum CaseKind
+    {
+        Simple,
+        Daily,
+        StarCase,
+        Premium,
+        Mysterious,
+        Chance,
+        DailyCase,
+        Gold,
+        GoldenKey,
+        Key,
+        KeyRaid,
+        VipRaid
+    }
+}

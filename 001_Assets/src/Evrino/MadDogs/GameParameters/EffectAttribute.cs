@@ -1,0 +1,30 @@
+namespace Evrino.MadDogs.GameParameters
+{
+    public enum EffectAttribute
+    {
+        Health,
+        HealthPercentMax,
+        HitPointsModifier,
+        Armor,
+        Durability,
+        ActionPoints,
+        AP,
+        MaxAP,
+        Speed,
+        Distance,
+        Accuracy,
+        CriticalChance,
+        CriticalDamage,
+        CriticalPercent,
+        Damage,
+        DamageAdd,
+        DodgedAttack,
+        CounterOpportunityPointsModifier,
+        Initiative,
+        Bravery,
+        Energy,
+        Bleeding,
+        Phase,
+        State
+    }
+}

@@ -1,0 +1,10 @@
+namespace Evrino.MadDogs.GameParameters
+{
+    public enum EffectsState
+    {
+        None,
+        Positive,
+        Negative,
+        Compound
+    }
+}

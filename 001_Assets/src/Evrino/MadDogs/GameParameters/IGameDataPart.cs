@@ -1,0 +1,7 @@
+namespace Evrino.MadDogs.GameParameters
+{
+    internal interface IGameDataPart
+    {
+        void Bind(GameData gameData);
+    }
+}

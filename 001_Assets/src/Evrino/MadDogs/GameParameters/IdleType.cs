@@ -1,0 +1,34 @@
+namespace Evrino.MadDogs.GameParameters
+{
+    public enum IdleType
+    {
+        None,
+        Common,
+        Breathe,
+        Burn,
+        Cough,
+        Frozen,
+        Stan,
+        Trap,
+        Victory,
+        Talk1,
+        Talk2,
+        Talk3,
+        Talk4,
+        Talk5,
+        Talk6,
+        Talk7,
+        Talk8,
+        Hair1,
+        Hair2,
+        LegsRelax,
+        LookAtClock,
+        PhoneTalk,
+        PochesalNogu,
+        ShitOnshoes,
+        SlapAss,
+        SlozhilRuki,
+        TurnHead,
+        Fuck
+    }
+}

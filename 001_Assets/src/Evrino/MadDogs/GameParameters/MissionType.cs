@@ -1,0 +1,10 @@
+namespace Evrino.MadDogs.GameParameters
+{
+    public enum MissionType
+    {
+        Tutorial,
+        Story,
+        PVE,
+        Raid
+    }
+}

@@ -1,0 +1,8 @@
+namespace Evrino.MadDogs.GameParameters
+{
+    public enum PlaycardTemplateSex
+    {
+        Male,
+        Female
+    }
+}

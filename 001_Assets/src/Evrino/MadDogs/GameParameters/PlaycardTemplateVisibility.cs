@@ -1,0 +1,12 @@
+namespace Evrino.MadDogs.GameParameters
+{
+    public enum PlaycardTemplateVisibility
+    {
+        Default,
+        Visible,
+        Hidden,
+        Invisible,
+        Secret,
+        CanEquip
+    }
+}

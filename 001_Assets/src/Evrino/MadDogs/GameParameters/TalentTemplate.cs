@@ -1,0 +1,9 @@
+namespace Evrino.MadDogs.GameParameters
+{
+    public class TalentTemplate : ItemBasedTemplate
+    {
+        private TalentTemplate()
+        {
+        }
+    }
+}

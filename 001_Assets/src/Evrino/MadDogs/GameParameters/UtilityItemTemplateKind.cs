@@ -1,0 +1,10 @@
+namespace Evrino.MadDogs.GameParameters
+{
+    public enum UtilityItemTemplateKind
+    {
+        Damage,
+        Armor,
+        EnemyDecline,
+        Pregnancy
+    }
+}

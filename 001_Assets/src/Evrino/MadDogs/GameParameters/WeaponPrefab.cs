@@ -1,0 +1,10 @@
+namespace Evrino.MadDogs.GameParameters
+{
+    public class WeaponPrefab : Prefab
+    {
+        public WeaponPrefab(string fullPath)
+            : base(fullPath)
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evrino.MadDogs.GameParameters
+{
+    public enum ZoneConstructor
+    {
+        Default
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Evrino.MadDogs.Shared.Components.Well
+{
+    public class Well : MonoBehaviour
+    {
+    }
+}

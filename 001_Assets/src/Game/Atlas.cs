@@ -1,0 +1,11 @@
+namespace Game
+{
+    using UnityEngine;
+
+    public class Atlas : ScriptableObject
+    {
+        public Texture2D texture;
+
+        public Rect[] rect;
+    }
+}

@@ -1,0 +1,6 @@
+namespace Game.Tactical.Presentation
+{
+    public class BezierPath
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace Game.Tactical.Presentation
+{
+    public delegate void OnMovementComplete();
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Game.Tactical.View
+{
+    public interface IExplosion
+    {
+        GameObject gameObject { get; }
+
+        event OnExplotionEvent OnExplotion;
+    }
+}

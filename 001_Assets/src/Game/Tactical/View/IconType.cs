@@ -1,0 +1,7 @@
+namespace Game.Tactical.View
+{
+    public enum IconType
+    {
+        Death
+    }
+}

@@ -1,0 +1,4 @@
+namespace Game.Tactical.View
+{
+    public delegate void OnExplotionEvent(IExplosion explosion);
+}

@@ -1,0 +1,6 @@
+namespace Game.Tactical.View
+{
+    public enum Side
+    {
+    }
+}
