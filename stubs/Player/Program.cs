@@ -7,6 +7,7 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
+using Assets.Scripts.Game.UI.Common.Canvas;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -23,7 +24,9 @@ namespace Player
             EngineLoop.Initialize();
             foreach (var name in BootScene)
             {
-                var sceneObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(name));
+                var prefab = Resources.Load<GameObject>(name);
+                GiveCanvases(prefab);
+                var sceneObject = UnityEngine.Object.Instantiate(prefab);
                 sceneObject.name = name;
             }
 
@@ -78,6 +81,18 @@ namespace Player
             if (!EngineLoop.QuitRequested)
                 EngineLoop.Quit();
             return 0;
+        }
+
+        // In the scene every UI canvas of the game sits on an object with a Canvas and a GraphicRaycaster.
+        private static void GiveCanvases(GameObject root)
+        {
+            foreach (var canvas in root.GetComponentsInChildren<UiCanvas>(true))
+            {
+                if (canvas.GetComponent<Canvas>() != null)
+                    continue;
+                canvas.gameObject.AddComponent<Canvas>();
+                canvas.gameObject.AddComponent<GraphicRaycaster>();
+            }
         }
     }
 }

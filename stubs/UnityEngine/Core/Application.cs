@@ -54,16 +54,10 @@ namespace UnityEngine
             }
         }
 
+        // The player stands in for the game's Android build, the platform its bundles and store are made for.
         public static RuntimePlatform platform
         {
-            get
-            {
-                if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
-                    return RuntimePlatform.WindowsPlayer;
-                if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
-                    return RuntimePlatform.OSXPlayer;
-                return RuntimePlatform.LinuxPlayer;
-            }
+            get { return RuntimePlatform.Android; }
         }
 
         internal static string DataFolder

@@ -140,7 +140,7 @@ namespace UnityEngine
                         field.SetValue(component, Activator.CreateInstance(type));
                     else if (typeof(Object).IsAssignableFrom(type))
                         field.SetValue(component, BlankReference(go, field.Name, type, depth));
-                    else if (type.IsClass && type.IsSerializable && type.GetConstructor(Type.EmptyTypes) != null)
+                    else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null)
                         field.SetValue(component, Activator.CreateInstance(type));
                 }
             }
@@ -164,6 +164,15 @@ namespace UnityEngine
             Stretch(child);
             if (type == typeof(GameObject))
                 return child;
+            if (!typeof(Transform).IsAssignableFrom(type))
+            {
+                // A component of a real prefab seldom sits right under the root: a holder object keeps code that
+                // reaches for its parent away from the root.
+                var holder = child;
+                child = new GameObject(name, holder.m_Transform is RectTransform, true);
+                child.m_Transform.SetParent(holder.m_Transform, false);
+                Stretch(child);
+            }
             if (typeof(Transform).IsAssignableFrom(type))
             {
                 if (type == typeof(RectTransform))
