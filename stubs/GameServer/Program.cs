@@ -40,6 +40,7 @@ namespace GameServer
             app.MapGet("/api/gameparameters/gamedata", rest.GetGameData);
             app.MapGet("/api/rating", rest.GetRatings);
             app.MapPost("/api/issuereport", rest.ReportIssue);
+            app.MapGet("/cdn/{platform}/Bundles/{version}/{**file}", new Cdn(server).GetFile);
             app.Run();
         }
 

@@ -159,20 +159,16 @@ namespace UnityEngine
                 if (existing != null)
                     return existing;
             }
-            var child = new GameObject(name, go.m_Transform is RectTransform, true);
-            child.m_Transform.SetParent(go.m_Transform, false);
+            // An object of a real prefab seldom sits right under the root: a holder object keeps code that reaches
+            // for its parent away from the root.
+            var holder = new GameObject(name + "Panel", go.m_Transform is RectTransform, true);
+            holder.m_Transform.SetParent(go.m_Transform, false);
+            Stretch(holder);
+            var child = new GameObject(name, holder.m_Transform is RectTransform, true);
+            child.m_Transform.SetParent(holder.m_Transform, false);
             Stretch(child);
             if (type == typeof(GameObject))
                 return child;
-            if (!typeof(Transform).IsAssignableFrom(type))
-            {
-                // A component of a real prefab seldom sits right under the root: a holder object keeps code that
-                // reaches for its parent away from the root.
-                var holder = child;
-                child = new GameObject(name, holder.m_Transform is RectTransform, true);
-                child.m_Transform.SetParent(holder.m_Transform, false);
-                Stretch(child);
-            }
             if (typeof(Transform).IsAssignableFrom(type))
             {
                 if (type == typeof(RectTransform))
