@@ -112,6 +112,9 @@ namespace UnityEngine
         {
             var before = new HashSet<Component>(go.m_Components);
             var component = Lifecycle.AddComponent(go, type);
+            var selectable = component as UI.Selectable;
+            if (selectable != null && go.GetComponent<UI.Graphic>() == null)
+                selectable.targetGraphic = Lifecycle.AddComponent(go, typeof(UI.Image)) as UI.Graphic;  // as on a button made in the editor
             foreach (var c in go.m_Components.ToArray())
             {
                 if (c is MonoBehaviour && !before.Contains(c))

@@ -21,7 +21,7 @@ namespace Evrino.MadDogs.GameParameters
         CaseWithOneWeapon,
         FreeUtilityItem,
         Consumable,
-        Utility,
+        Utility = UtilityItem,
         Power,
         Ammo,
         Effect,
@@ -30,8 +30,8 @@ namespace Evrino.MadDogs.GameParameters
         Mod2,
         Mod3,
         ModificationForWeapon,
-        PLAYCARD,
-        WEAPON,
-        CAR
+        PLAYCARD = Playcard,
+        WEAPON = Weapon,
+        CAR = Car
     }
 }

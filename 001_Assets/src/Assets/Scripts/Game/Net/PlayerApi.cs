@@ -1061,11 +1061,9 @@ namespace Assets.Scripts.Game.Net
 				rooms[index] = this.connectedRooms[roomId];
 				index++;
 			}
-			Promise.WhenAll(roomStatusPromises).ContinueWith((promise) =>
+			foreach (var roomStatusPromise in roomStatusPromises) roomStatusPromise.ContinueWith((promise) =>
 			{
 				var statusPromise = (Promise<SuccessResponse>)promise;
-				// This cast assumes WhenAll continues with the individual status promise, not an
-				// aggregate. The IndexOf lookup below depends on the same assumption.
 				if (promise.HasErrors || statusPromise.GetResult().Success == true) return;
 
 				var roomPromiseIndex = Array.IndexOf(roomStatusPromises, promise);

@@ -61,6 +61,7 @@ namespace Evrino.MadDogs.Game.Commands.Strategy
 					&& !entity.HasComponent<EquipedItemComponent>()
 					&& !entity.HasComponent<OccupationComponent>()
 					&& !IsInSquad(entity)
+					&& !IsLastCopyOfBusyPlaycard(services, entity, quantity)
 					&& services.Resolve<GameData>().GetShopLots(false).Any(l => l.Item.Id == item.TemplateId);
 			}
 
@@ -188,6 +189,15 @@ namespace Evrino.MadDogs.Game.Commands.Strategy
 			{
 				var car = entity.GetComponent<CarComponent>();
 				return PlaycardsFilter.IsInSquad(entity) || (car != null && car.IsInSquad);
+			}
+
+			// Selling the last copy of a fighter must not leave its equipped items or its talent training without an owner.
+			private static bool IsLastCopyOfBusyPlaycard(IServiceProvider services, Entity entity, int quantity)
+			{
+				var playcard = entity.GetComponent<PlaycardComponent>();
+				if (playcard == null || entity.GetComponent<ItemComponent>().Quantity > quantity) return false;
+				return playcard.RangeWeaponItemId != 0 || playcard.MeleeWeaponItemId != 0 || playcard.UtilityItemId != 0
+					|| services.Resolve<ProcessesHelper>().List(ProcessType.TalentTraining).Any(e => e.GetComponent<ProcessComponent>().InvolvedItemIds.FirstOrDefault() == playcard.Id);
 			}
 
 			private static bool? Not(bool? value)
