@@ -50,6 +50,7 @@ namespace UnityEngine
             var from = source.m_Transform;
             var copy = new GameObject(source.name, from is RectTransform, true);
             copy.m_ActiveSelf = source.m_ActiveSelf;
+            copy.m_IsBlank = source.m_IsBlank;
             copy.tag = source.tag;
             copy.layer = source.layer;
             map[source] = copy;

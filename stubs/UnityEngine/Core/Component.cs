@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.Component, anything attached to a GameObject.
 using System;
+using System.Runtime.CompilerServices;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -39,14 +41,17 @@ namespace UnityEngine
             return this.m_GameObject.CompareTag(tag);
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public T GetComponent<T>()
         {
-            return this.m_GameObject.GetComponent<T>();
+            var c = this.m_GameObject.FindComponent(typeof(T), Assembly.GetCallingAssembly() != typeof(Component).Assembly);
+            return c == null ? default(T) : (T)(object)c;
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public Component GetComponent(Type type)
         {
-            return this.m_GameObject.GetComponent(type);
+            return this.m_GameObject.FindComponent(type, Assembly.GetCallingAssembly() != typeof(Component).Assembly);
         }
 
         public T[] GetComponents<T>()

@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.GameObject, a named holder of components in the transform hierarchy.
 using System;
+using System.Runtime.CompilerServices;
+using System.Reflection;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,6 +19,7 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_ActiveInHierarchy;
         internal bool m_IsPrefab;
+        internal bool m_IsBlank;
         internal bool m_DontDestroyOnLoad;
 
         public string tag = "Untagged";
@@ -89,19 +92,31 @@ namespace UnityEngine
             return Lifecycle.AddComponent(this, type);
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public T GetComponent<T>()
         {
-            var c = this.GetComponent(typeof(T));
+            var c = this.FindComponent(typeof(T), Assembly.GetCallingAssembly() != typeof(GameObject).Assembly);
             return c == null ? default(T) : (T)(object)c;
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public Component GetComponent(Type type)
+        {
+            return this.FindComponent(type, Assembly.GetCallingAssembly() != typeof(GameObject).Assembly);
+        }
+
+        internal Component FindComponent(Type type, bool askedByGame)
         {
             foreach (var c in this.m_Components)
             {
                 if (type.IsInstanceOfType(c))
                     return c;
             }
+            // A blank placeholder stands for art that is not there: it carries whatever component the game's code
+            // expects of it.
+            if (askedByGame && this.m_IsBlank && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Component)
+                && type != typeof(Behaviour) && type != typeof(MonoBehaviour) && !typeof(Transform).IsAssignableFrom(type))
+                return Resources.AddBlankComponent(this, type);
             return null;
         }
 

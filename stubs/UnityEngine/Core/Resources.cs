@@ -78,6 +78,7 @@ namespace UnityEngine
             if (main == null && typeof(MonoBehaviour).IsAssignableFrom(requested) && !requested.IsAbstract)
                 main = requested;
             var root = new GameObject(name, main != null && UsesUi(main), true);
+            root.m_IsBlank = true;
             if (main != null)
                 AddBlank(root, main, 1);
             Stretch(root);
@@ -106,6 +107,11 @@ namespace UnityEngine
             }
             return used.Exists(t => t != null && (t == typeof(RectTransform) || t.FullName == "UnityEngine.Canvas"
                 || t.Namespace == "UnityEngine.UI" || t.Namespace == "UnityEngine.EventSystems"));
+        }
+
+        internal static Component AddBlankComponent(GameObject go, Type type)
+        {
+            return AddBlank(go, type, MaxDepth);
         }
 
         private static Component AddBlank(GameObject go, Type type, int depth)
@@ -165,9 +171,11 @@ namespace UnityEngine
             // An object of a real prefab seldom sits right under the root: a holder object keeps code that reaches
             // for its parent away from the root.
             var holder = new GameObject(name + "Panel", go.m_Transform is RectTransform, true);
+            holder.m_IsBlank = true;
             holder.m_Transform.SetParent(go.m_Transform, false);
             Stretch(holder);
             var child = new GameObject(name, holder.m_Transform is RectTransform, true);
+            child.m_IsBlank = true;
             child.m_Transform.SetParent(holder.m_Transform, false);
             Stretch(child);
             if (type == typeof(GameObject))
