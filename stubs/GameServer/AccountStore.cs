@@ -71,7 +71,7 @@ namespace GameServer
             return this.IssueToken(account, RandomNumberGenerator.GetBytes(32));
         }
 
-        public string IssueEncryptedToken(string keyId, out Account account)
+        public string IssueEncryptedToken(string keyId, out Account account, out string token)
         {
             if (keyId == null || !this.keys.TryGetValue(keyId, out account))
                 throw new ArgumentException(string.Format("Credentials with key '{0}' is not found.", keyId));
@@ -84,7 +84,7 @@ namespace GameServer
             using (var rsa = Rsa(publicKey))
             {
                 var encrypted = Convert.ToBase64String(rsa.Encrypt(secret, false));
-                this.IssueToken(account, secret);
+                token = this.IssueToken(account, secret);
                 return encrypted;
             }
         }

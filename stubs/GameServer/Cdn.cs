@@ -1,14 +1,16 @@
 // Stand-in for the game's server: the CDN of asset bundles. There is no art, so a bundle is its manifest entry: the
-// bundles the client preloads (AssetsLoader.bundlesToLoad) hold nothing, and one bundle holds the map scene of
-// every mission in the game data. A bundle file is the JSON of its entry, which the engine stand-in reads back.
+// bundles the client preloads (AssetsLoader.bundlesToLoad) hold nothing but the sounds that SoundData.json names (in
+// "sounds/other"), and one bundle holds the map scene of every mission in the game data. A bundle file is the JSON of its entry, which the engine stand-in reads back.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using GameDevWare.Serialization;
 using Microsoft.AspNetCore.Http;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -23,7 +25,12 @@ namespace GameServer
                 .Select(m => "Assets/TacticalMaps/" + m.Map.Id + ".unity")
                 .Distinct()
                 .ToArray();
-            this.bundles = AssetsLoader.bundlesToLoad.Select(name => Entry(name, new string[0]))
+            var sounds = JToken.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "SoundData.json")))
+                .SelectTokens("$..Id").Select(id => (string)id).Where(id => id != null && id.StartsWith("Sounds/"))
+                .Select(id => "Assets/" + id + (id.StartsWith("Sounds/Prefabs/") ? ".prefab" : ".wav"))
+                .Distinct()
+                .ToArray();
+            this.bundles = AssetsLoader.bundlesToLoad.Select(name => Entry(name, name == "sounds/other" ? sounds : new string[0]))
                 .Concat(new[] { Entry(MapsBundle, maps) })
                 .ToList();
         }

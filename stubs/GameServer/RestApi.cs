@@ -72,10 +72,12 @@ namespace GameServer
                 return;
             }
             Console.WriteLine("Account '{0}' is registered.", account.Id);
+            var token = this.server.Accounts.IssueToken(account);
+            context.Response.Cookies.Append(ServerApi.AUTHENTICATION_TOKEN_HEADER_NAME, token);
             await Wire.WriteApiResponse(context, new AuthenticateResponse
             {
                 AccountId = account.Id,
-                AuthToken = this.server.Accounts.IssueToken(account),
+                AuthToken = token,
                 ExpirationTime = AccountStore.TokenLifetime
             }, null);
         }
@@ -84,14 +86,16 @@ namespace GameServer
         {
             Account account;
             string encryptedToken;
+            string token;
             try
             {
-                encryptedToken = this.server.Accounts.IssueEncryptedToken(context.Request.Query["keyId"].ToString(), out account);
+                encryptedToken = this.server.Accounts.IssueEncryptedToken(context.Request.Query["keyId"].ToString(), out account, out token);
             }
             catch (ArgumentException error)
             {
                 return Wire.WriteApiResponse<EncryptedAuthenticateResponse>(context, null, error.Message);
             }
+            context.Response.Cookies.Append(ServerApi.AUTHENTICATION_TOKEN_HEADER_NAME, token);
             return Wire.WriteApiResponse(context, new EncryptedAuthenticateResponse { AccountId = account.Id, EncryptedAuthToken = encryptedToken }, null);
         }
 
@@ -134,7 +138,8 @@ namespace GameServer
                 })
                 .ToList();
             var ladder = ratings.GroupBy(r => r.Value).OrderBy(g => g.Key).Select(g => new ScoreLadderStep { Score = g.Key, Level = g.Max(r => r.Level) }).ToList();
-            var caller = this.server.Accounts.Authenticate(context.Request.Headers[ServerApi.AUTHENTICATION_TOKEN_HEADER_NAME].ToString());
+            var caller = this.server.Accounts.Authenticate(context.Request.Headers[ServerApi.AUTHENTICATION_TOKEN_HEADER_NAME].ToString())
+                ?? this.server.Accounts.Authenticate(context.Request.Cookies[ServerApi.AUTHENTICATION_TOKEN_HEADER_NAME]);
             var user = caller == null ? null : ratings.Find(r => r.AccountId == caller.Id);
             if (user != null)
                 user.UserBackgroundTemplateId = caller.BackgroundTemplateId ?? (caller.BackgroundTemplateId = this.firstBackgroundTemplateId);

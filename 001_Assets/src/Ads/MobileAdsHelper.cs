@@ -213,6 +213,14 @@ namespace Ads
         private void OnAdNotAvailable(AdFormat adFormat)
         {
             Debug.Log("MobileAdsHelper: OnAdNotAvailable adFormat " + adFormat);
+            // Without an ad the pending requests are answered, as on a failed request.
+            if (adFormat != AdFormat.REWARDED_VIDEO) return;
+            foreach (string key in new List<string>(rewardedVideoAdsRequestCallbacks.Keys))
+            {
+                Action<bool> callback = rewardedVideoAdsRequestCallbacks[key];
+                rewardedVideoAdsRequestCallbacks[key] = null;
+                if (callback != null) callback(false);
+            }
         }
 
         private void OnRequestFail(RequestError requestError)

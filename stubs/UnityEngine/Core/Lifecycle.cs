@@ -365,6 +365,9 @@ namespace UnityEngine
 
         internal static void Clear()
         {
+            // Objects made while the scene was being destroyed (from OnDestroy) go with it.
+            foreach (var go in s_Scene) go.m_Destroyed = true;
+            foreach (var b in s_Behaviours) b.m_Destroyed = true;
             s_Scene.Clear();
             s_Behaviours.Clear();
             s_PendingDestroy.Clear();

@@ -9,8 +9,6 @@ namespace UnityEngine
 {
     public static class Caching
     {
-        private static string folder;
-
         public static bool ready { get { return true; } }
 
         public static bool IsVersionCached(string url, Hash128 hash)
@@ -35,11 +33,7 @@ namespace UnityEngine
 
         private static string PathFor(string url, Hash128 hash)
         {
-            if (folder == null)
-            {
-                folder = Path.Combine(Application.persistentDataPath, "UnityCache");
-                Directory.CreateDirectory(folder);
-            }
+            string folder = Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "UnityCache")).FullName;
             int query = url.IndexOf('?');
             string key = (query < 0 ? url : url.Substring(0, query)) + "\n" + hash;
             using (SHA256 sha = SHA256.Create())

@@ -13,7 +13,7 @@ namespace UnityEngine.Networking
 {
     internal sealed class WebTransfer
     {
-        private static readonly HttpClient client = new HttpClient(new HttpClientHandler { AutomaticDecompression = DecompressionMethods.None, UseCookies = false })
+        private static readonly HttpClient client = new HttpClient(new HttpClientHandler { AutomaticDecompression = DecompressionMethods.None, CookieContainer = new CookieContainer() })
         {
             Timeout = System.Threading.Timeout.InfiniteTimeSpan
         };

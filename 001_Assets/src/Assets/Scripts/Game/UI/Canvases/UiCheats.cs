@@ -38,7 +38,7 @@ namespace Assets.Scripts.Game.UI.Canvases
         public override void Initialize()
         {
             base.Initialize();
-            this.rowsPool = new UiPoolDataAccepter<UiCheatItem>(this.cheatItem, false);
+            this.rowsPool = new UiPoolDataAccepter<UiCheatItem>(this.cheatItem, true);
 
             var items = this.GameData.Items;
             foreach (var currency in new[] { items.Money, items.RealMoney, items.WeaponParts })
