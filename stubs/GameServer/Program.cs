@@ -8,6 +8,8 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 
 namespace GameServer
@@ -16,7 +18,14 @@ namespace GameServer
     {
         public static void Main(string[] args)
         {
+            Server server;
+            Build(args, out server).Run();
+        }
+
+        public static WebApplication Build(string[] args, out Server server)
+        {
             var builder = WebApplication.CreateBuilder(args);
+            builder.Services.Configure<HostOptions>(o => o.ShutdownTimeout = TimeSpan.FromSeconds(1));
             if (string.IsNullOrEmpty(builder.Configuration["urls"]))
                 builder.WebHost.UseUrls("http://127.0.0.1:" + (Argument(args, "--port") ?? "5080"));
             builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
@@ -25,12 +34,13 @@ namespace GameServer
             var gameDataFile = File.ReadAllBytes(gameDataPath);
             var gameData = new GameData(new MemoryStream(gameDataFile), GameData.Format.Flat);
             var mode = Argument(args, "--mode");
-            var server = new Server(gameData, gameDataFile, mode == null ? ServerMode.Game : (ServerMode)Enum.Parse(typeof(ServerMode), mode, true));
+            server = new Server(gameData, gameDataFile, mode == null ? ServerMode.Game : (ServerMode)Enum.Parse(typeof(ServerMode), mode, true));
             Console.WriteLine("Game data {0} from '{1}', server mode {2}.", gameData.Version, gameDataPath, server.Mode);
 
             var app = builder.Build();
             app.UseWebSockets();
-            app.Use(next => context => context.WebSockets.IsWebSocketRequest ? server.Hub.AcceptAsync(context) : next(context));
+            var hub = server.Hub;
+            app.Use(next => context => context.WebSockets.IsWebSocketRequest ? hub.AcceptAsync(context) : next(context));
 
             var rest = new RestApi(server);
             app.MapGet("/api/server/status", rest.GetStatus);
@@ -41,7 +51,7 @@ namespace GameServer
             app.MapGet("/api/rating", rest.GetRatings);
             app.MapPost("/api/issuereport", rest.ReportIssue);
             app.MapGet("/cdn/{platform}/Bundles/{version}/{**file}", new Cdn(server).GetFile);
-            app.Run();
+            return app;
         }
 
         private static string Argument(string[] args, string name)

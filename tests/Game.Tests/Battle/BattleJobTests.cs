@@ -29,11 +29,11 @@ namespace Game.Tests.Battle
     // Players on the server stand-in, each a StrategyGameInstance as the game creates it. Where a screen
     // would act, the test does what it does: accept a found match with the squad and car (UiMatchmaker),
     // look for the started mission (UiManager) and say ready once the battle is loaded (UiBattleLoadScreen).
-    public class BattleJobTests : EngineTest, IClassFixture<GameServerFixture>
+    public class BattleJobTests : EngineTest, IClassFixture<ServerHost>
     {
-        private readonly GameServerFixture server;
+        private readonly ServerHost server;
 
-        public BattleJobTests(GameServerFixture server)
+        public BattleJobTests(ServerHost server)
         {
             this.server = server;
         }

@@ -11,10 +11,6 @@ using Assets.Scripts.Game.UI.Common.Canvas;
 using Evrino.MadDogs.GameParameters;
 using Evrino.MadDogs.Server;
 using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Hosting;
-using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Hosting;
-using Microsoft.Extensions.Logging;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -40,22 +36,9 @@ namespace Game.Tests.Start
             this.port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
 
-            var builder = WebApplication.CreateBuilder();
-            builder.WebHost.UseUrls("http://127.0.0.1:" + this.port);
-            builder.Logging.ClearProviders();
-            builder.Services.Configure<HostOptions>(o => o.ShutdownTimeout = TimeSpan.FromSeconds(1));
-            var file = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "gamedata.json"));
-            this.Server = new GameServer.Server(new GameData(new MemoryStream(file), GameData.Format.Flat), file, mode);
-            var server = this.Server;
-            this.app = builder.Build();
-            this.app.UseWebSockets();
-            this.app.Use(next => context => context.WebSockets.IsWebSocketRequest ? server.Hub.AcceptAsync(context) : next(context));
-            var rest = new GameServer.RestApi(server);
-            this.app.MapGet("/api/server/status", rest.GetStatus);
-            this.app.MapMethods("/api/account", new[] { "POST", "PUT" }, rest.Register);
-            this.app.MapPost("/api/auth/rsaauthenticate", rest.RsaAuthenticate);
-            this.app.MapGet("/api/gameparameters/gamedata", rest.GetGameData);
-            this.app.MapGet("/api/rating", rest.GetRatings);
+            GameServer.Server server;
+            this.app = GameServer.Program.Build(new[] { "--port", this.port.ToString(), "--mode", mode.ToString() }, out server);
+            this.Server = server;
             var started = this.app;
             Task.Run(() => started.StartAsync()).Wait();
         }

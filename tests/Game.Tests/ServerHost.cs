@@ -5,11 +5,12 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using Assets.Scripts.Game;
 
-namespace Game.Tests.Services
+namespace Game.Tests
 {
-    // The game server's stand-in (stubs/GameServer, built with the solution) on 127.0.0.1, its output lines kept;
-    // stopped by Dispose.
+    // The game server's stand-in (stubs/GameServer, built with the solution) on 127.0.0.1 at a free port, its output
+    // lines kept; shared by the tests of a class and stopped by Dispose.
     public sealed class ServerHost : IDisposable
     {
         private readonly Process process;
@@ -42,6 +43,20 @@ namespace Game.Tests.Services
         public string Address
         {
             get { return "http://127.0.0.1:" + this.Port; }
+        }
+
+        public GameSettings Settings
+        {
+            get
+            {
+                return new GameSettings
+                {
+                    ServerName = "test",
+                    ServerAddress = this.Address + "/",
+                    ServerWebSocketAddress = "ws://127.0.0.1:" + this.Port + "/ws/",
+                    CDNAddress = this.Address + "/cdn/"
+                };
+            }
         }
 
         public static ServerHost OnPort(int port)
