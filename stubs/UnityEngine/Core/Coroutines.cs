@@ -12,7 +12,6 @@ namespace UnityEngine
             internal MonoBehaviour Owner;
             internal string Method;
             internal float Time;
-            internal float Repeat;
             internal bool Cancelled;
         }
 
@@ -140,9 +139,9 @@ namespace UnityEngine
             s_Running.RemoveAll(c => c.m_Done);
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
-            s_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, Time = UnityEngine.Time.time + delay, Repeat = repeat });
+            s_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, Time = UnityEngine.Time.time + delay });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
@@ -171,10 +170,7 @@ namespace UnityEngine
                     e.Cancelled = true;
                     continue;
                 }
-                if (e.Repeat < 0f)
-                    e.Cancelled = true;
-                else
-                    e.Time = Math.Max(e.Time + e.Repeat, now);
+                e.Cancelled = true;
                 var method = Lifecycle.FindMethod(e.Owner.GetType(), e.Method, 0);
                 if (method == null)
                     Debug.LogError("Trying to Invoke method: " + e.Owner.GetType().Name + "." + e.Method + " couldn't be called.");

@@ -69,16 +69,6 @@ namespace UnityEngine
                 Shutdown();
         }
 
-        public static void SetApplicationPaused(bool paused)
-        {
-            Lifecycle.Broadcast("OnApplicationPause", paused);
-        }
-
-        public static void SetApplicationFocused(bool focused)
-        {
-            Lifecycle.Broadcast("OnApplicationFocus", focused);
-        }
-
         public static void Quit()
         {
             if (QuitRequested)

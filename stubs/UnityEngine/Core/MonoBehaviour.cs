@@ -28,12 +28,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            Coroutines.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Coroutines.AddInvoke(this, methodName, time, repeatRate);
+            Coroutines.AddInvoke(this, methodName, time);
         }
 
         public void CancelInvoke()

@@ -109,12 +109,6 @@ namespace UnityEngine
                 Values.Remove(key);
         }
 
-        public static void DeleteAll()
-        {
-            lock (s_Lock)
-                Values.Clear();
-        }
-
         public static void Save()
         {
             lock (s_Lock)

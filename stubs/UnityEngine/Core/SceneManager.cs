@@ -4,35 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        private readonly string m_Name;
-
-        internal Scene(string name)
-        {
-            this.m_Name = name;
-        }
-
-        public string name
-        {
-            get { return this.m_Name ?? string.Empty; }
-        }
-    }
-
     public static class SceneManager
     {
         private static readonly List<KeyValuePair<string, AsyncOperation>> s_Pending = new List<KeyValuePair<string, AsyncOperation>>();
-        private static Scene s_Active;
-
-        public static Scene GetActiveScene()
-        {
-            return s_Active;
-        }
-
-        public static void LoadScene(string sceneName)
-        {
-            LoadSceneAsync(sceneName);
-        }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
@@ -50,7 +24,6 @@ namespace UnityEngine.SceneManagement
             foreach (var load in pending)
             {
                 Lifecycle.DestroyScene(true);
-                s_Active = new Scene(load.Key);
                 load.Value.Complete();
             }
         }
@@ -58,7 +31,6 @@ namespace UnityEngine.SceneManagement
         internal static void Clear()
         {
             s_Pending.Clear();
-            s_Active = default(Scene);
         }
     }
 }

@@ -247,11 +247,6 @@ namespace UnityEngine
             siblings.Insert(Mathf.Clamp(index, 0, siblings.Count), this);
         }
 
-        public void SetAsFirstSibling()
-        {
-            this.SetSiblingIndex(0);
-        }
-
         public void SetAsLastSibling()
         {
             this.SetSiblingIndex(int.MaxValue);

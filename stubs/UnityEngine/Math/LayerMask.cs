@@ -27,22 +27,5 @@ namespace UnityEngine
                 return -1;
             return System.Array.IndexOf(layerNames, layerName);
         }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < layerNames.Length ? layerNames[layer] ?? string.Empty : string.Empty;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1)
-                    mask |= 1 << layer;
-            }
-            return mask;
-        }
     }
 }

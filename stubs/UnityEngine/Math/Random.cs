@@ -10,11 +10,6 @@ namespace UnityEngine
             get { return generator.Next(0x1000001) / (float)0x1000000; }
         }
 
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
-
         public static int Range(int min, int max)
         {
             if (min == max)

@@ -27,8 +27,6 @@ namespace UnityEngine
 
         public float nearClipPlane { get; set; } = 0.3f;
 
-        public float farClipPlane { get; set; } = 1000f;
-
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
         public Rect pixelRect

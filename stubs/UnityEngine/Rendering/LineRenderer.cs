@@ -39,7 +39,5 @@ namespace UnityEngine
             copy[index] = position;
             points = copy;
         }
-
-        public Vector3 GetPosition(int index) { return points[index]; }
     }
 }

@@ -48,12 +48,6 @@ namespace UnityEngine
             sheet.vectors[name + "_ST"] = new Vector4(value.x, value.y, st.z, st.w);
         }
 
-        public Vector2 GetTextureScale(string name)
-        {
-            var st = ScaleOffset(name);
-            return new Vector2(st.x, st.y);
-        }
-
         private Vector4 ScaleOffset(string name)
         {
             Vector4 st;

@@ -18,8 +18,6 @@ namespace UnityEngine
 
         public int vertexCount { get { return vertexArray.Length; } }
 
-        public int subMeshCount { get { return subMeshes.Count; } }
-
         public Vector3[] vertices
         {
             get { return (Vector3[])vertexArray.Clone(); }
@@ -68,8 +66,6 @@ namespace UnityEngine
             while (subMeshes.Count <= submesh) subMeshes.Add(new int[0]);
             subMeshes[submesh] = (int[])triangles.Clone();
         }
-
-        public int[] GetTriangles(int submesh) { return (int[])subMeshes[submesh].Clone(); }
 
         public void Clear()
         {

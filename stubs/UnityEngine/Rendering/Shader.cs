@@ -26,10 +26,6 @@ namespace UnityEngine
 
         public static void SetGlobalColor(string name, Color value) { globals.SetColor(name, value); }
 
-        public static Color GetGlobalColor(string name) { return globals.GetColor(name); }
-
         public static void SetGlobalVector(string name, Vector4 value) { globals.vectors[name] = value; }
-
-        public static Vector4 GetGlobalVector(string name) { return globals.GetVector(name); }
     }
 }

@@ -15,8 +15,6 @@ namespace UnityEngine.Experimental.Director
 
         public double time { get; set; }
 
-        public int inputCount { get { return inputs.Count; } }
-
         public static T Create<T>() where T : CustomAnimationPlayable, new()
         {
             return new T();
@@ -48,11 +46,6 @@ namespace UnityEngine.Experimental.Director
         public Playable GetInput(int inputPort)
         {
             return inputPort >= 0 && inputPort < inputs.Count ? inputs[inputPort] : null;
-        }
-
-        public float GetInputWeight(int inputIndex)
-        {
-            return inputIndex >= 0 && inputIndex < weights.Count ? weights[inputIndex] : 0f;
         }
 
         public bool SetInputWeight(int inputIndex, float weight)

@@ -6,7 +6,6 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequest : IDisposable
     {
-        private readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private WebTransfer transfer;
 
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
@@ -26,7 +25,6 @@ namespace UnityEngine.Networking
         public bool isDone { get { return transfer != null && transfer.isDone; } }
         public bool isNetworkError { get { return transfer != null && transfer.NetworkError != null; } }
         public bool isError { get { return isNetworkError; } }
-        public bool isHttpError { get { return responseCode >= 400; } }
         public long responseCode { get { return transfer == null ? -1 : transfer.ResponseCode; } }
 
         public string error
@@ -63,23 +61,6 @@ namespace UnityEngine.Networking
             return new UnityWebRequest(uri, "GET", new DownloadHandlerAssetBundle(uri, hash, crc), null);
         }
 
-        public void SetRequestHeader(string name, string value)
-        {
-            requestHeaders[name] = value;
-        }
-
-        public string GetResponseHeader(string name)
-        {
-            Dictionary<string, string> headers = GetResponseHeaders();
-            string value;
-            return headers != null && headers.TryGetValue(name, out value) ? value : null;
-        }
-
-        public Dictionary<string, string> GetResponseHeaders()
-        {
-            return transfer == null ? null : transfer.ResponseHeaders;
-        }
-
         public UnityWebRequestAsyncOperation Send()
         {
             return SendWebRequest();
@@ -90,7 +71,7 @@ namespace UnityEngine.Networking
             if (transfer != null)
                 throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin sending the request again");
             UnityWebRequestAsyncOperation operation = new UnityWebRequestAsyncOperation(this);
-            Dictionary<string, string> headers = new Dictionary<string, string>(requestHeaders, StringComparer.OrdinalIgnoreCase);
+            Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             if (uploadHandler != null && uploadHandler.contentType != null && !headers.ContainsKey("Content-Type"))
                 headers["Content-Type"] = uploadHandler.contentType;
             DownloadHandlerAssetBundle bundleHandler = downloadHandler as DownloadHandlerAssetBundle;

@@ -16,10 +16,5 @@ namespace UnityEngine.Purchasing
         {
             return System.Array.Find(products, p => p.definition.id == id);
         }
-
-        public Product WithStoreSpecificID(string id)
-        {
-            return System.Array.Find(products, p => p.definition.storeSpecificId == id);
-        }
     }
 }

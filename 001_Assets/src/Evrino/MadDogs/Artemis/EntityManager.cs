@@ -12,11 +12,6 @@ namespace Evrino.MadDogs.Artemis
 		{
 		}
 
-		public int ActiveEntitiesCount
-		{
-			get { return this.entities.Values.Count(e => !e.IsDeleted); }
-		}
-
 		public Entity GetEntity(int entityId)
 		{
 			Entity entity;
@@ -40,11 +35,6 @@ namespace Evrino.MadDogs.Artemis
 			if (this.entities.ContainsKey(entity.Id))
 				throw new InvalidOperationException(string.Format("Entity #{0} already exists.", entity.Id));
 			this.entities.Add(entity.Id, entity);
-		}
-
-		internal IEnumerable<Entity> GetAllEntities()
-		{
-			return this.entities.Values;
 		}
 
 		internal void Remove(Entity entity)

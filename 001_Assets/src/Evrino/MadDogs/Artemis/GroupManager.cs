@@ -20,20 +20,6 @@ namespace Evrino.MadDogs.Artemis
 			entity.Group = group;
 		}
 
-		public void Remove(Entity entity)
-		{
-			if (entity == null) throw new ArgumentNullException("entity");
-
-			entity.Group = null;
-		}
-
-		public string GetGroupOf(Entity entity)
-		{
-			if (entity == null) throw new ArgumentNullException("entity");
-
-			return entity.Group;
-		}
-
 		public IEnumerable<Entity> GetEntities(string group)
 		{
 			if (group == null) throw new ArgumentNullException("group");

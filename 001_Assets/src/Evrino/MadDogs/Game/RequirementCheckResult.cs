@@ -15,11 +15,6 @@ namespace Evrino.MadDogs.Game
 		public object Argument { get; private set; }
 		public bool? Result { get; private set; }
 
-		public bool IsSuccessful
-		{
-			get { return this.Result == true; }
-		}
-
 		public override string ToString()
 		{
 			return string.Format("{0}({1}) = {2}", this.CheckMethod.Name, this.Argument, this.Result.HasValue ? this.Result.Value.ToString() : "unknown");
