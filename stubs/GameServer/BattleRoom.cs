@@ -150,6 +150,12 @@ namespace GameServer
             }
         }
 
+        // A room that is dropped before its battle is decided stops its timer: no heartbeat, no start, no result.
+        public void Close()
+        {
+            this.timer.Dispose();
+        }
+
         public void Resolve(TeamId winningTeam, MissionVictoryType victoryType)
         {
             if (this.IsResolved) return;

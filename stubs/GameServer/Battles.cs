@@ -51,6 +51,7 @@ namespace GameServer
             {
                 BattleRoom removed;
                 this.rooms.TryRemove(roomId, out removed);
+                room.Close();
                 throw;
             }
             return roomId;
@@ -59,7 +60,10 @@ namespace GameServer
         public void CreatePve(Account account, StartMissionCommand start)
         {
             var player = new BattlePlayer(account, TeamId.Team1, start.PlaycardItemIds, start.CarItemId);
-            this.rooms[start.UniqueId] = new BattleRoom(this.server, start.UniqueId, start.MissionTemplateId, new List<BattlePlayer> { player }, TeamId.Npc);
+            var room = new BattleRoom(this.server, start.UniqueId, start.MissionTemplateId, new List<BattlePlayer> { player }, TeamId.Npc);
+            BattleRoom replaced = null;
+            this.rooms.AddOrUpdate(start.UniqueId, room, (id, old) => { replaced = old; return room; });
+            if (replaced != null) replaced.Close();
         }
 
         public void OnJoined(Session session, string roomId)
