@@ -1,10 +1,11 @@
 // Stand-in for the game's server: clans (the "clan" web requests and the Clan_<id> rooms), kept in memory. Chat and
 // membership changes are posted as clan messages and sent to the members in the room; removed members are told the
-// room is gone.
+// room is gone. Donated playcards move between the members' worlds by the program's strategy commands.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Game.Net;
+using Evrino.MadDogs.Game.Commands.Strategy.Playcards;
 using Evrino.MadDogs.Server.Api.Channels;
 using Evrino.MadDogs.Server.Api.Channels.ClanRoom;
 using Evrino.MadDogs.Server.Api.Rest;
@@ -221,11 +222,38 @@ namespace GameServer
                     return new SuccessResponse { Success = true };
                 }
 
-                if (content is ClanDonatePlaycardsRequest)
-                    throw new NotImplementedException("Donating playcards needs a strategy command that moves playcards between two players' worlds.");
+                var donate = content as ClanDonatePlaycardsRequest;
+                if (donate != null) return new ClanDonationResponse { DonationResult = this.Donate(clan, account, donate) };
 
                 throw new InvalidOperationException(string.Format("Unknown message '{0}' for the clan room.", content));
             }
+        }
+
+        // The donor's copies go to the asker through the program's strategy commands run on both players' worlds.
+        private ClanDonationResult Donate(Clan clan, Account donor, ClanDonatePlaycardsRequest donate)
+        {
+            var asker = clan.Members.Keys.FirstOrDefault(m => m.Id == donate.AskingMemberId);
+            if (asker == null) return ClanDonationResult.AskerNotInClan;
+            if (asker == donor || donate.Quantity <= 0) return ClanDonationResult.UnknownError;
+            var ask = clan.Messages
+                .Where(m => m.Type == ClanMessageType.PlaycardAsked && m.MemberId == asker.Id)
+                .Select(m => (ClanPlaycardAskedEvent)m.Content)
+                .LastOrDefault();
+            if (ask == null || ask.PlaycardTemplateId != donate.PlaycardTemplateId || ask.Quantity <= 0 || ask.ExpirationTime <= DateTime.UtcNow)
+                return ClanDonationResult.AlreadyFulfilledOrExpired;
+
+            var quantity = Math.Min(donate.Quantity, ask.Quantity);
+            var donation = new DonatePlaycardsCommand { PlaycardTemplateId = donate.PlaycardTemplateId, Quantity = quantity };
+            var donorWorld = this.server.PlayerRooms.GetWorld(donor);
+            if (!donorWorld.Read(w => donation.CheckCondition(donorWorld))) return ClanDonationResult.NotEnoughCards;
+            this.server.PlayerRooms.Execute(donor, donation);
+            this.server.PlayerRooms.Execute(asker, new ReceiveDonatedPlaycardsCommand { PlaycardTemplateId = donate.PlaycardTemplateId, Quantity = quantity });
+
+            ask.Quantity -= quantity;
+            this.Post(clan, donor, ClanMessageType.PlaycardDonated, new ClanPlaycardDonatedEvent { AskingPlayerId = asker.Id, QuantityRemaining = ask.Quantity });
+            var received = new ClanMessageInfo { Type = ClanMessageType.ReceivedDonatedPlaycards, MemberId = donor.Id, Content = quantity, CreationDate = DateTime.UtcNow };
+            this.server.Hub.SendToRoom(asker.Id, PlayerApi.CLAN_ROOM_ID_PREFIX + clan.Id, new ClanChatMessagePostedEvent { Message = received });
+            return ClanDonationResult.Success;
         }
 
         private ClanUpdateResult Update(Clan clan, Account account, ClanUpdateRequest update)

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Game;
@@ -5,6 +6,7 @@ using Assets.Scripts.Game.Account;
 using Assets.Scripts.Game.Net;
 using Assets.Scripts.Game.UI;
 using Assets.Scripts.Game.UI.Profiles;
+using Evrino.MadDogs.Game.Commands.Strategy.Cheats;
 using Evrino.MadDogs.Server.Api.Channels.ClanRoom;
 using Xunit;
 
@@ -50,6 +52,37 @@ namespace Game.Tests.Start
 
             Assert.Equal(PlayerApi.CLAN_ROOM_ID_PREFIX + found.Id, instance.Clan.RoomId);
             Assert.Equal(2, this.Server.Clans.Find(found.Id).Members.Count);
+        }
+
+        [Fact]
+        public void DonatedPlaycardsMoveFromTheDonorsWorldToTheAskers()
+        {
+            var other = this.Server.Accounts.Register((string)SecurityCredentials.GenerateRSACredentials("other").Properties[SecurityCredentials.RSAPublicKey], "other", null);
+            this.Server.Clans.Create(other, new Dictionary<string, object>
+            {
+                { "name", "Ravens" }, { "description", "Open to all" }, { "picture", "ClanIcon2" }, { "location", "US" },
+                { "membershipConditions", (int)ClanMembershipConditions.Free }, { "membershipScoreRequirement", 0 }
+            });
+            var instance = Boot().RealStrategyGameInstance;
+            var clanId = Await(instance.PlayerApi.ListClans("Rav")).Clans.Single().Id;
+            Await(instance.PlayerApi.JoinClan(clanId));
+            Await(instance.RefreshProfileInfo());
+            var items = instance.GameWorld.Strategy.Items;
+            var templateId = items.GetPlaycard(items.ListPlaycards().First()).TemplateId;
+            Func<int> mine = () => instance.GameWorld.Strategy.Items.GetQuantity(templateId);
+            var before = mine();
+            var askerWorld = this.Server.PlayerRooms.GetWorld(other);
+            var theirs = askerWorld.Read(w => w.Strategy.Items.GetQuantity(templateId));
+            this.Server.Clans.HandleRoom(new GameServer.Session("other", other), clanId, new ClanAskPlaycardsRequest(templateId, 2));
+
+            Assert.Equal(ClanDonationResult.NotEnoughCards, Await(instance.Clan.DonatePlaycards(other.Id, templateId, 1)).DonationResult);
+
+            this.Server.PlayerRooms.Execute(this.Server.Accounts.Find(instance.AccountId), new AddItemCheatCommand { ItemTemplateId = templateId, Quantity = 1 });
+            Until(() => mine() == before + 1);
+            Assert.Equal(ClanDonationResult.Success, Await(instance.Clan.DonatePlaycards(other.Id, templateId, 1)).DonationResult);
+
+            Until(() => mine() == before);
+            Assert.Equal(theirs + 1, askerWorld.Read(w => w.Strategy.Items.GetQuantity(templateId)));
         }
 
         [Fact]

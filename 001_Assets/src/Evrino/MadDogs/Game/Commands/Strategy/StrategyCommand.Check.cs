@@ -192,7 +192,7 @@ namespace Evrino.MadDogs.Game.Commands.Strategy
 			}
 
 			// Selling the last copy of a fighter must not leave its equipped items or its talent training without an owner.
-			private static bool IsLastCopyOfBusyPlaycard(IServiceProvider services, Entity entity, int quantity)
+			public static bool IsLastCopyOfBusyPlaycard(IServiceProvider services, Entity entity, int quantity)
 			{
 				var playcard = entity.GetComponent<PlaycardComponent>();
 				if (playcard == null || entity.GetComponent<ItemComponent>().Quantity > quantity) return false;
