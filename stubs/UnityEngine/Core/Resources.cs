@@ -159,14 +159,21 @@ namespace UnityEngine
         {
             if (depth > MaxDepth)
                 return null;
+            if (type == typeof(UI.Graphic))
+                type = typeof(UI.Text);  // the graphic an editor-made field (an input's placeholder) holds
             if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract
                 || type == typeof(MonoBehaviour) || type == typeof(Behaviour) || type == typeof(Component)))
                 return null;
             if (!typeof(Transform).IsAssignableFrom(type) && type != typeof(GameObject))
             {
-                var existing = go.GetComponent(type);
-                if (existing != null)
-                    return existing;
+                // A reference to a component the object or one of its parents carries points at that one (the screen
+                // an element belongs to), not at a new blank copy.
+                for (var t = go.m_Transform; t != null; t = t.parent)
+                {
+                    var existing = t.m_GameObject.FindComponent(type, false);
+                    if (existing != null)
+                        return existing;
+                }
             }
             // An object of a real prefab seldom sits right under the root: a holder object keeps code that reaches
             // for its parent away from the root.

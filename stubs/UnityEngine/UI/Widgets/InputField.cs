@@ -11,8 +11,8 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit = new SubmitEvent();
 
-        private Text m_TextComponent;
-        private Graphic m_Placeholder;
+        [SerializeField] private Text m_TextComponent;
+        [SerializeField] private Graphic m_Placeholder;
         private int m_CharacterLimit;
         private string m_Text = string.Empty;
         private bool m_Focused;
