@@ -8,7 +8,6 @@ using Utils;
 /// <summary>
 /// Shows one random loading tip from the game data.
 /// </summary>
-[RequireComponent(typeof(Text))]
 public class UiLoadingTextAdvice : MonoBehaviour
 {
     private Text adviceText;
