@@ -1,7 +1,10 @@
 // Stand-in for the Unity engine: UnityEngine.Resources. No art ships, so a GameObject path yields a blank prefab built
-// from the script that names the path, and any other asset type yields a blank placeholder named by its path.
+// from the script that names the path, and any other asset type yields a blank placeholder named by its path. The
+// views that ship with the game (Resources/Views/*.txt next to the program) say what a blank prefab cannot guess.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 
@@ -14,6 +17,7 @@ namespace UnityEngine
         private static List<KeyValuePair<string, Type>> s_PathAttributes;
         private static Dictionary<string, Type> s_ByName;
         private static int s_AssemblyCount;
+        private static Dictionary<string, List<string[]>> s_Views;
 
         public static Object Load(string path)
         {
@@ -79,8 +83,10 @@ namespace UnityEngine
                 main = requested;
             var root = new GameObject(name, main != null && UsesUi(main), true);
             root.m_IsBlank = true;
+            var view = main != null ? main.Name : name;
             if (main != null)
-                AddBlank(root, main, 1);
+                AddBlank(root, main, 1, view);
+            ApplyView(root, view, 1);
             Stretch(root);
             Lifecycle.RefreshActive(root);
             return root;
@@ -111,10 +117,10 @@ namespace UnityEngine
 
         internal static Component AddBlankComponent(GameObject go, Type type)
         {
-            return AddBlank(go, type, MaxDepth);
+            return AddBlank(go, type, MaxDepth, null);
         }
 
-        private static Component AddBlank(GameObject go, Type type, int depth)
+        private static Component AddBlank(GameObject go, Type type, int depth, string view)
         {
             var before = new HashSet<Component>(go.m_Components);
             var component = Lifecycle.AddComponent(go, type);
@@ -124,12 +130,12 @@ namespace UnityEngine
             foreach (var c in go.m_Components.ToArray())
             {
                 if (c is MonoBehaviour && !before.Contains(c))
-                    Fill(go, c, depth);
+                    Fill(go, c, depth, view);
             }
             return component;
         }
 
-        private static void Fill(GameObject go, Component component, int depth)
+        private static void Fill(GameObject go, Component component, int depth, string view)
         {
             for (var t = component.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
@@ -141,30 +147,43 @@ namespace UnityEngine
                     var type = field.FieldType;
                     if (value != null && !(value is Object && !(Object)value))
                         continue;
+                    var fieldView = view == null ? null : view + "/" + field.Name;
                     if (type == typeof(string))
                         field.SetValue(component, string.Empty);
                     else if (type.IsArray && type.GetArrayRank() == 1)
-                        field.SetValue(component, Array.CreateInstance(type.GetElementType(), 0));
+                        field.SetValue(component, BlankArray(go, field.Name, type.GetElementType(), depth, fieldView));
                     else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                         field.SetValue(component, Activator.CreateInstance(type));
                     else if (typeof(Object).IsAssignableFrom(type))
-                        field.SetValue(component, BlankReference(go, field.Name, type, depth));
+                        field.SetValue(component, BlankReference(go, field.Name, type, depth, fieldView));
                     else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null)
                         field.SetValue(component, Activator.CreateInstance(type));
                 }
             }
         }
 
-        private static Object BlankReference(GameObject go, string name, Type type, int depth)
+        private static Array BlankArray(GameObject go, string name, Type type, int depth, string view)
         {
-            if (depth > MaxDepth)
+            var length = View(view).Where(e => e[0] == "length").Select(e => int.Parse(e[1], CultureInfo.InvariantCulture)).FirstOrDefault();
+            var array = Array.CreateInstance(type, length);
+            for (int i = 0; i < length; i++)
+                array.SetValue(BlankReference(go, name + i, type, depth, view), i);
+            return array;
+        }
+
+        private static Object BlankReference(GameObject go, string name, Type type, int depth, string view)
+        {
+            var entries = View(view);
+            foreach (var entry in entries.Where(e => e[0] == "type"))
+                type = FindType(entry[1]);
+            if (depth > MaxDepth && entries.Count == 0)
                 return null;
             if (type == typeof(UI.Graphic))
                 type = typeof(UI.Text);  // the graphic an editor-made field (an input's placeholder) holds
             if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract
                 || type == typeof(MonoBehaviour) || type == typeof(Behaviour) || type == typeof(Component)))
                 return null;
-            if (!typeof(Transform).IsAssignableFrom(type) && type != typeof(GameObject))
+            if (!typeof(Transform).IsAssignableFrom(type) && type != typeof(GameObject) && entries.Count == 0)
             {
                 // A reference to a component the object or one of its parents carries points at that one (the screen
                 // an element belongs to), not at a new blank copy.
@@ -185,15 +204,95 @@ namespace UnityEngine
             child.m_IsBlank = true;
             child.m_Transform.SetParent(holder.m_Transform, false);
             Stretch(child);
-            if (type == typeof(GameObject))
-                return child;
+            Object result = child;
             if (typeof(Transform).IsAssignableFrom(type))
             {
                 if (type == typeof(RectTransform))
                     Lifecycle.ConvertToRectTransform(child);
-                return child.m_Transform;
+                result = child.m_Transform;
             }
-            return AddBlank(child, type, depth + 1);
+            else if (type != typeof(GameObject))
+                result = AddBlank(child, type, depth + 1, view);
+            ApplyView(child, view, depth + 1);
+            return result;
+        }
+
+        // What a view says of one object of a prefab, a line each: "add <Component>..." (each on a child object of
+        // its own), "type <Component>" (what a field of a base type holds), "length <n>" (of an array field),
+        // "click <Component>.<Method> [argument]" (the method the button's click calls), "text <text>", "inactive".
+        private static void ApplyView(GameObject go, string view, int depth)
+        {
+            foreach (var entry in View(view))
+            {
+                switch (entry[0])
+                {
+                    case "add":
+                        foreach (var typeName in entry.Skip(1))
+                        {
+                            var child = new GameObject(typeName, go.m_Transform is RectTransform, true);
+                            child.m_IsBlank = true;
+                            child.m_Transform.SetParent(go.m_Transform, false);
+                            Stretch(child);
+                            AddBlank(child, FindType(typeName), depth, view + "/" + typeName);
+                            ApplyView(child, view + "/" + typeName, depth);
+                        }
+                        break;
+                    case "click":
+                        var dot = entry[1].LastIndexOf('.');
+                        var targetType = FindType(entry[1].Substring(0, dot));
+                        Component target = null;
+                        for (var t = go.m_Transform; t != null && target == null; t = t.parent)
+                            target = t.m_GameObject.FindComponent(targetType, false);
+                        var button = (UI.Button)go.FindComponent(typeof(UI.Button), false) ?? (UI.Button)AddBlank(go, typeof(UI.Button), depth, null);
+                        button.onClick.AddPersistentListener(target, entry[1].Substring(dot + 1), entry.Length > 2 ? entry[2] : null);
+                        break;
+                    case "text":
+                        var text = (UI.Text)go.FindComponent(typeof(UI.Text), false) ?? (UI.Text)Lifecycle.AddComponent(go, typeof(UI.Text));
+                        text.text = entry[1];
+                        break;
+                    case "inactive":
+                        go.m_ActiveSelf = false;
+                        break;
+                }
+            }
+        }
+
+        private static List<string[]> View(string view)
+        {
+            if (s_Views == null)
+            {
+                s_Views = new Dictionary<string, List<string[]>>();
+                var folder = Path.Combine(AppContext.BaseDirectory, "Resources", "Views");
+                var files = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.txt") : new string[0];
+                foreach (var line in files.OrderBy(f => f, StringComparer.Ordinal).SelectMany(File.ReadAllLines))
+                {
+                    var trimmed = line.Trim();
+                    if (trimmed.Length == 0 || trimmed[0] == '#')
+                        continue;
+                    var parts = trimmed.Split(new[] { ' ', '\t' }, 3, StringSplitOptions.RemoveEmptyEntries);
+                    var entry = parts.Skip(1).ToArray();
+                    if (entry.Length == 2 && entry[0] != "text")
+                        entry = new[] { entry[0] }.Concat(entry[1].Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
+                    List<string[]> entries;
+                    if (!s_Views.TryGetValue(parts[0], out entries))
+                        s_Views[parts[0]] = entries = new List<string[]>();
+                    entries.Add(entry);
+                }
+            }
+            List<string[]> found;
+            return view != null && s_Views.TryGetValue(view, out found) ? found : new List<string[]>();
+        }
+
+        private static Type FindType(string name)
+        {
+            Index();
+            Type type;
+            if (s_ByName.TryGetValue(name, out type))
+                return type;
+            type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name) ?? a.GetType("UnityEngine.UI." + name)).FirstOrDefault(t => t != null);
+            if (type == null)
+                throw new InvalidOperationException("A view names the type " + name + ", which no assembly holds.");
+            return type;
         }
 
         private static void Stretch(GameObject go)
@@ -209,9 +308,7 @@ namespace UnityEngine
 
         private static Type FindScript(string path, string name)
         {
-            var assemblies = AppDomain.CurrentDomain.GetAssemblies();
-            if (s_PathAttributes == null || assemblies.Length != s_AssemblyCount)
-                Index(assemblies);
+            Index();
             foreach (var pair in s_PathAttributes)
             {
                 if (pair.Key == path)
@@ -226,8 +323,11 @@ namespace UnityEngine
             return s_ByName.TryGetValue(name, out byName) ? byName : null;
         }
 
-        private static void Index(Assembly[] assemblies)
+        private static void Index()
         {
+            var assemblies = AppDomain.CurrentDomain.GetAssemblies();
+            if (s_PathAttributes != null && assemblies.Length == s_AssemblyCount)
+                return;
             s_AssemblyCount = assemblies.Length;
             s_PathAttributes = new List<KeyValuePair<string, Type>>();
             s_ByName = new Dictionary<string, Type>();

@@ -18,6 +18,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            this.InvokePersistent();
             foreach (Delegate call in this.Snapshot())
                 ((UnityAction)call)();
         }
@@ -38,6 +39,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            this.InvokePersistent(arg0);
             foreach (Delegate call in this.Snapshot())
                 ((UnityAction<T0>)call)(arg0);
         }
