@@ -1,5 +1,8 @@
 using System.Linq;
 using Assets.Scripts.Game.Sound;
+using Assets.Scripts.Game.Sound.Players;
+using Evrino.MadDogs.GameParameters;
+using Game.Tactical.View;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +21,34 @@ namespace Game.Tests.Services
 
                 var source = SoundManager.UiSoundContainer.GetComponentsInChildren<AudioSource>().Single();
                 Assert.Contains("Sounds/Ui/Click", source.clip.name);
+            }
+        }
+
+        [Fact]
+        public void ASnipersShotPlaysTheSniperRifleShot()
+        {
+            using (var server = new ServerHost())
+            {
+                new Client(server.Address).LoadBundles();
+                var sniper = Object.Instantiate(Resources.Load<GameObject>("Character")).GetComponent<Character>();
+
+                SoundManager.GetPlayer<WeaponShotSoundPlayer>().Play(sniper, WeaponType.Sniper, true);
+
+                Assert.Contains("Sounds/WeaponShots/WeaponShot_SniperRifle", sniper.GetComponentsInChildren<AudioSource>().Single().clip.name);
+            }
+        }
+
+        [Fact]
+        public void AShotgunsReloadPlaysTheReloadSound()
+        {
+            using (var server = new ServerHost())
+            {
+                new Client(server.Address).LoadBundles();
+                var gunner = Object.Instantiate(Resources.Load<GameObject>("Character")).GetComponent<Character>();
+
+                SoundManager.GetPlayer<AnimationSoundPlayer>().PlayReload(gunner, WeaponType.Shotgun);
+
+                Assert.Contains("Sounds/Animations/Reload", gunner.GetComponentsInChildren<AudioSource>().Single().clip.name);
             }
         }
     }

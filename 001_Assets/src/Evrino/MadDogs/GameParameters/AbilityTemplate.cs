@@ -114,7 +114,7 @@ namespace Evrino.MadDogs.GameParameters
                 failed = Fail(failures, this.Id + " is used on its owner only");
             }
 
-            if ((this.Type == AbilityType.Targeted || this.Type == AbilityType.Target) && isSelf)
+            if (this.Type == AbilityType.Targeted && isSelf)
             {
                 failed = Fail(failures, this.Id + " is not used on its owner");
             }

@@ -7,7 +7,7 @@ namespace Evrino.MadDogs.GameParameters
         Self,
         Buff,
         Command,
-        Target,
-        Targetless
+        Targetless,
+        Target = Targeted
     }
 }

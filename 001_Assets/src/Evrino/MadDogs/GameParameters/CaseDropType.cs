@@ -3,21 +3,21 @@ namespace Evrino.MadDogs.GameParameters
     public enum CaseDropType
     {
         Money,
-        RealMoney,
+        Gold,
         WeaponParts,
         Weapons,
         Playcards,
         Cars,
         Talents,
-        Gold,
-        VirtualMoney,
-        WeaponPart,
-        Weapon,
-        Playcard,
-        Car,
-        Talent,
         CarModifications,
         CarTalents,
-        Inventories
+        Inventories,
+        RealMoney = Money,
+        VirtualMoney = Gold,
+        WeaponPart = WeaponParts,
+        Weapon = Weapons,
+        Playcard = Playcards,
+        Car = Cars,
+        Talent = Talents
     }
 }

@@ -8,11 +8,11 @@ namespace Evrino.MadDogs.GameParameters
         Premium,
         Mysterious,
         Chance,
-        DailyCase,
         Gold,
         GoldenKey,
         Key,
         KeyRaid,
-        VipRaid
+        VipRaid,
+        DailyCase = Daily
     }
 }

@@ -15,13 +15,13 @@ namespace Evrino.MadDogs.GameParameters
         Targeted,
         Blocked,
         Forbidden,
-        Walkable,
         Normal,
-        EMPTY,
-        ENEMY,
-        FRIEND,
         TARGET,
         BLOCK,
-        empty
+        Walkable = Free,
+        EMPTY = Free,
+        empty = Free,
+        ENEMY = Busy,
+        FRIEND = Targeted
     }
 }

@@ -4,15 +4,15 @@ namespace Evrino.MadDogs.GameParameters
     {
         RangedWeapon,
         MeleeWeapon,
-        Utility,
         UtilityItem,
-        PrimaryWeapon,
-        SecondaryWeapon,
-        Weapon1,
-        WeaponSecondary,
-        WeaponMelee,
-        WeaponMeeleeWear,
-        WeaponRangeWear,
-        Skill
+        PrimaryWeapon = RangedWeapon,
+        Weapon1 = RangedWeapon,
+        WeaponSecondary = RangedWeapon,
+        WeaponRangeWear = RangedWeapon,
+        SecondaryWeapon = MeleeWeapon,
+        WeaponMelee = MeleeWeapon,
+        WeaponMeeleeWear = MeleeWeapon,
+        Utility = UtilityItem,
+        Skill = UtilityItem
     }
 }

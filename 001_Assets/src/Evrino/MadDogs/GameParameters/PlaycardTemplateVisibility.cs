@@ -3,10 +3,10 @@ namespace Evrino.MadDogs.GameParameters
     public enum PlaycardTemplateVisibility
     {
         Default,
-        Visible,
         Hidden,
-        Invisible,
-        Secret,
-        CanEquip
+        Visible = Default,
+        Invisible = Default,
+        CanEquip = Default,
+        Secret = Hidden
     }
 }

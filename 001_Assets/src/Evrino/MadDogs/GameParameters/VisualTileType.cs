@@ -11,9 +11,9 @@ namespace Evrino.MadDogs.GameParameters
         SelectedTile = 1 << 3,
         Projection = 1 << 4,
         EdgeOfMovement = 1 << 5,
-        EdgeOfMoveZone = 1 << 6,
+        EdgeOfMoveZone = EdgeOfMovement,
         EdgeOfAbility = 1 << 7,
-        AbilityZone = 1 << 8,
+        AbilityZone = InAbilityZone,
         InAbilityZone = 1 << 9,
         InUtilityItemZone = 1 << 10,
         CoverZone = 1 << 11,
@@ -21,6 +21,6 @@ namespace Evrino.MadDogs.GameParameters
         CapturePoint = 1 << 13,
         LethalArea = 1 << 14,
         LargeStaticObstable = 1 << 15,
-        TutorialSelected = 1 << 16
+        TutorialSelected = SelectedTile
     }
 }

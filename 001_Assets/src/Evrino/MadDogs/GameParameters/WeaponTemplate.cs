@@ -39,15 +39,6 @@ namespace Evrino.MadDogs.GameParameters
                 case WeaponType.Melee:
                 case WeaponType.Club:
                 case WeaponType.Knife:
-                case WeaponType.Fist:
-                case WeaponType.Blunt:
-                case WeaponType.Edged:
-                case WeaponType.Sword:
-                case WeaponType.Unarmed:
-                case WeaponType.Mele:
-                case WeaponType.UniversalMeleeOneHanded:
-                case WeaponType.UniversalMeleeTwoHanded:
-                case WeaponType.UniversalMeleeThreeHanded:
                     return true;
                 default:
                     return false;

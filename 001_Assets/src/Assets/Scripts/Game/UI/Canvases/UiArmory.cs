@@ -208,12 +208,13 @@ namespace Assets.Scripts.Game.UI.Canvases
             switch (data.Id)
             {
                 case Weapons:
-                    listData.Add(GetTabData(WeaponType.UniversalMeleeOneHanded));
-                    listData.Add(GetTabData(WeaponType.UniversalMeleeThreeHanded));
-                    listData.Add(GetTabData(WeaponType.UniversalMeleeTwoHanded));
-                    listData.Add(GetTabData(WeaponType.UniversalRangeBallistic));
-                    listData.Add(GetTabData(WeaponType.UniversalRangeFire));
-                    listData.Add(GetTabData(WeaponType.UniversalRangePlasma));
+                    listData.Add(GetTabData(WeaponType.Melee));
+                    listData.Add(GetTabData(WeaponType.Club));
+                    listData.Add(GetTabData(WeaponType.Knife));
+                    listData.Add(GetTabData(WeaponType.Pistol));
+                    listData.Add(GetTabData(WeaponType.MachineGun));
+                    listData.Add(GetTabData(WeaponType.Shotgun));
+                    listData.Add(GetTabData(WeaponType.Sniper));
                     SetDataAndSelectSmart(listData);
 
                     DropPages();
@@ -358,7 +359,7 @@ namespace Assets.Scripts.Game.UI.Canvases
             // Restores only when something other than the default was saved: a page other than 0,
             // or a type other than 0 or the first specialization, which is already selected by
             // default.
-            if (savedPage != 0 || (savedWeaponType != 0 && savedWeaponType != WeaponType.UniversalMeleeOneHanded))
+            if (savedPage != 0 || (savedWeaponType != 0 && savedWeaponType != WeaponType.Melee))
             {
                 typesTabPanel.SetSelection(savedWeaponType.ToString());
                 // The saved page is capped at MaxPages, since owned weapons may have dropped since

@@ -113,10 +113,10 @@ namespace Assets.Scripts.Game.UI.Canvases {
         private void UpdateSpecializationTabs() {
             var tabs = new List<IUiData> {
                 GetTabData(WeaponType.Machinegun, 190),
-                GetTabData(WeaponType.RocketLauncher, 190),
+                GetTabData(WeaponType.Pistol, 190),
                 GetTabData(WeaponType.Sniper, 190),
-                GetTabData(WeaponType.GrenadeLauncher, 160),
-                GetTabData(WeaponType.AutoShotgun, 160),
+                GetTabData(WeaponType.Club, 160),
+                GetTabData(WeaponType.Knife, 160),
                 GetTabData(WeaponType.Shotgun, 160)
             };
             

@@ -194,12 +194,12 @@ namespace Assets.Scripts.Game.UI.Canvases
             }
             var tabsData = new List<IUiData>
             {
-                GetTabData(WeaponType.Invisible),
+                GetTabData(WeaponType.Club),
                 GetTabData(WeaponType.Pistol),
                 GetTabData(WeaponType.Machinegun),
-                GetTabData(WeaponType.Rifle),
-                GetTabData(WeaponType.Claymore),
-                GetTabData(WeaponType.Defending)
+                GetTabData(WeaponType.Shotgun),
+                GetTabData(WeaponType.Sniper),
+                GetTabData(WeaponType.Knife)
             };
 
             specializationTabPanel.SetData(tabsData, true);

@@ -65,13 +65,10 @@ namespace Evrino.MadDogs.Game.Commands.Strategy
 				switch (type)
 				{
 					case CaseDropType.Money:
-					case CaseDropType.VirtualMoney:
 						return gameData.Items.Money;
-					case CaseDropType.RealMoney:
 					case CaseDropType.Gold:
 						return gameData.Items.RealMoney;
 					case CaseDropType.WeaponParts:
-					case CaseDropType.WeaponPart:
 						return gameData.Items.WeaponParts;
 					default:
 						return null;
@@ -84,20 +81,16 @@ namespace Evrino.MadDogs.Game.Commands.Strategy
 				switch (type)
 				{
 					case CaseDropType.Playcards:
-					case CaseDropType.Playcard:
 						templates = gameData.GetPlaycardTemplates(false)
-							.Where(t => t.Visibility == PlaycardTemplateVisibility.Default || t.Visibility == PlaycardTemplateVisibility.Visible);
+							.Where(t => t.Visibility == PlaycardTemplateVisibility.Default);
 						break;
 					case CaseDropType.Weapons:
-					case CaseDropType.Weapon:
 						templates = gameData.GetWeaponTemplates(false);
 						break;
 					case CaseDropType.Cars:
-					case CaseDropType.Car:
 						templates = gameData.GetCarTemplates(false);
 						break;
 					case CaseDropType.Talents:
-					case CaseDropType.Talent:
 						templates = gameData.GetTalentTemplates(false);
 						break;
 					default:

@@ -70,7 +70,7 @@ namespace Evrino.MadDogs.Game.Commands.Strategy
 			{
 				if (playcard == null) throw new ArgumentNullException("playcard");
 
-				switch (GetSlotKind(slot))
+				switch (slot)
 				{
 					case ItemSlot.RangedWeapon:
 						return playcard.RangeWeaponItemId;
@@ -85,7 +85,7 @@ namespace Evrino.MadDogs.Game.Commands.Strategy
 			{
 				if (playcard == null) throw new ArgumentNullException("playcard");
 
-				switch (GetSlotKind(slot))
+				switch (slot)
 				{
 					case ItemSlot.RangedWeapon:
 						playcard.RangeWeaponItemId = itemId;
@@ -96,30 +96,6 @@ namespace Evrino.MadDogs.Game.Commands.Strategy
 					default:
 						playcard.UtilityItemId = itemId;
 						break;
-				}
-			}
-
-			public static ItemSlot GetSlotKind(ItemSlot slot)
-			{
-				switch (slot)
-				{
-					case ItemSlot.RangedWeapon:
-					case ItemSlot.PrimaryWeapon:
-					case ItemSlot.Weapon1:
-					case ItemSlot.WeaponSecondary:
-					case ItemSlot.WeaponRangeWear:
-						return ItemSlot.RangedWeapon;
-					case ItemSlot.MeleeWeapon:
-					case ItemSlot.SecondaryWeapon:
-					case ItemSlot.WeaponMelee:
-					case ItemSlot.WeaponMeeleeWear:
-						return ItemSlot.MeleeWeapon;
-					case ItemSlot.Utility:
-					case ItemSlot.UtilityItem:
-					case ItemSlot.Skill:
-						return ItemSlot.UtilityItem;
-					default:
-						throw new ArgumentOutOfRangeException("slot", slot, null);
 				}
 			}
 		}

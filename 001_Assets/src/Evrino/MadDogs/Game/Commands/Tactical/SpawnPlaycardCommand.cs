@@ -153,13 +153,10 @@ namespace Evrino.MadDogs.Game.Commands.Tactical
 			switch (specialization)
 			{
 				case WeaponType.MachineGun:
-				case WeaponType.Machinegun:
 					return settings.DefaultMachineGunWeapon;
 				case WeaponType.Shotgun:
-				case WeaponType.ShotGun:
 					return settings.DefaultShotgunWeapon;
 				case WeaponType.Sniper:
-				case WeaponType.SniperRifle:
 					return settings.DefaultSniperWeapon;
 				default:
 					return settings.DefaultPistolWeapon;
@@ -171,11 +168,8 @@ namespace Evrino.MadDogs.Game.Commands.Tactical
 			switch (specialization)
 			{
 				case WeaponType.Knife:
-				case WeaponType.Edged:
-				case WeaponType.Sword:
 					return settings.DefaultEdgedWeapon;
 				case WeaponType.Club:
-				case WeaponType.Blunt:
 					return settings.DefaultBluntWeapon;
 				default:
 					return settings.DefaultMeleeWeapon;

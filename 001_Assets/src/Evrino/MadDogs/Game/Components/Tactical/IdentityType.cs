@@ -11,13 +11,13 @@ namespace Evrino.MadDogs.Game.Components.Tactical
 		WeaponTemplate,
 		WeaponModification,
 		Item,
-		Utility,
 		Ammo,
 		Talent,
 		Car,
 		Equipment,
 		Active,
 		Passive,
-		Self
+		Self,
+		Utility = Item
 	}
 }

@@ -4,10 +4,10 @@ namespace Evrino.MadDogs.Game.Helpers.Strategy
 	{
 		Initializing,
 		Connected,
-		InGame,
 		WatchAdvertisement,
 		NeedToReload,
 		Reloading,
-		ReloadingFailed
+		ReloadingFailed,
+		InGame = Connected
 	}
 }

@@ -39,7 +39,6 @@ namespace Evrino.MadDogs.Game.Helpers.Tactical
 				case CellState.CaptureZone:
 				case CellState.SafeZone:
 				case CellState.Free:
-				case CellState.Walkable:
 				case CellState.Normal:
 					return true;
 				default:

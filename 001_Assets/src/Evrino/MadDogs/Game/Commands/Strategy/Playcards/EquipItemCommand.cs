@@ -37,13 +37,12 @@ namespace Evrino.MadDogs.Game.Commands.Strategy.Playcards
 
 			var gameData = services.Resolve<GameData>();
 			var template = gameData.GetItemTemplate(entity.GetComponent<ItemComponent>().TemplateId);
-			var slotKind = StrategyCommand.Playcards.GetSlotKind(slot);
 			switch (template.Type)
 			{
 				case ItemType.Weapon:
-					return slotKind == (gameData.GetWeaponTemplate(template.Id).IsMelee() ? ItemSlot.MeleeWeapon : ItemSlot.RangedWeapon);
+					return slot == (gameData.GetWeaponTemplate(template.Id).IsMelee() ? ItemSlot.MeleeWeapon : ItemSlot.RangedWeapon);
 				case ItemType.UtilityItem:
-					return slotKind == ItemSlot.UtilityItem;
+					return slot == ItemSlot.UtilityItem;
 				default:
 					return false;
 			}

@@ -109,7 +109,7 @@ namespace Evrino.MadDogs.Game.Commands.Tactical.Abilities
 		{
 			var owner = context.Owner;
 			var type = context.Template.Type;
-			if ((type != AbilityType.Targeted && type != AbilityType.Target) || target.IsDead || target.Position == null || owner.Position == null) return false;
+			if (type != AbilityType.Targeted || target.IsDead || target.Position == null || owner.Position == null) return false;
 
 			var isAttack = context.Template.Id == MeleeAttack || context.Template.Id == RangedAttack;
 			if (isAttack && (target.Id == owner.Id || !IsEnemy(owner, target))) return false;
@@ -149,7 +149,6 @@ namespace Evrino.MadDogs.Game.Commands.Tactical.Abilities
 					if (GetPlantedStuff(gameData, template.Id) != null || template.Effects.Count == 0) return new HashSet<Point> { target };
 					return GetArea(tactical, target);
 				case AbilityType.Targeted:
-				case AbilityType.Target:
 					return new HashSet<Point> { target };
 				default:
 					return new HashSet<Point> { source };
