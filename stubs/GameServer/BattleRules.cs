@@ -204,7 +204,7 @@ namespace GameServer
                 Enemies = enemies,
                 Round = mission.Round,
                 Turn = mission.Turn,
-                ScoreChange = isVictory ? (int)settings.ScoreGainFormula(score, opponentScore) : -(int)settings.ScoreLossFormula(score, opponentScore),
+                ScoreChange = isVictory ? (int)settings.ScoreGainFormula(score, opponentScore) : (int)settings.ScoreLossFormula(score, opponentScore),
                 IsVictory = isVictory,
                 VictoryType = victoryType
             };

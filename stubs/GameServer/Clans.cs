@@ -1,11 +1,14 @@
 // Stand-in for the game's server: clans (the "clan" web requests and the Clan_<id> rooms), kept in memory. Chat and
 // membership changes are posted as clan messages and sent to the members in the room; removed members are told the
-// room is gone. Donated playcards move between the members' worlds by the program's strategy commands.
+// room is gone. Donated playcards move between the members' worlds, and the prices of founding and changing a clan
+// leave the payer's world, by the program's strategy commands.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Game.Net;
+using Evrino.MadDogs.Game.Commands.Strategy.Clans;
 using Evrino.MadDogs.Game.Commands.Strategy.Playcards;
+using Evrino.MadDogs.GameParameters;
 using Evrino.MadDogs.Server.Api.Channels;
 using Evrino.MadDogs.Server.Api.Channels.ClanRoom;
 using Evrino.MadDogs.Server.Api.Rest;
@@ -81,6 +84,7 @@ namespace GameServer
             {
                 if (account.ClanId != null) return ClanCreationResult.AlreadyInClan;
                 if (this.clans.Values.Any(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase))) return ClanCreationResult.NameIsNotUnique;
+                if (!this.Pay(account, settings.CreationCost)) return ClanCreationResult.NotEnoughMoney;
 
                 var clan = new Clan(Guid.NewGuid().ToString("N"))
                 {
@@ -263,6 +267,7 @@ namespace GameServer
             if (update.NewName != null && !settings.GetNameRegex().IsMatch(update.NewName)) return ClanUpdateResult.InvalidParameters;
             if (update.NewName != null && this.clans.Values.Any(c => c != clan && string.Equals(c.Name, update.NewName, StringComparison.OrdinalIgnoreCase))) return ClanUpdateResult.NameIsNotUnique;
             if (update.NewDescription != null && !settings.GetDescriptionRegex().IsMatch(update.NewDescription)) return ClanUpdateResult.DescriptionIsInvalid;
+            if (!this.Pay(account, update.NewName != null ? settings.RenameCost : settings.ModificationCost)) return ClanUpdateResult.NotEnoughMoney;
 
             clan.Name = update.NewName ?? clan.Name;
             clan.Picture = update.NewPicture ?? clan.Picture;
@@ -273,6 +278,16 @@ namespace GameServer
             this.Post(clan, account, ClanMessageType.ReceivedClanUpdated, null);
             this.Broadcast(clan, new ClanUpdatedEvent());
             return ClanUpdateResult.Ok;
+        }
+
+        // The price is taken from the payer's world by the program's strategy command, which the client replays.
+        private bool Pay(Account account, ItemWithQuantity cost)
+        {
+            var payment = new PayClanCostCommand { ItemTemplateId = cost.Item.Id, Quantity = cost.Quantity };
+            var world = this.server.PlayerRooms.GetWorld(account);
+            if (!world.Read(w => payment.CheckCondition(world))) return false;
+            this.server.PlayerRooms.Execute(account, payment);
+            return true;
         }
 
         private ClanPromoteResult ChangeRank(Clan clan, Account account, string memberId, int fromRank, int change)

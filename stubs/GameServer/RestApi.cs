@@ -153,7 +153,9 @@ namespace GameServer
             var issueId = (this.issueReports.Count + 1) + "-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             this.issueReports[issueId] = body.ToArray();
             Console.WriteLine("Issue '{0}' ({1}) from '{2}' is reported, {3} bytes.", issueId, context.Request.Query["type"], context.Request.Query["reporter"], body.Length);
-            await Wire.WriteApiResponse(context, new ReportIssueResponse { IssueId = issueId }, null);
+            // A support e-mail is answered with whether it was sent, which the client finds in the address it builds.
+            var answer = context.Request.Query["type"] == "SupportEmail" ? true.ToString() : issueId;
+            await Wire.WriteApiResponse(context, new ReportIssueResponse { IssueId = answer }, null);
         }
     }
 }

@@ -26,6 +26,7 @@ namespace Player
             {
                 var prefab = Resources.Load<GameObject>(name);
                 GiveCanvases(prefab);
+                EngineLoop.PlaceInScene(prefab);
                 var sceneObject = UnityEngine.Object.Instantiate(prefab);
                 sceneObject.name = name;
             }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the player loop. The player program calls RunFrame once per frame.
 using System;
 using System.Collections.Concurrent;
+using System.Reflection;
 using System.Threading;
 
 namespace UnityEngine
@@ -67,6 +68,26 @@ namespace UnityEngine
             }
             if (s_QuitPending)
                 Shutdown();
+        }
+
+        // A prefab the player places in its boot scene: there the object and the objects its scripts' fields name carry
+        // exactly the components put on them, not whatever the game's code asks of a blank placeholder.
+        public static void PlaceInScene(GameObject prefab)
+        {
+            prefab.m_IsBlank = false;
+            foreach (var script in prefab.GetComponents<MonoBehaviour>())
+            {
+                for (var t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        var named = Cloner.IsSerialized(field, false) ? field.GetValue(script) as Object : null;
+                        var go = named is Component ? ((Component)named).m_GameObject : named as GameObject;
+                        for (var o = go == null ? null : go.m_Transform; o != null && o != prefab.m_Transform; o = o.m_Parent)
+                            o.m_GameObject.m_IsBlank = false;
+                    }
+                }
+            }
         }
 
         public static void Quit()

@@ -62,7 +62,7 @@ namespace Game.Tests.Battle
             var sides = this.StartPvp();
             var first = sides.Single(s => TacticalCommand.Check.TeamHasTurn(s.Battle, s.Battle.PlayerTeam) == true);
             var second = sides.Single(s => s != first);
-            var score = first.Strategy.GameWorld.Strategy.Player.Score;
+            int winnerScore = first.Strategy.GameWorld.Strategy.Player.Score, loserScore = second.Strategy.GameWorld.Strategy.Player.Score;
             var fighter = EntityInfo.Create(first.Battle.GameWorld.Tactical.Playcards.GetCurrent());
             var target = OneStepFrom(first.Battle, fighter);
 
@@ -76,7 +76,8 @@ namespace Game.Tests.Battle
             Assert.True(first.Events.OfType<MissionCompletedEvent>().Single().IsVictory);
             Assert.False(second.Events.OfType<MissionCompletedEvent>().Single().IsVictory);
             Assert.All(sides, s => Assert.Empty(s.Strategy.GameWorld.Strategy.Missions.List(MissionsFilter.IsStarted)));
-            Assert.True(first.Strategy.GameWorld.Strategy.Player.Score > score);
+            Assert.True(first.Strategy.GameWorld.Strategy.Player.Score > winnerScore);
+            Assert.True(second.Strategy.GameWorld.Strategy.Player.Score < loserScore);
             Assert.True(TeamsFilter.IsDefeated(first.Battle.GameWorld.Tactical.Teams.Get(second.Battle.PlayerTeam)));
         }
 
@@ -149,10 +150,10 @@ namespace Game.Tests.Battle
             return sides;
         }
 
-        // Each player signs up as a new account, as on a device of its own.
+        // Each player signs up as a new account, as on a device of its own, on the GameStarter object as the player builds it.
         private Recorder Join(string name)
         {
-            var strategy = new GameObject(name).AddComponent<StrategyGameInstance>();
+            var strategy = Start.StartTest.StarterObject().AddComponent<StrategyGameInstance>();
             strategy.GameSettings = this.server.Settings;
             strategy.ServerApi = new ServerApi(this.server.Settings);
             var side = new Recorder { Strategy = strategy };

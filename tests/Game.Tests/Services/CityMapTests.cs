@@ -1,5 +1,8 @@
+using System.Linq;
 using Assets.Scripts.Game.UI;
 using Assets.Scripts.Game.UI.Canvases.CityMap;
+using Assets.Scripts.Game.UI.Custom.Tabs.DataOwnerTabs;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -22,6 +25,24 @@ namespace Game.Tests.Services
 
                 TypedInput.Execute("click settingsButton");
                 Assert.Equal(UiScreen.UiContactSupport, client.Ui.UiScreenManager.CurrentScreen);
+            }
+        }
+
+        [Fact]
+        public void TheGunShopListsItsWeaponsAndWeaponPartsOnceEach()
+        {
+            using (var server = new ServerHost())
+            {
+                var client = new Client(server.Address);
+                client.LoadBundles();
+                client.SignIn();
+
+                client.Ui.UiScreenManager.RedirectTo(UiScreen.UiWeaponStore);
+                Frames(1);
+                var listed = UnityEngine.Object.FindObjectsOfType<UiShopLotTab>().Where(t => t.Data != null).Select(t => t.ShopLotData.ShopLot.Id);
+
+                var goods = client.Sgi.GameData.GetShopLots().Where(l => l.Item.Type == ItemType.Weapon || l.Item.Type == ItemType.Metal);
+                Assert.Equal(goods.Select(l => l.Id).OrderBy(id => id), listed.OrderBy(id => id));
             }
         }
     }

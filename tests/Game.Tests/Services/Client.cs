@@ -24,7 +24,9 @@ namespace Game.Tests.Services
             this.Settings.ServerWebSocketAddress = serverAddress.Replace("http://", "ws://") + "/ws/";
             this.Settings.CDNAddress = serverAddress + "/cdn/";
 
-            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("AssetBundlesManager"));
+            var bundles = Resources.Load<GameObject>("AssetBundlesManager");
+            EngineLoop.PlaceInScene(bundles);
+            UnityEngine.Object.Instantiate(bundles);
             var prefab = Resources.Load<GameObject>("GameStarter");
             foreach (var canvas in prefab.GetComponentsInChildren<UiCanvas>(true))
             {
@@ -34,6 +36,7 @@ namespace Game.Tests.Services
                     canvas.gameObject.AddComponent<GraphicRaycaster>();
                 }
             }
+            EngineLoop.PlaceInScene(prefab);
             var scene = UnityEngine.Object.Instantiate(prefab);
             UnityEngine.Object.DestroyImmediate(scene.GetComponent<GameStarter>());
             this.Preloader = scene.GetComponentInChildren<UiLoading>(true);

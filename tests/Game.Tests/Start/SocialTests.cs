@@ -5,6 +5,7 @@ using Assets.Scripts.Game;
 using Assets.Scripts.Game.Account;
 using Assets.Scripts.Game.Net;
 using Assets.Scripts.Game.UI;
+using Assets.Scripts.Game.UI.Canvases;
 using Assets.Scripts.Game.UI.Profiles;
 using Evrino.MadDogs.Game.Commands.Strategy.Cheats;
 using Evrino.MadDogs.Server.Api.Channels.ClanRoom;
@@ -16,13 +17,22 @@ namespace Game.Tests.Start
     public class SocialTests : StartTest
     {
         [Fact]
-        public void CreatedClanIsJoinedAndItsChatReachesTheServer()
+        public void CreatedClanCostsItsGoldIsJoinedAndItsChatReachesTheServer()
         {
             var ui = Boot();
             var instance = ui.RealStrategyGameInstance;
+            var world = this.Server.PlayerRooms.GetWorld(this.Server.Accounts.Find(instance.AccountId));
+            Func<int> gold = () => world.Read(w => w.Strategy.Items.GetQuantity("RealMoney"));
+            var before = gold();
 
+            var refused = Await(instance.PlayerApi.CreateClan("Wolves", "We howl", "ClanIcon1", "RU", ClanMembershipConditions.Free, 0));
+            Assert.Equal(ClanCreationResult.NotEnoughMoney, refused.CreationResult);
+            UiCheats.AddItemCheatCommand(instance, "RealMoney", 50);
+            Until(() => gold() == before + 50);
             var created = Await(instance.PlayerApi.CreateClan("Wolves", "We howl", "ClanIcon1", "RU", ClanMembershipConditions.Free, 0));
             Assert.Equal(ClanCreationResult.Ok, created.CreationResult);
+            Assert.Equal(before, gold());
+            Until(() => instance.GameWorld.Strategy.Items.GetQuantity("RealMoney") == before);
             Await(instance.RefreshProfileInfo());
             Until(() => ui.ClanInfo != null);
             Assert.Equal("Wolves", ui.ClanInfo.Name);
@@ -38,12 +48,7 @@ namespace Game.Tests.Start
         [Fact]
         public void JoiningAnotherPlayersOpenClanOpensItsRoom()
         {
-            var other = this.Server.Accounts.Register((string)SecurityCredentials.GenerateRSACredentials("other").Properties[SecurityCredentials.RSAPublicKey], "other", null);
-            this.Server.Clans.Create(other, new Dictionary<string, object>
-            {
-                { "name", "Ravens" }, { "description", "Open to all" }, { "picture", "ClanIcon2" }, { "location", "US" },
-                { "membershipConditions", (int)ClanMembershipConditions.Free }, { "membershipScoreRequirement", 0 }
-            });
+            var other = this.FoundRavens();
             var instance = Boot().RealStrategyGameInstance;
 
             var found = Await(instance.PlayerApi.ListClans("Rav")).Clans.Single();
@@ -57,12 +62,7 @@ namespace Game.Tests.Start
         [Fact]
         public void DonatedPlaycardsMoveFromTheDonorsWorldToTheAskers()
         {
-            var other = this.Server.Accounts.Register((string)SecurityCredentials.GenerateRSACredentials("other").Properties[SecurityCredentials.RSAPublicKey], "other", null);
-            this.Server.Clans.Create(other, new Dictionary<string, object>
-            {
-                { "name", "Ravens" }, { "description", "Open to all" }, { "picture", "ClanIcon2" }, { "location", "US" },
-                { "membershipConditions", (int)ClanMembershipConditions.Free }, { "membershipScoreRequirement", 0 }
-            });
+            var other = this.FoundRavens();
             var instance = Boot().RealStrategyGameInstance;
             var clanId = Await(instance.PlayerApi.ListClans("Rav")).Clans.Single().Id;
             Await(instance.PlayerApi.JoinClan(clanId));
@@ -109,6 +109,19 @@ namespace Game.Tests.Start
             Until(() => UnityEngine.Object.FindObjectsOfType<UiRatingPlayerProfile>().Any(p => p.gameObject.activeSelf));
 
             Assert.Single(UnityEngine.Object.FindObjectsOfType<UiRatingPlayerProfile>(), p => p.gameObject.activeSelf);
+        }
+
+        // Another player founds an open clan with the gold it costs.
+        private GameServer.Account FoundRavens()
+        {
+            var other = this.Server.Accounts.Register((string)SecurityCredentials.GenerateRSACredentials("other").Properties[SecurityCredentials.RSAPublicKey], "other", null);
+            this.Server.PlayerRooms.Execute(other, new AddItemCheatCommand { ItemTemplateId = "RealMoney", Quantity = 50 });
+            Assert.Equal(ClanCreationResult.Ok, this.Server.Clans.Create(other, new Dictionary<string, object>
+            {
+                { "name", "Ravens" }, { "description", "Open to all" }, { "picture", "ClanIcon2" }, { "location", "US" },
+                { "membershipConditions", (int)ClanMembershipConditions.Free }, { "membershipScoreRequirement", 0 }
+            }));
+            return other;
         }
     }
 }

@@ -62,6 +62,14 @@ namespace Game.Tests.Start
         // The boot scene as the player builds it, without GameStarter's own start (it would read port 5080).
         protected static GameInstance BootScene(GameSettings settings)
         {
+            var gameInstance = StarterObject().AddComponent<GameInstance>();
+            gameInstance.Init(settings);
+            return gameInstance;
+        }
+
+        // The boot scene's GameStarter object as the player places it, its own start left out.
+        internal static GameObject StarterObject()
+        {
             var prefab = Resources.Load<GameObject>("GameStarter");
             foreach (var canvas in prefab.GetComponentsInChildren<UiCanvas>(true))
             {
@@ -70,9 +78,8 @@ namespace Game.Tests.Start
                 canvas.gameObject.AddComponent<GraphicRaycaster>();
             }
             prefab.GetComponent<GameStarter>().enabled = false;
-            var gameInstance = UnityEngine.Object.Instantiate(prefab).AddComponent<GameInstance>();
-            gameInstance.Init(settings);
-            return gameInstance;
+            EngineLoop.PlaceInScene(prefab);
+            return UnityEngine.Object.Instantiate(prefab);
         }
 
         protected UiManager Boot()

@@ -53,19 +53,19 @@ namespace Game.Tests.Strategy
         [Fact]
         public void EquippedSquadMissingAndBusyFightersAreNotSold()
         {
-            Give("Bane", 2);
+            Give("PlaycardPhilAnarchist", 2);
             Give("TalentToughness", 1);
-            int bane = Id("Bane"), knife = Id("Knife");
-            Run(Equip(bane, knife, ItemSlot.MeleeWeapon));
+            int fighter = Id("PlaycardPhilAnarchist"), knife = Id("Knife");
+            Run(Equip(fighter, knife, ItemSlot.MeleeWeapon));
             Assert.Equal("ItemIsNotEquiped", Refused(Sell(knife, 1)));
             Assert.Equal("ItemCanBeSold", Refused(Sell(Id("Alf"), 1)));
             Assert.Equal("ItemCanBeSold", Refused(Sell(Id("Grenade"), 3)));
 
-            Run(Sell(bane, 1));
-            Assert.Equal("ItemCanBeSold", Refused(Sell(bane, 1)));
-            Run(new UnequipItemCommand { PlaycardItemId = bane, Slot = ItemSlot.MeleeWeapon });
-            Run(new StartTalentTrainingCommand { PlaycardItemId = bane, TalentItemId = Id("TalentToughness") });
-            Assert.Equal("ItemCanBeSold", Refused(Sell(bane, 1)));
+            Run(Sell(fighter, 1));
+            Assert.Equal("ItemCanBeSold", Refused(Sell(fighter, 1)));
+            Run(new UnequipItemCommand { PlaycardItemId = fighter, Slot = ItemSlot.MeleeWeapon });
+            Run(new StartTalentTrainingCommand { PlaycardItemId = fighter, TalentItemId = Id("TalentToughness") });
+            Assert.Equal("ItemCanBeSold", Refused(Sell(fighter, 1)));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Assets.Plugins.Logs;
 using Assets.Scripts.Game.Sound.Players;
 using Assets.Scripts.Game.UI;
@@ -101,7 +102,19 @@ namespace Assets.Scripts.Game.Sound
             if (this.SoundData != null)
             {
                 GetPlayer<AmbientPlayer>().Play(screen);
+                // The city plays its music; a result screen's own music ends, so the city map starts it again.
+                if (screen == UiScreen.UiCityMap && !this.IsPlaying(SoundMusic.CityMusic))
+                {
+                    Log.Info("Play Music: " + SoundMusic.CityMusic);
+                    GetPlayer<MusicPlayer>().Play(SoundMusic.CityMusic.ToString());
+                }
             }
+        }
+
+        private bool IsPlaying(SoundMusic music)
+        {
+            var clips = this.SoundData.GetMusic(music.ToString()).AudioSourcesList.SelectMany(s => s.Clips).Select(c => c.Load()).ToList();
+            return this.listener.AudioSourcesContainer.GetComponentsInChildren<AudioSource>().Any(s => s.isPlaying && clips.Contains(s.clip));
         }
 
         public void RegisterCameraController(CameraController cameraController, MissionTemplate mission)

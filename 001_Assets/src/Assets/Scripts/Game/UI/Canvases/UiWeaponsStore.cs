@@ -67,7 +67,7 @@ namespace Assets.Scripts.Game.UI.Canvases
         {
             var availableLots = GameWorld.Strategy.Shop.GetWeaponsOnSale();
             
-            // Mod and effect items are left out of the weapons store.
+            // Besides weapons the gun shop sells weapon parts; mods and the other shops' goods are left out.
             var itemLots = GameWorld.Strategy.Shop.GetItemsOnSale().Where(ItemFilter);
 
             var joinedLots = availableLots.Concat(itemLots);
@@ -94,13 +94,10 @@ namespace Assets.Scripts.Game.UI.Canvases
         /// <summary>
         /// Filter predicate for <see cref="ShopLot"/>s.
         /// </summary>
-        /// <returns><c>true</c>, if shop lot is not used in modifications, <c>false</c> otherwise.</returns>
+        /// <returns><c>true</c>, if shop lot sells weapon parts, <c>false</c> otherwise.</returns>
         /// <param name="shopLot">Shop lot.</param>
         private bool ItemFilter(ShopLot shopLot)
-            => shopLot.Item.Type != ItemType.Mod1 && 
-                 shopLot.Item.Type != ItemType.Mod2 && 
-                 shopLot.Item.Type != ItemType.Mod3 && 
-               shopLot.Item.Type != ItemType.Effect;
+            => shopLot.Item.Type == ItemType.Metal;
 
         #endregion
 
