@@ -11,14 +11,14 @@ using Xunit;
 
 namespace Game.Tests.Services
 {
-    // The gang and the fighter picker list the fighters outside the squad under one tab per weapon kind; the tutorial
-    // enemies, kept out by their visibility, are never counted.
+    // The gang and the fighter picker list the fighters outside the squad (a new account's four are in it) under one tab
+    // per weapon kind; the tutorial enemies, kept out by their visibility, are never counted.
     public class FighterTabsTests : EngineTest, IClassFixture<ServerHost>
     {
         private static readonly Dictionary<WeaponType, string> Counts = new Dictionary<WeaponType, string>
         {
-            { WeaponType.Club, "1" }, { WeaponType.Knife, "0" }, { WeaponType.Pistol, "0" },
-            { WeaponType.MachineGun, "1" }, { WeaponType.Shotgun, "0" }, { WeaponType.Sniper, "1" }
+            { WeaponType.Club, "0" }, { WeaponType.Knife, "0" }, { WeaponType.Pistol, "0" },
+            { WeaponType.MachineGun, "1" }, { WeaponType.Shotgun, "0" }, { WeaponType.Sniper, "0" }
         };
 
         private readonly ServerHost server;
@@ -54,7 +54,7 @@ namespace Game.Tests.Services
         {
             var client = new Client(this.server.Address);
             client.SignIn();
-            foreach (var fighter in new[] { "Bane", "Bola", "PlaycardPhilAnarchist", "TutorBane" })
+            foreach (var fighter in new[] { "PlaycardPhilAnarchist", "TutorBane" })
                 UiCheats.AddItemCheatCommand(client.Sgi, fighter, 1);
             return client;
         }
