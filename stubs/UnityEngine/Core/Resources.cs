@@ -145,15 +145,16 @@ namespace UnityEngine
                         continue;
                     var value = field.GetValue(component);
                     var type = field.FieldType;
-                    if (value != null && !(value is Object && !(Object)value))
+                    var list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+                    if (value != null && !(value is Object && !(Object)value) && !(list && ((System.Collections.IList)value).Count == 0))
                         continue;
                     var fieldView = view == null ? null : view + "/" + field.Name;
                     if (type == typeof(string))
                         field.SetValue(component, string.Empty);
                     else if (type.IsArray && type.GetArrayRank() == 1)
                         field.SetValue(component, BlankArray(go, field.Name, type.GetElementType(), depth, fieldView));
-                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-                        field.SetValue(component, Activator.CreateInstance(type));
+                    else if (list)
+                        field.SetValue(component, Activator.CreateInstance(type, BlankArray(go, field.Name, type.GetGenericArguments()[0], depth, fieldView)));
                     else if (typeof(Object).IsAssignableFrom(type))
                         field.SetValue(component, BlankReference(go, field.Name, type, depth, fieldView));
                     else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null)
@@ -218,7 +219,7 @@ namespace UnityEngine
         }
 
         // What a view says of one object of a prefab, a line each: "add <Component>..." (each on a child object of
-        // its own), "type <Component>" (what a field of a base type holds), "length <n>" (of an array field),
+        // its own), "type <Component>" (what a field of a base type holds), "length <n>" (of an array or list field),
         // "click <Component>.<Method> [argument]" (the method the button's click calls), "text <text>", "inactive".
         private static void ApplyView(GameObject go, string view, int depth)
         {
