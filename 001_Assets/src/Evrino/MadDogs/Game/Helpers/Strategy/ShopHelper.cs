@@ -50,8 +50,6 @@ namespace Evrino.MadDogs.Game.Helpers.Strategy
 
 		public ItemsWithQuantity GetCost(int shopLotId, int count)
 		{
-			if (count <= 0) throw new ArgumentOutOfRangeException("count");
-
 			var lot = this.Resolve<GameData>().GetShopLot(shopLotId);
 			return new ItemsWithQuantity { { lot.Cost.Item.Id, lot.Cost.Quantity * count } };
 		}

@@ -247,7 +247,8 @@ namespace Assets.Scripts.Game.UI.Canvases.Casino
 				// them.
 				UiBackButton.ChangeState(false);
 				var topPanel = UiCanvasManager.FindCanvas<UiTopPanel>();
-				topPanel.Interactable = false;
+				if (topPanel != null)
+					topPanel.Interactable = false;
 			}
 		}
 
@@ -292,7 +293,8 @@ namespace Assets.Scripts.Game.UI.Canvases.Casino
 			this.buyButton.UpdatePrice();
 			UiBackButton.ChangeState(true);
 			var topPanel = UiCanvasManager.FindCanvas<UiTopPanel>();
-			topPanel.Interactable = true;
+			if (topPanel != null)
+				topPanel.Interactable = true;
 		}
 
 		/// <summary>

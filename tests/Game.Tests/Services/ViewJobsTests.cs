@@ -1,0 +1,58 @@
+using Assets.Scripts.Game.UI;
+using Assets.Scripts.Game.UI.Canvases;
+using Assets.Scripts.Game.UI.Canvases.Casino;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests.Services
+{
+    // The jobs that run through the buttons the views put on a screen's cards, clicked as a player clicks them.
+    public class ViewJobsTests : EngineTest, IClassFixture<ServerHost>
+    {
+        private readonly ServerHost server;
+
+        public ViewJobsTests(ServerHost server)
+        {
+            this.server = server;
+        }
+
+        [Fact]
+        public void ATalentIsBoughtWithItsCardsButton()
+        {
+            var client = Open(UiScreen.UiTalentsStore, "Money", 1000);
+
+            TypedInput.Execute("click card/UiShopLotItemBuyButtonComponent");
+
+            Assert.Equal(1, Count(client, "TalentToughness"));
+            Assert.Equal(500, Count(client, "Money"));
+        }
+
+        [Fact]
+        public void TheWheelsFreeSpinShowsItsPrize()
+        {
+            var client = Open(UiScreen.UiCasinoWheel);
+
+            TypedInput.Execute("click freeButton");
+            Frames(500);
+
+            Assert.Equal(0, client.Sgi.GameWorld.Strategy.Player.GetRouletteFreeRolls());
+            Assert.NotNull(client.Ui.UiCanvasManager.FindCanvas<UiReward>());
+        }
+
+        private Client Open(UiScreen screen, string itemTemplateId = null, int quantity = 0)
+        {
+            var client = new Client(this.server.Address);
+            client.SignIn();
+            if (itemTemplateId != null)
+                UiCheats.AddItemCheatCommand(client.Sgi, itemTemplateId, quantity);
+            client.Ui.UiScreenManager.RedirectTo(screen);
+            Frames(2);
+            return client;
+        }
+
+        private static int Count(Client client, string itemTemplateId)
+        {
+            return client.Sgi.GameWorld.Strategy.Items.GetQuantity(itemTemplateId);
+        }
+    }
+}
