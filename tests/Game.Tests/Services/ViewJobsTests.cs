@@ -28,6 +28,23 @@ namespace Game.Tests.Services
         }
 
         [Fact]
+        public void ACaseIsOpenedBoostedAndFinishedOnItsCard()
+        {
+            var client = Open(UiScreen.UiCases, "SilverCase", 1);
+
+            TypedInput.Execute("click caseTab#3");
+            TypedInput.Execute("click card/UiCaseOpenButtonComponent");
+            Frames(2);
+            TypedInput.Execute("click card/UiCaseBoostButtonComponent");
+            Frames(2);
+            TypedInput.Execute("click card/UiCaseFinishProcessButtonComponent");
+            Frames(2);
+
+            Assert.Equal(0, Count(client, "SilverCase"));
+            Assert.NotNull(client.Ui.UiCanvasManager.FindCanvas<UiReward>());
+        }
+
+        [Fact]
         public void TheWheelsFreeSpinShowsItsPrize()
         {
             var client = Open(UiScreen.UiCasinoWheel);
