@@ -45,6 +45,18 @@ namespace Game.Tests.Services
         }
 
         [Fact]
+        public void VipIsBoughtWithAPriceRowsButton()
+        {
+            var client = Open(UiScreen.UiVipStore, "RealMoney", 10);
+
+            TypedInput.Execute("click Prices0/BuyButtonPanel/BuyButton");
+            Frames(2);
+
+            Assert.True(client.Sgi.GameWorld.Strategy.Player.HasPremium);
+            Assert.Equal(0, Count(client, "RealMoney"));
+        }
+
+        [Fact]
         public void TheWheelsFreeSpinShowsItsPrize()
         {
             var client = Open(UiScreen.UiCasinoWheel);
@@ -60,6 +72,7 @@ namespace Game.Tests.Services
         {
             var client = new Client(this.server.Address);
             client.SignIn();
+            client.Ui.UiTutorial.FinishTutorial();
             if (itemTemplateId != null)
                 UiCheats.AddItemCheatCommand(client.Sgi, itemTemplateId, quantity);
             client.Ui.UiScreenManager.RedirectTo(screen);
