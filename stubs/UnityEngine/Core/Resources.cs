@@ -84,8 +84,14 @@ namespace UnityEngine
             var root = new GameObject(name, main != null && UsesUi(main), true);
             root.m_IsBlank = true;
             var view = main != null ? main.Name : name;
+            // Components a view says the root carries beside its script are there before the script's references
+            // look for them, and take their own references after it.
+            var carried = View(view).Where(e => e[0] == "carries").SelectMany(e => e.Skip(1))
+                .Select(n => Lifecycle.AddComponent(root, FindType(n))).ToList();
             if (main != null)
                 AddBlank(root, main, 1, view);
+            foreach (var component in carried)
+                Fill(root, component, 1, view + "/" + component.GetType().Name);
             ApplyView(root, view, 1);
             Stretch(root);
             Lifecycle.RefreshActive(root);
@@ -124,7 +130,7 @@ namespace UnityEngine
         {
             var before = new HashSet<Component>(go.m_Components);
             var component = Lifecycle.AddComponent(go, type);
-            var selectable = component as UI.Selectable;
+            var selectable = go.m_Components.Except(before).OfType<UI.Selectable>().FirstOrDefault();
             if (selectable != null && go.GetComponent<UI.Graphic>() == null)
                 selectable.targetGraphic = Lifecycle.AddComponent(go, typeof(UI.Image)) as UI.Graphic;  // as on a button made in the editor
             foreach (var c in go.m_Components.ToArray())
@@ -151,27 +157,27 @@ namespace UnityEngine
                     if (type == typeof(string))
                         field.SetValue(component, string.Empty);
                     else if (type.IsArray && type.GetArrayRank() == 1)
-                        field.SetValue(component, BlankArray(go, field.Name, type.GetElementType(), depth, fieldView));
+                        field.SetValue(component, BlankArray(go, field.Name, type.GetElementType(), depth, fieldView, component));
                     else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                         field.SetValue(component, Activator.CreateInstance(type));
                     else if (typeof(Object).IsAssignableFrom(type))
-                        field.SetValue(component, BlankReference(go, field.Name, type, depth, fieldView));
+                        field.SetValue(component, BlankReference(go, field.Name, type, depth, fieldView, component));
                     else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null)
                         field.SetValue(component, Activator.CreateInstance(type));
                 }
             }
         }
 
-        private static Array BlankArray(GameObject go, string name, Type type, int depth, string view)
+        private static Array BlankArray(GameObject go, string name, Type type, int depth, string view, Component owner)
         {
             var length = View(view).Where(e => e[0] == "length").Select(e => int.Parse(e[1], CultureInfo.InvariantCulture)).FirstOrDefault();
             var array = Array.CreateInstance(type, length);
             for (int i = 0; i < length; i++)
-                array.SetValue(BlankReference(go, name + i, type, depth, view), i);
+                array.SetValue(BlankReference(go, name + i, type, depth, view, owner), i);
             return array;
         }
 
-        private static Object BlankReference(GameObject go, string name, Type type, int depth, string view)
+        private static Object BlankReference(GameObject go, string name, Type type, int depth, string view, Component owner)
         {
             var entries = View(view);
             foreach (var entry in entries.Where(e => e[0] == "type"))
@@ -186,11 +192,12 @@ namespace UnityEngine
             if (!typeof(Transform).IsAssignableFrom(type) && type != typeof(GameObject) && entries.Count == 0)
             {
                 // A reference to a component the object or one of its parents carries points at that one (the screen
-                // an element belongs to), not at a new blank copy.
+                // an element belongs to), not at a new blank copy; a reference of a broader type than a component the
+                // owner requires beside it points past that one (a transmitter feeds its own data owner from the card's).
                 for (var t = go.m_Transform; t != null; t = t.parent)
                 {
                     var existing = t.m_GameObject.FindComponent(type, false);
-                    if (existing != null)
+                    if (existing != null && !(t == go.m_Transform && existing.GetType() != type && Requires(owner, existing)))
                         return existing;
                 }
             }
@@ -217,9 +224,17 @@ namespace UnityEngine
             return result;
         }
 
+        private static bool Requires(Component owner, Component other)
+        {
+            return owner.GetType().GetCustomAttributes(typeof(RequireComponent), true).Cast<RequireComponent>()
+                .Any(r => new[] { r.m_Type0, r.m_Type1, r.m_Type2 }.Contains(other.GetType()));
+        }
+
         // What a view says of one object of a prefab, a line each: "add <Component>..." (each on a child object of
-        // its own), "type <Component>" (what a field of a base type holds), "length <n>" (of an array field),
-        // "click <Component>.<Method> [argument]" (the method the button's click calls), "text <text>", "inactive".
+        // its own), "carries <Component>..." (on a prefab's root itself, above), "type <Component>" (what a field of
+        // a base type holds), "length <n>" (of an array field), "click <Component>.<Method> [argument]" (the method
+        // the button's click calls), "set <Component>.<property> <value>" (a value the prefab gives, a card's width),
+        // "text <text>", "inactive".
         private static void ApplyView(GameObject go, string view, int depth)
         {
             foreach (var entry in View(view))
@@ -233,7 +248,7 @@ namespace UnityEngine
                             child.m_IsBlank = true;
                             child.m_Transform.SetParent(go.m_Transform, false);
                             Stretch(child);
-                            AddBlank(child, FindType(typeName), depth, view + "/" + typeName);
+                            AddBlank(child, FindType(typeName), 1, view + "/" + typeName);  // built as fully as a prefab's script
                             ApplyView(child, view + "/" + typeName, depth);
                         }
                         break;
@@ -245,6 +260,13 @@ namespace UnityEngine
                             target = t.m_GameObject.FindComponent(targetType, false);
                         var button = (UI.Button)go.FindComponent(typeof(UI.Button), false) ?? (UI.Button)AddBlank(go, typeof(UI.Button), depth, null);
                         button.onClick.AddPersistentListener(target, entry[1].Substring(dot + 1), entry.Length > 2 ? entry[2] : null);
+                        break;
+                    case "set":
+                        dot = entry[1].LastIndexOf('.');
+                        var settingType = FindType(entry[1].Substring(0, dot));
+                        var owner = go.FindComponent(settingType, false) ?? Lifecycle.AddComponent(go, settingType);
+                        var property = settingType.GetProperty(entry[1].Substring(dot + 1));
+                        property.SetValue(owner, Convert.ChangeType(entry[2], property.PropertyType, CultureInfo.InvariantCulture));
                         break;
                     case "text":
                         var text = (UI.Text)go.FindComponent(typeof(UI.Text), false) ?? (UI.Text)Lifecycle.AddComponent(go, typeof(UI.Text));
