@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine's input device: typed command lines drive the UI.
 //   click <object path>        pointer down, up and click on the object, as the event system sends them
+//   drag <path> <path>         drags the first object and drops it on the second (begin, drag and end drag, as the
+//                              event system sends them; the object dropped on is the one under the pointer)
 //   type <object path> <text>  types into an InputField (onValueChanged, then onEndEdit) or picks a Dropdown option
 //   wait <frames>              asks the caller to run that many frames (WaitFrames)
 //   quit                       Execute returns false
@@ -26,6 +28,7 @@ namespace UnityEngine.EventSystems
             int space = line.IndexOf(' ');
             string command = space < 0 ? line : line.Substring(0, space);
             string rest = space < 0 ? string.Empty : line.Substring(space + 1).Trim();
+            string error;
             switch (command)
             {
                 case "quit":
@@ -39,7 +42,7 @@ namespace UnityEngine.EventSystems
                     return true;
                 case "click":
                     GameObject target;
-                    string error = Find(rest, out target);
+                    error = Find(rest, out target);
                     if (error != null)
                         Console.WriteLine("click: " + error);
                     else
@@ -48,8 +51,17 @@ namespace UnityEngine.EventSystems
                 case "type":
                     TypeText(rest);
                     return true;
+                case "drag":
+                    string[] paths = rest.Split(new[] { ' ' }, 2);
+                    GameObject source, drop = null;
+                    error = Find(paths[0], out source) ?? (paths.Length < 2 ? "no object to drop on given" : Find(paths[1], out drop));
+                    if (error != null)
+                        Console.WriteLine("drag: " + error);
+                    else
+                        Drag(source, drop);
+                    return true;
                 default:
-                    Console.WriteLine("unknown command: " + command + " (click <path>, type <path> <text>, wait <frames>, quit)");
+                    Console.WriteLine("unknown command: " + command + " (click <path>, drag <path> <path>, type <path> <text>, wait <frames>, quit)");
                     return true;
             }
         }
@@ -110,6 +122,29 @@ namespace UnityEngine.EventSystems
             Send<IPointerUpHandler>(press, h => h.OnPointerUp(data));
             if (press == clickHandler)
                 Send<IPointerClickHandler>(press, h => h.OnPointerClick(data));
+        }
+
+        private static void Drag(GameObject source, GameObject drop)
+        {
+            GameObject handler = HandlerAbove<IBeginDragHandler>(source);
+            if (handler == null)
+            {
+                Console.WriteLine("drag: nothing at '" + ScreenPrinter.PathOf(source.transform) + "' can be dragged");
+                return;
+            }
+            PointerEventData data = new PointerEventData(EventSystem.current);
+            data.button = PointerEventData.InputButton.Left;
+            data.position = ScreenPosition(source.transform);
+            data.pressPosition = data.position;
+            Send<IBeginDragHandler>(handler, h => h.OnBeginDrag(data));
+            data.position = ScreenPosition(drop.transform);
+            data.pointerEnter = drop;
+            RaycastResult hit = new RaycastResult();
+            hit.gameObject = drop;
+            hit.screenPosition = data.position;
+            data.pointerCurrentRaycast = hit;
+            Send<IDragHandler>(handler, h => h.OnDrag(data));
+            Send<IEndDragHandler>(handler, h => h.OnEndDrag(data));
         }
 
         private static void TypeText(string rest)

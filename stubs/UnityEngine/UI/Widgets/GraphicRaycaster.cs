@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.UI.GraphicRaycaster. Hits the raycast-target graphics of its canvas
-// whose rectangles contain the pointer, topmost (last drawn) first.
+// whose rectangles contain the pointer, topmost (last drawn) first. With no layout pass every blank object covers its
+// parent, so where the input names the object under the pointer, the hits are that object and the ones it lies on.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -12,6 +13,21 @@ namespace UnityEngine.UI
             Canvas canvas = this.GetComponent<Canvas>();
             if (canvas == null)
                 return;
+            GameObject pointed = eventData.pointerCurrentRaycast.gameObject;
+            if (pointed != null)
+            {
+                List<RaycastResult> hits = new List<RaycastResult>();
+                for (Transform t = pointed.transform; t != null; t = t.parent)
+                {
+                    hits.Add(new RaycastResult { gameObject = t.gameObject, sortingOrder = canvas.sortingOrder, screenPosition = eventData.position });
+                    if (t == this.transform)
+                    {
+                        resultAppendList.AddRange(hits);
+                        break;
+                    }
+                }
+                return;
+            }
             Camera cam = canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
             Graphic[] graphics = this.GetComponentsInChildren<Graphic>(false);
             for (int depth = graphics.Length - 1; depth >= 0; depth--)
