@@ -32,15 +32,15 @@ namespace Game.Tests.Strategy
         {
             var squad = RaidSquad();
             var ids = squad.ToArray();
-            Run(new AddToSquadCommand { PlaycardItemId = ids[2], SquadId = 1, SquadOrdinalNumber = 2 });
-            Run(new AddToSquadCommand { PlaycardItemId = ids[3], SquadId = 1, SquadOrdinalNumber = 3 });
+            Run(new AddToSquadCommand { PlaycardItemId = ids[2], SquadId = 1, SquadOrdinalNumber = 3 });
+            Run(new AddToSquadCommand { PlaycardItemId = ids[3], SquadId = 1, SquadOrdinalNumber = 4 });
             Give("PlaycardPhilAnarchist", 1);
             var phil = Id("PlaycardPhilAnarchist");
-            Assert.Equal("SquadHasPlace", Refused(new AddToSquadCommand { PlaycardItemId = phil, SquadId = 1, SquadOrdinalNumber = 4 }));
+            Assert.Equal("SquadHasPlace", Refused(new AddToSquadCommand { PlaycardItemId = phil, SquadId = 1, SquadOrdinalNumber = 5 }));
 
             Run(new UpdateRaidMissionsCommand());
             Run(new StartRaidMissionCommand { Tier = RaidMissionTier.Short, PlaycardItemIds = squad });
-            Assert.Equal("SquadPlaceIsNotBusy", Refused(new AddToSquadCommand { PlaycardItemId = phil, SquadId = 1, SquadOrdinalNumber = 0 }));
+            Assert.Equal("SquadPlaceIsNotBusy", Refused(new AddToSquadCommand { PlaycardItemId = phil, SquadId = 1, SquadOrdinalNumber = 1 }));
             Assert.Equal("PlaycardIsNotBusy", Refused(new SwapSquadNumbersCommand { FirstPlaycardItemId = ids[0], SecondPlaycardItemId = ids[1] }));
             Assert.Equal("PlaycardIsNotBusy", Refused(Equip(ids[1], Id("Pistol"), ItemSlot.RangedWeapon)));
         }

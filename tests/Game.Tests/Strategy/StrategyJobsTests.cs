@@ -58,10 +58,10 @@ namespace Game.Tests.Strategy
         {
             Give("Bane", 1);
             int bane = Id("Bane"), barger = Id("Barger");
-            Run(new AddToSquadCommand { PlaycardItemId = bane, SquadId = 1, SquadOrdinalNumber = 2 });
+            Run(new AddToSquadCommand { PlaycardItemId = bane, SquadId = 1, SquadOrdinalNumber = 3 });
             Run(new SwapSquadNumbersCommand { FirstPlaycardItemId = bane, SecondPlaycardItemId = barger });
-            Assert.Equal(0, Items.GetPlaycard(bane).SquadOrdinalNumber);
-            Assert.Equal(2, Items.GetPlaycard(barger).SquadOrdinalNumber);
+            Assert.Equal(1, Items.GetPlaycard(bane).SquadOrdinalNumber);
+            Assert.Equal(3, Items.GetPlaycard(barger).SquadOrdinalNumber);
         }
 
         [Fact]

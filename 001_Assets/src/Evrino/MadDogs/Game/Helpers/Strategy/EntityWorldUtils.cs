@@ -216,7 +216,7 @@ namespace Evrino.MadDogs.Game.Helpers.Strategy
 			CreateShop(gameWorld.World);
 
 			var itemsHelper = gameWorld.Strategy.Items;
-			var ordinalNumber = 0;
+			var ordinalNumber = 1;
 			foreach (var playcard in itemsHelper.ListPlaycards().Select(itemsHelper.GetPlaycard).ToList())
 			{
 				playcard.SquadId = PlayerSquadId;
