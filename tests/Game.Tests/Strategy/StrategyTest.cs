@@ -110,7 +110,7 @@ namespace Game.Tests.Strategy
         protected string Refused(Command command)
         {
             var failed = command.GetCondition().Check(this, true).FirstOrDefault();
-            Assert.NotNull(failed);
+            Assert.NotNull(failed.CheckMethod);
             var revision = this.GameWorld.Revision;
             Assert.Throws<InvalidOperationException>(() => this.CommandProcessor.Execute(command));
             Assert.Equal(revision, this.GameWorld.Revision);

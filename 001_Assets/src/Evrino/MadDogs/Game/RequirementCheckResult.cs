@@ -2,9 +2,9 @@ using System.Reflection;
 
 namespace Evrino.MadDogs.Game
 {
-	public sealed class RequirementCheckResult
+	public struct RequirementCheckResult
 	{
-		public RequirementCheckResult(MethodInfo checkMethod, object argument, bool? result)
+		public RequirementCheckResult(MethodInfo checkMethod, object argument, bool? result) : this()
 		{
 			this.CheckMethod = checkMethod;
 			this.Argument = argument;

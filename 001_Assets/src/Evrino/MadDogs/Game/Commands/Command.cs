@@ -19,7 +19,7 @@ namespace Evrino.MadDogs.Game.Commands
 			if (context == null) throw new ArgumentNullException("context");
 
 			var failed = this.GetCondition().Check(context, true).FirstOrDefault();
-			if (failed != null)
+			if (failed.CheckMethod != null)
 				throw new InvalidOperationException(string.Format("Command '{0}' can't be executed because requirement {1} is not met.", this, failed));
 
 			this.Commit(context);
