@@ -43,13 +43,6 @@ namespace Evrino.MadDogs.Game.Commands.Strategy
 				return !entity.HasComponent<OccupationComponent>();
 			}
 
-			public static bool? ItemTypeIsNot(IServiceProvider services, int itemId, ItemType itemType)
-			{
-				var entity = services.Resolve<ItemsHelper>().Find(itemId);
-				if (entity == null) return null;
-				return GetItemTemplate(services, entity).Type != itemType;
-			}
-
 			public static bool? ItemCanBeSold(IServiceProvider services, int itemId, int quantity)
 			{
 				var entity = services.Resolve<ItemsHelper>().Find(itemId);

@@ -30,9 +30,8 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Items
 		{
 			var itemDataOwner = (UiItemDataOwner)DataOwner;
 			var sellCommand = GetCommand(itemDataOwner);
-			// Cars are excluded from the confirm path: ItemTypeIsNot false, or a null result,
-			// combined with a passing check is required to reach the popup.
-			if (!StrategyCommand.Check.ItemTypeIsNot(StrategyGameInstance, itemDataOwner.ItemComponent.Id, ItemType.Car).GetValueOrDefault() && CheckFast(sellCommand))
+			// Any item the command can sell, car or not, goes through the confirm popup.
+			if (CheckFast(sellCommand))
 			{
 				SoundManager.PlayUiSound(UiSound.SimpleButtonClick);
 				itemDataOwner.Canvas.UiManager.PopUpHelper.
