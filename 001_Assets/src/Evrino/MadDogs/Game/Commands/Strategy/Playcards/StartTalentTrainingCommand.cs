@@ -38,6 +38,7 @@ namespace Evrino.MadDogs.Game.Commands.Strategy.Playcards
 			var processEntity = EntityWorldUtils.CreateProcess(context.GameWorld.World, processId, ProcessType.TalentTraining, startTime, startTime + training.Time.Ticks, new[] { playcard.Id, talent.Id });
 			var process = processEntity.GetComponent<ProcessComponent>();
 			process.TemplateId = talent.TemplateId;
+			process.Parameters["TemplateId"] = talent.TemplateId;
 			Items.ChangeInstanceOccupation(talent.Id, Occupation.Process, context, processId);
 
 			context.Events.Add(new ProcessStartedEvent(process.Id, process.Type, process.StartTime, process.EndTime, process.InvolvedItemIds.ToArray()));
