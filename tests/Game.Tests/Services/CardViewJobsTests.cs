@@ -22,12 +22,12 @@ namespace Game.Tests.Services
         [Fact]
         public void AGangFighterDroppedOnASquadFighterTakesItsPlace()
         {
-            var client = this.Open(UiScreen.UiGang, "Bane", 1);
+            var client = this.Open(UiScreen.UiGang, "PlaycardPhilAnarchist", 1);
 
             TypedInput.Execute("drag gangPlaycardDataOwner#2/UiGangPlaycardDragComponent squadPlaycardDataOwner#2");
             Frames(10);
 
-            Assert.Equal(1, Playcard(client, "Bane").SquadOrdinalNumber);
+            Assert.Equal(1, Playcard(client, "PlaycardPhilAnarchist").SquadOrdinalNumber);
             Assert.Equal(0, Playcard(client, "Barger").SquadId);
         }
 

@@ -28,12 +28,12 @@ namespace Game.Tests.Strategy
         [Fact]
         public void PurchaseLimitHoldsForTheShopPeriod()
         {
-            Give("RealMoney", 100);
-            Run(new PurchaseWeaponCommand { ShopLotId = 8, Count = 1 });
+            Give("RealMoney", 200);
+            Run(new PurchaseWeaponCommand { ShopLotId = 8, Count = 2 });
             Assert.Equal("PurchaseLimitIsNotReached", Refused(new PurchaseWeaponCommand { ShopLotId = 8, Count = 1 }));
             Wait(TimeSpan.FromDays(1));
             Run(new PurchaseWeaponCommand { ShopLotId = 8, Count = 1 });
-            Assert.Equal(2, Count("SniperRifle"));
+            Assert.Equal(3, Count("SniperRifle"));
         }
 
         [Fact]

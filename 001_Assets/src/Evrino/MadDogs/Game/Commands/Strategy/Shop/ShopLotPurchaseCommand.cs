@@ -74,8 +74,9 @@ namespace Evrino.MadDogs.Game.Commands.Strategy.Shop
 			if (lot == null || count <= 0) return null;
 			if (lot.PurchaseLimit == null || lot.PurchaseLimit.Value == 0 || IsFree(services, lot, count)) return true;
 
+			// As the shop's buttons count it, a lot's limit is the purchases a period allows after the first.
 			var purchased = shopHelper.GetItemPurchaseNumber(lot.Item.Id, services.Resolve<GameTime>().Ticks);
-			return purchased + count <= lot.PurchaseLimit.Value;
+			return purchased + count <= lot.PurchaseLimit.Value + 1;
 		}
 
 		private static bool? CouldPurchaseItem(IServiceProvider services, int shopLotId, int count)
