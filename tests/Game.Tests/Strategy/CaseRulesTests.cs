@@ -56,6 +56,15 @@ namespace Game.Tests.Strategy
         }
 
         [Fact]
+        public void ADropCaseBoughtInTheBankOpensAtOnce()
+        {
+            Give("RealMoney", 20);
+            Run(new PurchaseItemCommand { ShopLotId = 20, Count = 1 });
+            Assert.Equal(0, Count("PremiumCase"));
+            Assert.Equal(Count("RealMoney"), Last<CaseWasOpenedEvent>().Content.GetQuantity("RealMoney"));
+        }
+
+        [Fact]
         public void StarCaseCostsStarsAndComesOncePerPeriod()
         {
             Wait(TimeSpan.FromMinutes(1));

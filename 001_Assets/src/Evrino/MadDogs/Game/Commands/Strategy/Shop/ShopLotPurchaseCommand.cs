@@ -44,7 +44,17 @@ namespace Evrino.MadDogs.Game.Commands.Strategy.Shop
 			}
 
 			Items.SubtractCost(shopHelper.GetCost(this.ShopLotId, this.Count), context);
-			Items.AddReward(items, context);
+			if (lot.Item.Type == ItemType.DropCase)
+			{
+				// A drop case bought in the bank opens at once, its drop in its place.
+				var caseTemplate = context.GameData.GetCaseTemplate(lot.Item.Id);
+				for (var i = 0; i < lot.Quantity * this.Count; i++)
+					context.Events.Add(new CaseWasOpenedEvent(caseTemplate.Id, Cases.AddDrop(caseTemplate, context.Random, context)));
+			}
+			else
+			{
+				Items.AddReward(items, context);
+			}
 
 			var periodStart = shopHelper.GetShopPeriodStart(context.Time.Ticks);
 			if (shop.PurchasesPeriodStartTime < periodStart)
