@@ -195,10 +195,14 @@ namespace UnityEngine
                 }
             }
             // An object of a real prefab seldom sits right under the root: a holder object keeps code that reaches
-            // for its parent away from the root.
-            var holder = new GameObject(name + "Panel", go.m_Transform is RectTransform, true);
+            // for its parent away from the root. A view's "under <field>" puts it under the object that another field of
+            // the same script holds.
+            var parent = go.m_Transform;
+            foreach (var entry in entries.Where(e => e[0] == "under"))
+                parent = go.m_Components.Select(c => c.GetType().GetField(entry[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(c) as Component).First(c => c != null).transform;
+            var holder = new GameObject(name + "Panel", parent is RectTransform, true);
             holder.m_IsBlank = true;
-            holder.m_Transform.SetParent(go.m_Transform, false);
+            holder.m_Transform.SetParent(parent, false);
             Stretch(holder);
             var child = new GameObject(name, holder.m_Transform is RectTransform, true);
             child.m_IsBlank = true;
@@ -247,8 +251,11 @@ namespace UnityEngine
                         button.onClick.AddPersistentListener(target, entry[1].Substring(dot + 1), entry.Length > 2 ? entry[2] : null);
                         break;
                     case "text":
-                        var text = (UI.Text)go.FindComponent(typeof(UI.Text), false) ?? (UI.Text)Lifecycle.AddComponent(go, typeof(UI.Text));
-                        text.text = entry[1];
+                        var input = (UI.InputField)go.FindComponent(typeof(UI.InputField), false);
+                        if (input != null)
+                            input.text = entry[1];  // an input field keeps its own text
+                        else
+                            ((UI.Text)go.FindComponent(typeof(UI.Text), false) ?? (UI.Text)Lifecycle.AddComponent(go, typeof(UI.Text))).text = entry[1];
                         break;
                     case "inactive":
                         go.m_ActiveSelf = false;
