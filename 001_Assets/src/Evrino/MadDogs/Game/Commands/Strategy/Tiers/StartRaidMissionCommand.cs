@@ -41,6 +41,7 @@ namespace Evrino.MadDogs.Game.Commands.Strategy.Tiers
 			var processId = context.Resolve<ProcessesHelper>().GetNextProcessId();
 			var startTime = context.Time.Ticks;
 			var process = EntityWorldUtils.CreateProcess(context.GameWorld.World, processId, ProcessType.RaidMission, startTime, startTime + duration.Ticks, involvedItemIds).GetComponent<ProcessComponent>();
+			process.Parameters["Tier"] = (int)this.Tier;
 			foreach (var itemId in involvedItemIds)
 			{
 				Items.ChangeInstanceOccupation(itemId, Occupation.RaidMission, context, processId);
