@@ -1,6 +1,12 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using Assets.Scripts.Game.UI;
 using Assets.Scripts.Game.UI.Canvases;
+using Evrino.MadDogs.Game.Commands.Strategy;
+using Evrino.MadDogs.Game.Commands.Strategy.Tiers;
+using Evrino.MadDogs.Game.Components.Strategy;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -55,6 +61,8 @@ namespace Game.Tests.Services
         {
             var client = Open();
             UiCheats.AddItemCheatCommand(client.Sgi, "RealMoney", 100);
+            var sent = DateTime.UtcNow.AddSeconds(3);  // the world update goes to the server two seconds after a command
+            Client.Until(() => DateTime.UtcNow > sent);
 
             TypedInput.Execute("click clansButton");
             Frames(2);
@@ -70,10 +78,54 @@ namespace Game.Tests.Services
             Assert.Equal("ClanEmblem_14", client.Ui.ClanInfo.Picture);
         }
 
+        [Fact]
+        public void ARaidIsBoostedAndItsRewardTakenOnTheInformantsCard()
+        {
+            var client = Open();
+            client.LoadBundles();
+            TypedInput.Execute("click informantButton");
+            UiCheats.AddItemCheatCommand(client.Sgi, "PlaycardPhilAnarchist", 1);
+            // Four fighters of the ranged kinds, for which the raid's road shows a default weapon.
+            var squad = new OrderedSet<int>(client.Sgi.GameWorld.Strategy.Items.ListPlaycards()
+                .Select(e => e.GetComponent<ItemComponent>()).Where(item => item.TemplateId != "Bane").Select(item => item.Id));
+            client.Sgi.CommandProcessor.Execute(Enum.GetValues(typeof(RaidMissionTier)).Cast<RaidMissionTier>()
+                .Select(tier => new StartRaidMissionCommand { Tier = tier, PlaycardItemIds = squad, CarItemId = -1 })
+                .First(command => command.GetCondition().CheckFast(client.Sgi)));
+
+            foreach (var button in new[] { "paidComplete", "card/UiRaidMissionFinishButtonComponent" })
+            {
+                TypedInput.Execute("click backButton");
+                TypedInput.Execute("click informantButton");
+                Frames(2);
+                TypedInput.Execute("click " + button);
+                Frames(2);
+            }
+
+            Assert.NotNull(client.Ui.UiCanvasManager.FindCanvas<UiReward>());
+            Assert.Empty(client.Sgi.GameWorld.Strategy.Processes.List(ProcessType.RaidMission));
+        }
+
+        [Fact]
+        public void TheTutorialsFirstCityStepLeadsToTheCaseItOpens()
+        {
+            var client = Open();
+            client.Ui.UiTutorial.GoToStep(TutorialStep.Case);
+            UiCheats.AddItemCheatCommand(client.Ui.StrategyGameInstance, "SilverCase", 1);  // the tutorial's world holds no case of its own
+            client.Ui.UiScreenManager.RedirectTo(UiScreen.UiCityMap);
+
+            TypedInput.Execute("click casesButton");
+            Frames(2);
+            TypedInput.Execute("click card/UiCaseOpenButtonComponent");
+            Frames(2);
+
+            Assert.Equal(TutorialStep.CaseGet, client.Ui.UiTutorial.CurrentStep);
+        }
+
         private Client Open()
         {
             var client = new Client(this.server.Address);
             client.SignIn();
+            client.Ui.UiTutorial.FinishTutorial();  // another test's tutorial leaves the tutorial flag set
             client.Ui.UiScreenManager.RedirectTo(UiScreen.UiCityMap);
             Frames(2);
             return client;
