@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Game.UI;
+using Assets.Scripts.Game.UI.Canvases;
+using Evrino.MadDogs.Game.Commands.Strategy;
+using Evrino.MadDogs.Game.Commands.Strategy.Tiers;
+using Evrino.MadDogs.Game.Components.Strategy;
+using Evrino.MadDogs.GameParameters;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests.Services
+{
+    // The jobs of the city's screens that run through what their views put on them, clicked as a player clicks them.
+    public class ScreenJobsTests : EngineTest, IClassFixture<ServerHost>
+    {
+        private readonly ServerHost server;
+
+        public ScreenJobsTests(ServerHost server)
+        {
+            this.server = server;
+        }
+
+        [Fact]
+        public void TheCityMutesTheSoundAndSupportOpensItsLinks()
+        {
+            Open();
+            var log = new List<string>();
+            Application.LogCallback listener = (text, trace, type) => log.Add(text);
+            Application.logMessageReceived += listener;
+
+            TypedInput.Execute("click UiSoundButton");
+            Assert.Equal(0f, AudioListener.volume);
+            TypedInput.Execute("click settingsButton");
+            TypedInput.Execute("click siteButton");
+            Frames(20);
+
+            Application.logMessageReceived -= listener;
+            Assert.Contains("Application.OpenURL: https://game.example/", log);
+        }
+
+        [Fact]
+        public void TheProfileIsRenamedWithItsNameButtonAndAnEmptyNameIsRefused()
+        {
+            var client = Open();
+
+            TypedInput.Execute("click profileButton");
+            Frames(2);
+            TypedInput.Execute("click changeNameButton");
+            TypedInput.Execute("click changeNameButton");
+            TypedInput.Execute("type inputField bob");
+            TypedInput.Execute("click changeNameButton");
+
+            Client.Until(() => client.Sgi.ProfileInfo.Name == "BOB");
+        }
+
+        [Fact]
+        public void AClanIsCreatedWithThePickedEmblem()
+        {
+            var client = Open();
+            UiCheats.AddItemCheatCommand(client.Sgi, "RealMoney", 100);
+            var sent = DateTime.UtcNow.AddSeconds(3);  // the world update goes to the server two seconds after a command
+            Client.Until(() => DateTime.UtcNow > sent);
+
+            TypedInput.Execute("click clansButton");
+            Frames(2);
+            TypedInput.Execute("click createClanButton");
+            Frames(2);
+            TypedInput.Execute("click right");
+            TypedInput.Execute("click ClanEmblem_14");
+            TypedInput.Execute("type clanNameInputField wolves");
+            TypedInput.Execute("type clanDescriptionInputField We howl");
+            TypedInput.Execute("click createButton");
+
+            Client.Until(() => client.Ui.ClanInfo != null);
+            Assert.Equal("ClanEmblem_14", client.Ui.ClanInfo.Picture);
+        }
+
+        [Fact]
+        public void ARaidIsBoostedAndItsRewardTakenOnTheInformantsCard()
+        {
+            var client = Open();
+            client.LoadBundles();
+            TypedInput.Execute("click informantButton");
+            UiCheats.AddItemCheatCommand(client.Sgi, "PlaycardPhilAnarchist", 1);
+            // Four fighters of the ranged kinds, for which the raid's road shows a default weapon.
+            var squad = new OrderedSet<int>(client.Sgi.GameWorld.Strategy.Items.ListPlaycards()
+                .Select(e => e.GetComponent<ItemComponent>()).Where(item => item.TemplateId != "Bane").Select(item => item.Id));
+            client.Sgi.CommandProcessor.Execute(Enum.GetValues(typeof(RaidMissionTier)).Cast<RaidMissionTier>()
+                .Select(tier => new StartRaidMissionCommand { Tier = tier, PlaycardItemIds = squad, CarItemId = -1 })
+                .First(command => command.GetCondition().CheckFast(client.Sgi)));
+
+            foreach (var button in new[] { "paidComplete", "card/UiRaidMissionFinishButtonComponent" })
+            {
+                TypedInput.Execute("click backButton");
+                TypedInput.Execute("click informantButton");
+                Frames(2);
+                TypedInput.Execute("click " + button);
+                Frames(2);
+            }
+
+            Assert.NotNull(client.Ui.UiCanvasManager.FindCanvas<UiReward>());
+            Assert.Empty(client.Sgi.GameWorld.Strategy.Processes.List(ProcessType.RaidMission));
+        }
+
+        [Fact]
+        public void TheTutorialsFirstCityStepLeadsToTheCaseItOpens()
+        {
+            var client = Open();
+            client.Ui.UiTutorial.GoToStep(TutorialStep.Case);
+            UiCheats.AddItemCheatCommand(client.Ui.StrategyGameInstance, "SilverCase", 1);  // the tutorial's world holds no case of its own
+            client.Ui.UiScreenManager.RedirectTo(UiScreen.UiCityMap);
+
+            TypedInput.Execute("click casesButton");
+            Frames(2);
+            TypedInput.Execute("click card/UiCaseOpenButtonComponent");
+            Frames(2);
+
+            Assert.Equal(TutorialStep.CaseGet, client.Ui.UiTutorial.CurrentStep);
+        }
+
+        private Client Open()
+        {
+            var client = new Client(this.server.Address);
+            client.SignIn();
+            client.Ui.UiTutorial.FinishTutorial();  // another test's tutorial leaves the tutorial flag set
+            client.Ui.UiScreenManager.RedirectTo(UiScreen.UiCityMap);
+            Frames(2);
+            return client;
+        }
+    }
+}
