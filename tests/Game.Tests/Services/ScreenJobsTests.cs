@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.Game.Tutorial.Commands.Strategy;
 using Assets.Scripts.Game.UI;
 using Assets.Scripts.Game.UI.Canvases;
 using Evrino.MadDogs.Game.Commands.Strategy;
 using Evrino.MadDogs.Game.Commands.Strategy.Tiers;
 using Evrino.MadDogs.Game.Components.Strategy;
 using Evrino.MadDogs.GameParameters;
+using Evrino.MadDogs.Server.Api.Channels.BattleRoom;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -106,19 +108,78 @@ namespace Game.Tests.Services
         }
 
         [Fact]
-        public void TheTutorialsFirstCityStepLeadsToTheCaseItOpens()
+        public void TheTutorialGoesFromItsFirstCityStepToItsEnd()
         {
-            var client = Open();
-            client.Ui.UiTutorial.GoToStep(TutorialStep.Case);
-            UiCheats.AddItemCheatCommand(client.Ui.StrategyGameInstance, "SilverCase", 1);  // the tutorial's world holds no case of its own
+            var client = new Client(this.server.Address);
+            client.SignIn();
+            var exceptions = new List<string>();
+            Application.LogCallback listener = (text, trace, type) => { if (type == LogType.Exception) exceptions.Add(text + trace); };
+            Application.logMessageReceived += listener;
+            client.Ui.UiTutorial.Init();
+            Frames(2);
+            Play("buttonsContainer/TextButton(Clone)");  // "Tutorial" in the tutorial prompt
+            WinTutorialBattle(client, "Tutorial_Battle_1");
+
+            Play("casesButton", "card/UiCaseOpenButtonComponent");
+            client.Ui.StrategyGameInstance.GameWorld.Time.Span += TimeSpan.FromSeconds(10);  // the steel case's opening time
+            Play("caseTab#2", "card/UiCaseFinishProcessButtonComponent");
+            TakeRewards(client);
+            Play("backButton", "gangButton", "specializationTab#4");
+            Play("drag gangPlaycardDataOwner#2/UiGangPlaycardDragComponent squadPlaycardDataOwner#4");
+            Play("backButton", "battleButton", "drag itemDataOwner/UiUtilityItemDragComponent playcardDataOwner/UiPlaycardUtilityItemTransmitterComponent");
+            Play("singlePlayerBlock/battleButtonPanel/battleButton");
+            WinTutorialBattle(client, "Tutorial_Battle_2");
+            Play("casesButton", "card/UiCaseOpenButtonComponent", "card/UiCaseBoostButtonComponent", "card/UiCaseFinishProcessButtonComponent");
+            TakeRewards(client);
+            Play("backButton", "gangButton", "squadPlaycardDataOwner#2/UiPlaycardInfoButtonComponent", "UiPlaycardLevelUpButtonComponent", "continueButton",
+                "backButton", "specializationTab#3", "drag gangPlaycardDataOwner#2/UiGangPlaycardDragComponent squadPlaycardDataOwner#5");
+            Play("backButton", "armoryButton", "drag playcardDataOwner/UiArmoryPlaycardDragComponent itemDataOwner");
+            Play("backButton", "battleButton", "singlePlayerBlock/battleButtonPanel/battleButton");
+            WinTutorialBattle(client, "Tutorial_Battle_3");
+            Play("goldCase");
+            TakeRewards(client);
+            Play("garageButton", "carTab#2", "card/UiCarSetToSquadButton", "backButton");
+            Frames(800);  // the comics
+            Play("pressToContinueButton", "type nameInput bob", "setNameButton");
+            Assert.Equal(TutorialStep.Complete, client.Ui.UiTutorial.CurrentStep);
+            Play("battleButton", "singlePlayerBlock/battleButtonPanel/battleButton");
+            WinTutorialBattle(client, "Tutorial_Battle_3");
+
+            Application.logMessageReceived -= listener;
+            Assert.Equal(TutorialStep.Finished, client.Ui.UiTutorial.CurrentStep);
+            Assert.Empty(exceptions);
+        }
+
+        // What a won tutorial battle's end runs (TutorialTacticalGameInstance.OnEndOfGame), then the result screen's way to
+        // the city; LoadCity redirects to the city map only once the game is connected, which the test client never is.
+        private static void WinTutorialBattle(Client client, string mission)
+        {
+            client.Ui.StrategyGameInstance.CommandProcessor.Execute(new TutorialCompleteMissionCommand
+            {
+                MissionTemplateId = mission,
+                UniqueId = mission,
+                MissionResult = new MissionResult { IsVictory = true, Playcards = new OrderedSet<PlaycardMissionResult>(), Enemies = new OrderedSet<PlaycardMissionResult>() }
+            });
+            client.Ui.LoadCity();
+            Frames(10);
             client.Ui.UiScreenManager.RedirectTo(UiScreen.UiCityMap);
-
-            TypedInput.Execute("click casesButton");
             Frames(2);
-            TypedInput.Execute("click card/UiCaseOpenButtonComponent");
-            Frames(2);
+        }
 
-            Assert.Equal(TutorialStep.CaseGet, client.Ui.UiTutorial.CurrentStep);
+        private static void TakeRewards(Client client)
+        {
+            while (client.Ui.UiCanvasManager.FindCanvas<UiReward>() != null)
+                Play("searchReward");
+        }
+
+        // Typed input lines as the player reads them; a bare object path is a click.
+        private static void Play(params string[] lines)
+        {
+            foreach (var line in lines)
+            {
+                TypedInput.Execute(line.Contains(" ") ? line : "click " + line);
+                Frames(20);
+            }
         }
 
         private Client Open()

@@ -52,6 +52,7 @@ namespace Game.Tests.Strategy
             Assert.Equal("PlaycardCanEquipItem", Refused(Equip(barger, pistol, ItemSlot.RangedWeapon)));
             Assert.Equal("ItemFitsSlot", Refused(Equip(alf, pistol, ItemSlot.MeleeWeapon)));
             Assert.Equal("SlotIsNotEmpty", Refused(new UnequipItemCommand { PlaycardItemId = alf, Slot = ItemSlot.UtilityItem }));
+            Give("Knife", 1);
             Run(Equip(barger, Id("Knife"), ItemSlot.MeleeWeapon));
 
             Run(Equip(alf, grenades, ItemSlot.UtilityItem));

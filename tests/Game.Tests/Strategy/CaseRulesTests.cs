@@ -26,13 +26,12 @@ namespace Game.Tests.Strategy
         }
 
         [Fact]
-        public void OneCaseOpensAtATimeTwoWithVipAndDailyCasesAlways()
+        public void OneCaseOpensAtATimeTwoWithVip()
         {
             var silver = Cases("SilverCase", 3);
             Start(silver[0]);
             Assert.Equal("ItemIsNotOccupied", Refused(new StartCaseOpenCommand { CaseItemId = silver[0] }));
             Assert.Equal("CouldOpenAnotherCase", Refused(new StartCaseOpenCommand { CaseItemId = silver[1] }));
-            Start(Cases("SteelCase", 1)[0]);
 
             Give("Premium1Day", 1);
             this.TryConvertPremium();

@@ -55,6 +55,7 @@ namespace Game.Tests.Strategy
         {
             Give("PlaycardPhilAnarchist", 2);
             Give("TalentToughness", 1);
+            Give("Knife", 1);
             int fighter = Id("PlaycardPhilAnarchist"), knife = Id("Knife");
             Run(Equip(fighter, knife, ItemSlot.MeleeWeapon));
             Assert.Equal("ItemIsNotEquiped", Refused(Sell(knife, 1)));

@@ -84,6 +84,7 @@ namespace Game.Tests.Strategy
             this.TryLevelUp();
             Run(new UpgradeWeaponCommand { WeaponItemId = pistol });
             Run(new SellItemCommand { ItemId = Id("Grenade"), Count = 1 });
+            Give("Knife", 1);
             Run(new ScrapWeaponCommand { WeaponItemId = Id("Knife") });
 
             Assert.Equal(pistol, Items.GetPlaycard(alf).RangeWeaponItemId);

@@ -2,8 +2,9 @@ namespace Assets.Scripts.Game.UI
 {
     // Steps advance by one (UiTutorial.NextStep), so the reachable steps are consecutive.
     // Case, CaseReward, SquadAddPlaycard, Case2, SquadAddPlaycard2 and ProcessStart name the same
-    // steps as the steps they alias; the declaration order makes ToString (the dialogue id)
-    // return the step's own name.
+    // steps as the steps they alias; the declaration order (Case2 before CaseBoost, ProcessStart
+    // last) makes ToString (the dialogue id) return the step's own name. ProcessStart is
+    // CaseUnlock2: the second case's opening starts in it, and its boost button shows from then on.
     // Finished is 22: UiCanvas.ShowTutorial locks the screen only for steps below 22.
     public enum TutorialStep
     {
@@ -18,9 +19,8 @@ namespace Assets.Scripts.Game.UI
         Battle2Prepare,
         Battle2,
         CaseUnlock2,
-        CaseBoost,
-        Case2 = CaseBoost,
-        ProcessStart = CaseBoost,
+        Case2,
+        CaseBoost = Case2,
         GangUpgrade,
         SquadAddPlaycard2,
         GangBola = SquadAddPlaycard2,
@@ -39,6 +39,7 @@ namespace Assets.Scripts.Game.UI
         GangDrag,
         Battle3PrepareUtility,
         GarageGarage,
-        GarageGarage2
+        GarageGarage2,
+        ProcessStart = CaseUnlock2
     }
 }

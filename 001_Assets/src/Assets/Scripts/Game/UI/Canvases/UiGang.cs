@@ -401,7 +401,7 @@ namespace Assets.Scripts.Game.UI.Canvases {
 
             gangPlaycardEmpty.GetComponentInChildren<UiTutorialHighLight>(true).gameObject.Enable();
 
-            WrapElementsToCanvas(squadPlaycardEmpty, gangPlaycardEmpty, squadPlaycardDataOwner.GetComponentInChildren<UiDragComponent>().PhantomDataOwner.gameObject);
+            WrapElementsToCanvas(squadPlaycardEmpty, gangPlaycardEmpty, squadPlaycardDataOwner.GetComponentInChildren<UiDragComponent>(true).PhantomDataOwner.gameObject);
         }
 
     }

@@ -68,9 +68,9 @@ namespace Assets.Scripts.Game.Tutorial.Commands.Strategy
 
             var itemsHelper = context.Resolve<ItemsHelper>();
 
-            // Both starters join team 1, taking positions 0 and 1 in call order through the
+            // Both starters join team 1, taking positions 1 and 2 in call order through the
             // post-increment.
-            int team = 1, position = 0;
+            int team = 1, position = 1;
 
             // The starting items must already include these playcards, so AddReward has to run
             // first.
