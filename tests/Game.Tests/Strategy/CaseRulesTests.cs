@@ -26,12 +26,13 @@ namespace Game.Tests.Strategy
         }
 
         [Fact]
-        public void OneCaseOpensAtATimeTwoWithVip()
+        public void OneCaseOpensAtATimeTwoWithVipAndDailyCasesAlways()
         {
             var silver = Cases("SilverCase", 3);
             Start(silver[0]);
             Assert.Equal("ItemIsNotOccupied", Refused(new StartCaseOpenCommand { CaseItemId = silver[0] }));
             Assert.Equal("CouldOpenAnotherCase", Refused(new StartCaseOpenCommand { CaseItemId = silver[1] }));
+            Start(Cases("DailyCase", 1)[0]);
 
             Give("Premium1Day", 1);
             this.TryConvertPremium();
