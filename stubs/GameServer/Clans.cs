@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Game.Net;
+using Evrino.MadDogs.Game.Commands;
 using Evrino.MadDogs.Game.Commands.Strategy.Clans;
 using Evrino.MadDogs.Game.Commands.Strategy.Playcards;
 using Evrino.MadDogs.GameParameters;
@@ -248,9 +249,7 @@ namespace GameServer
 
             var quantity = Math.Min(donate.Quantity, ask.Quantity);
             var donation = new DonatePlaycardsCommand { PlaycardTemplateId = donate.PlaycardTemplateId, Quantity = quantity };
-            var donorWorld = this.server.PlayerRooms.GetWorld(donor);
-            if (!donorWorld.Read(w => donation.CheckCondition(donorWorld))) return ClanDonationResult.NotEnoughCards;
-            this.server.PlayerRooms.Execute(donor, donation);
+            if (!this.TryExecute(donor, donation)) return ClanDonationResult.NotEnoughCards;
             this.server.PlayerRooms.Execute(asker, new ReceiveDonatedPlaycardsCommand { PlaycardTemplateId = donate.PlaycardTemplateId, Quantity = quantity });
 
             ask.Quantity -= quantity;
@@ -283,10 +282,15 @@ namespace GameServer
         // The price is taken from the payer's world by the program's strategy command, which the client replays.
         private bool Pay(Account account, ItemWithQuantity cost)
         {
-            var payment = new PayClanCostCommand { ItemTemplateId = cost.Item.Id, Quantity = cost.Quantity };
+            return this.TryExecute(account, new PayClanCostCommand { ItemTemplateId = cost.Item.Id, Quantity = cost.Quantity });
+        }
+
+        // Runs a command on the player's world when its condition holds there.
+        private bool TryExecute(Account account, Command command)
+        {
             var world = this.server.PlayerRooms.GetWorld(account);
-            if (!world.Read(w => payment.CheckCondition(world))) return false;
-            this.server.PlayerRooms.Execute(account, payment);
+            if (!world.Read(w => command.CheckCondition(world))) return false;
+            this.server.PlayerRooms.Execute(account, command);
             return true;
         }
 

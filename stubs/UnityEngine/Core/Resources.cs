@@ -208,14 +208,7 @@ namespace UnityEngine
             var parent = go.m_Transform;
             foreach (var entry in entries.Where(e => e[0] == "under"))
                 parent = go.m_Components.Select(c => c.GetType().GetField(entry[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(c) as Component).First(c => c != null).transform;
-            var holder = new GameObject(name + "Panel", parent is RectTransform, true);
-            holder.m_IsBlank = true;
-            holder.m_Transform.SetParent(parent, false);
-            Stretch(holder);
-            var child = new GameObject(name, holder.m_Transform is RectTransform, true);
-            child.m_IsBlank = true;
-            child.m_Transform.SetParent(holder.m_Transform, false);
-            Stretch(child);
+            var child = BlankObject(name, BlankObject(name + "Panel", parent).m_Transform);
             Object result = child;
             if (typeof(Transform).IsAssignableFrom(type))
             {
@@ -249,10 +242,7 @@ namespace UnityEngine
                     case "add":
                         foreach (var typeName in entry.Skip(1))
                         {
-                            var child = new GameObject(typeName, go.m_Transform is RectTransform, true);
-                            child.m_IsBlank = true;
-                            child.m_Transform.SetParent(go.m_Transform, false);
-                            Stretch(child);
+                            var child = BlankObject(typeName, go.m_Transform);
                             AddBlank(child, FindType(typeName), 1, view + "/" + typeName);  // built as fully as a prefab's script
                             ApplyView(child, view + "/" + typeName, depth);
                         }
@@ -323,6 +313,15 @@ namespace UnityEngine
             if (type == null)
                 throw new InvalidOperationException("A view names the type " + name + ", which no assembly holds.");
             return type;
+        }
+
+        private static GameObject BlankObject(string name, Transform parent)
+        {
+            var go = new GameObject(name, parent is RectTransform, true);
+            go.m_IsBlank = true;
+            go.m_Transform.SetParent(parent, false);
+            Stretch(go);
+            return go;
         }
 
         private static void Stretch(GameObject go)

@@ -11,6 +11,11 @@ namespace Evrino.MadDogs.Game.Commands.Strategy.Clans
 
 		public int Quantity { get; set; }
 
+		private ItemsWithQuantity Cost
+		{
+			get { return new ItemsWithQuantity { { this.ItemTemplateId, this.Quantity } }; }
+		}
+
 		public override RequirementsBlock GetCondition()
 		{
 			return new RequirementsBlock
@@ -21,12 +26,12 @@ namespace Evrino.MadDogs.Game.Commands.Strategy.Clans
 
 		protected override void Commit(ExecutionContext context)
 		{
-			Items.SubtractCost(new ItemsWithQuantity { { this.ItemTemplateId, this.Quantity } }, context);
+			Items.SubtractCost(this.Cost, context);
 		}
 
 		private static bool? HasCost(IServiceProvider services, PayClanCostCommand command)
 		{
-			return StrategyConditions.HasItems(services, new ItemsWithQuantity { { command.ItemTemplateId, command.Quantity } });
+			return StrategyConditions.HasItems(services, command.Cost);
 		}
 	}
 }
