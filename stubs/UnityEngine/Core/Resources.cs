@@ -204,10 +204,10 @@ namespace UnityEngine
             }
             // An object of a real prefab seldom sits right under the root: a holder object keeps code that reaches
             // for its parent away from the root. A view's "under <field>" puts it under the object that another field of
-            // the same script holds.
+            // a script of the same object holds.
             var parent = go.m_Transform;
             foreach (var entry in entries.Where(e => e[0] == "under"))
-                parent = go.m_Components.Select(c => c.GetType().GetField(entry[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(c) as Component).First(c => c != null).transform;
+                parent = Holder(go, entry[1], depth, view.Substring(0, view.LastIndexOf('/') + 1) + entry[1]);
             var child = BlankObject(name, BlankObject(name + "Panel", parent).m_Transform);
             Object result = child;
             if (typeof(Transform).IsAssignableFrom(type))
@@ -222,6 +222,22 @@ namespace UnityEngine
             return result;
         }
 
+        // The object that a field of a script of the object holds, built first where that field comes later.
+        private static Transform Holder(GameObject go, string fieldName, int depth, string view)
+        {
+            foreach (var component in go.m_Components.ToArray())
+            {
+                var field = component.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (field == null)
+                    continue;
+                var value = field.GetValue(component) as Object;
+                if (!value)
+                    field.SetValue(component, value = BlankReference(go, fieldName, field.FieldType, depth, view, component));
+                return value is GameObject ? ((GameObject)value).m_Transform : ((Component)value).transform;
+            }
+            throw new InvalidOperationException("A view puts an object under " + fieldName + ", which no script of " + go.name + " has.");
+        }
+
         private static bool Requires(Component owner, Component other)
         {
             return owner.GetType().GetCustomAttributes(typeof(RequireComponent), true).Cast<RequireComponent>()
@@ -229,7 +245,7 @@ namespace UnityEngine
         }
 
         // What a view says of one object of a prefab, a line each: "add <Component>..." (each on a child object of
-        // its own), "carries <Component>..." (on a prefab's root itself, above), "type <Component>" (what a field of
+        // its own), "carries <Component>..." (on the object itself; a prefab's root gets them above), "type <Component>" (what a field of
         // a base type holds), "length <n>" (of an array or list field), "click <Component>.<Method> [argument]" (the
         // method the button's click calls), "set <Component>.<property> <value>" (a value the prefab gives, a card's
         // width), "text <text>", "inactive".
@@ -246,6 +262,10 @@ namespace UnityEngine
                             AddBlank(child, FindType(typeName), 1, view + "/" + typeName);  // built as fully as a prefab's script
                             ApplyView(child, view + "/" + typeName, depth);
                         }
+                        break;
+                    case "carries":
+                        foreach (var typeName in entry.Skip(1).Where(n => go.FindComponent(FindType(n), false) == null))
+                            AddBlank(go, FindType(typeName), depth, view + "/" + typeName);  // a prefab's root has them already
                         break;
                     case "click":
                         var dot = entry[1].LastIndexOf('.');

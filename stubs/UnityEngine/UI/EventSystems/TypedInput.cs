@@ -6,7 +6,8 @@
 //   wait <frames>              asks the caller to run that many frames (WaitFrames)
 //   quit                       Execute returns false
 // A path is an active object's full path from its root ("Canvas/Panel/Button") or a unique ending of one;
-// same-named siblings after the first are told apart as "Name#2", "Name#3".
+// same-named siblings after the first are told apart as "Name#2", "Name#3". Of several endings that match, the one
+// object that takes input (a button beside the text that names it) is meant.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -85,6 +86,8 @@ namespace UnityEngine.EventSystems
                     ending.Add(t);
             }
             List<Transform> matches = exact.Count > 0 ? exact : ending;
+            if (matches.Count > 1 && matches.Count(TakesInput) == 1)
+                matches = matches.Where(TakesInput).ToList();
             if (matches.Count == 0)
                 return "no active object at '" + path + "'";
             if (matches.Count > 1)
@@ -216,6 +219,11 @@ namespace UnityEngine.EventSystems
                     Debug.LogException(e);
                 }
             }
+        }
+
+        private static bool TakesInput(Transform transform)
+        {
+            return transform.GetComponents<Component>().Any(c => c is Selectable || c is IEventSystemHandler);
         }
 
         private static bool Receives(Component component)
