@@ -138,7 +138,7 @@ namespace Game.Tests.Services
             WinTutorialBattle(client, "Tutorial_Battle_3");
             Play("goldCase");
             TakeRewards(client);
-            Play("garageButton", "carTab#2", "card/UiCarSetToSquadButton", "backButton");
+            Play("garageButton", "carTab#2", "buttonsGameObject/UiCarSetToSquadButton", "backButton");
             Frames(800);  // the comics
             Play("pressToContinueButton", "type nameInput bob", "setNameButton");
             Assert.Equal(TutorialStep.Complete, client.Ui.UiTutorial.CurrentStep);
