@@ -56,6 +56,25 @@ namespace Game.Tests.Services
         }
 
         [Fact]
+        public void AModificationIsFittedFromAWeaponsInfoAndTakenOffForItsPrice()
+        {
+            var client = this.Open(UiScreen.UiArmory, "ModScope", 1, "Experience", 350);
+            var money = Count(client, "Money");
+
+            Click("iconTab#4", "itemDataOwner/UiItemInfoButtonComponent", "UiModificationSlotComponent",
+                "uiWeaponModification/AddButtonPanel/AddButton", "setButton");
+            var pistol = client.Sgi.GameWorld.Strategy.Items.GetWeapon(Id(client, "Pistol"));
+            Assert.Equal(new[] { "ModScope" }, pistol.WeaponModificationTemplateIds);
+            Assert.Equal(0, Count(client, "ModScope"));
+
+            Click("ForgoButtonComponent", "buttonsContainer/BuyButton(Clone)");
+
+            Assert.Empty(pistol.WeaponModificationTemplateIds);
+            Assert.Equal(1, Count(client, "ModScope"));
+            Assert.Equal(money - 200, Count(client, "Money"));
+        }
+
+        [Fact]
         public void AnotherCarBecomesTheSquadCar()
         {
             var client = this.Open(UiScreen.UiGarage, "CarMuscle", 1);
