@@ -237,6 +237,11 @@ namespace Evrino.MadDogs.GameParameters
             return this.weaponModifications.Get(id);
         }
 
+        public IList<WeaponModificationTemplate> GetWeaponModificationTemplates(bool copy = true)
+        {
+            return this.weaponModifications.List(copy);
+        }
+
         public UtilityItemTemplate GetUtilityItemTemplate(string id)
         {
             return this.utilityItems.Get(id);

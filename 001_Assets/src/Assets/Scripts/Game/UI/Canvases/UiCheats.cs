@@ -9,6 +9,7 @@ namespace Assets.Scripts.Game.UI.Canvases
     using Assets.Scripts.Game.UI.Common.Canvas;
     using Evrino.MadDogs.Game;
     using Evrino.MadDogs.Game.Commands.Strategy.Cheats;
+    using Evrino.MadDogs.Game.Helpers.Strategy;
     using Evrino.MadDogs.GameParameters;
     using UnityEngine;
     using UnityEngine.UI;
@@ -41,7 +42,7 @@ namespace Assets.Scripts.Game.UI.Canvases
             this.rowsPool = new UiPoolDataAccepter<UiCheatItem>(this.cheatItem, true);
 
             var items = this.GameData.Items;
-            foreach (var currency in new[] { items.Money, items.RealMoney, items.WeaponParts })
+            foreach (var currency in new[] { items.Money, items.RealMoney, items.WeaponParts, this.GameData.GetItemTemplate(PlayerHelper.ExperienceItemId) })
             {
                 this.AddRow(currency, CurrencyAmounts);
             }
@@ -49,7 +50,8 @@ namespace Assets.Scripts.Game.UI.Canvases
             var templates = this.GameData.GetPlaycardTemplates().Cast<ItemBasedTemplate>()
                 .Concat(this.GameData.GetCarTemplates().Cast<ItemBasedTemplate>())
                 .Concat(this.GameData.GetWeaponTemplates().Cast<ItemBasedTemplate>())
-                .Concat(this.GameData.GetUtilityItemTemplates().Cast<ItemBasedTemplate>());
+                .Concat(this.GameData.GetUtilityItemTemplates().Cast<ItemBasedTemplate>())
+                .Concat(this.GameData.GetWeaponModificationTemplates().Cast<ItemBasedTemplate>());
             foreach (var template in templates)
             {
                 this.AddRow(template.Item, ItemAmounts);
