@@ -190,16 +190,19 @@ namespace UnityEngine
             if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract
                 || type == typeof(MonoBehaviour) || type == typeof(Behaviour) || type == typeof(Component)))
                 return null;
-            if (!typeof(Transform).IsAssignableFrom(type) && type != typeof(GameObject) && entries.Count == 0)
+            var of = entries.FirstOrDefault(e => e[0] == "of");
+            if (!typeof(Transform).IsAssignableFrom(type) && type != typeof(GameObject) && (entries.Count == 0 || of != null))
             {
                 // A reference to a component the object or one of its parents carries points at that one (the screen
                 // an element belongs to), not at a new blank copy; a reference of a broader type than a component the
                 // owner requires beside it points past that one (a transmitter feeds its own data owner from the card's).
+                // A view's "of <Component>" points it at that component of the same object, which carries it as a blank
+                // object carries what the game's code asks of it (a card's second data owner).
                 for (var t = go.m_Transform; t != null; t = t.parent)
                 {
                     var existing = t.m_GameObject.FindComponent(type, false);
                     if (existing != null && !(t == go.m_Transform && existing.GetType() != type && Requires(owner, existing)))
-                        return existing;
+                        return of == null ? existing : t.m_GameObject.FindComponent(FindType(of[1]), true);
                 }
             }
             // An object of a real prefab seldom sits right under the root: a holder object keeps code that reaches
