@@ -3,6 +3,7 @@ using System.Linq;
 using Assets.Plugins.Async;
 using Assets.Scripts.Game.Account;
 using Assets.Scripts.Game.Net;
+using Assets.Scripts.Game.UI.Helpers;
 using Evrino.MadDogs.Game.Helpers.Strategy;
 using Evrino.MadDogs.Server;
 using UnityEngine;
@@ -10,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests.Start
 {
-    // Job 1 (boot, sign in and load) and the sign-in rule of issue 10.
+    // Job 1 (boot, sign in and load), the sign-in rule of issue 10 and the daily case started on connect.
     public class BootTests : StartTest
     {
         [Fact]
@@ -26,6 +27,16 @@ namespace Game.Tests.Start
             Assert.Equal(account.Name, instance.ProfileInfo.Name);
             Assert.NotNull(instance.Matchmaker);
             Assert.Equal(GameState.Connected, ui.GameState);
+        }
+
+        [Fact]
+        public void TheDailyCaseStartsOpeningOnConnect()
+        {
+            var instance = Boot().RealStrategyGameInstance;
+
+            Assert.NotNull(instance.GameWorld.Strategy.Processes.GetDailyCaseProcess());
+            var serverWorld = this.Server.PlayerRooms.GetWorld(this.Server.Accounts.All.Single());
+            Until(() => serverWorld.Read(w => w.Strategy.Processes.GetDailyCaseProcess() != null));
         }
 
         [Fact]

@@ -33,6 +33,10 @@ namespace Evrino.MadDogs.Game.Commands.Strategy.Cases
 			{
 				Items.ChangeInstanceOccupation(caseItem.Id, Occupation.Reserved, context);
 			}
+			else if (caseTemplate.Kind == CaseKind.Daily)
+			{
+				Items.ChangeInstanceOccupation(caseItem.Id, Occupation.Inventory, context);
+			}
 			else
 			{
 				Items.RemoveInstance(caseItem.Id, context);
