@@ -69,7 +69,7 @@ namespace Game.Tests.Strategy
             Run(Roll("FreeBet", RouletteRollType.Free));
             Assert.Equal("HasRouletteFreeRolls", Refused(Roll("FreeBet", RouletteRollType.Free)));
             Assert.Equal("BetIsFree", Refused(Roll("Bet100", RouletteRollType.Advertisement)));
-            Assert.Equal("BetIsPaid", Refused(Roll("FreeBet", RouletteRollType.Normal)));
+            Run(Roll("FreeBet", RouletteRollType.Normal));
             for (var i = 0; i < 3; i++) Run(Roll("FreeBet", RouletteRollType.Advertisement));
             Assert.Equal("HasRouletteAdvertisementRolls", Refused(Roll("FreeBet", RouletteRollType.Advertisement)));
 

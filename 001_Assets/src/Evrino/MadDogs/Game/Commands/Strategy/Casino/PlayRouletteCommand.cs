@@ -82,7 +82,8 @@ namespace Evrino.MadDogs.Game.Commands.Strategy.Casino
 
 		private static bool? BetIsPaid(IServiceProvider services, string betId)
 		{
-			return FindBet(services, betId) != null && BetIsFree(services, betId) == false;
+			var bet = FindBet(services, betId);
+			return bet != null && bet.Cost.Quantity > 0;
 		}
 
 		private static bool? HasRouletteFreeRolls(IServiceProvider services)
