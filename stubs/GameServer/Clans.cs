@@ -274,7 +274,7 @@ namespace GameServer
             clan.MembershipConditions = update.NewMembershipConditions ?? clan.MembershipConditions;
             clan.MembershipScoreRequirement = update.NewMembershipScoreRequirement ?? clan.MembershipScoreRequirement;
             clan.Location = update.NewLocation ?? clan.Location;
-            this.Post(clan, account, ClanMessageType.ReceivedClanUpdated, null);
+            this.Post(clan, account, ClanMessageType.ReceivedClanUpdated, update);
             this.Broadcast(clan, new ClanUpdatedEvent());
             return ClanUpdateResult.Ok;
         }
