@@ -131,7 +131,8 @@ namespace Evrino.MadDogs.Game.Helpers.Strategy
 
 		public CarComponent GetCar(int itemId)
 		{
-			return this.GetCar(this.Get(itemId));
+			var entity = this.Find(itemId);
+			return entity == null ? null : entity.GetComponent<CarComponent>();
 		}
 
 		public CarComponent GetCar(Entity entity)
