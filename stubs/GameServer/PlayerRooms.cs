@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the Player_<accountId> rooms. World state on request, the client's world updates
 // applied to the server's copy and echoed as GameWorldUpdateEvent (a refused one is answered with the server's world
-// state, which the client reloads), the notification feed and the mission room look-up.
+// state, which the client reloads), the notification feed (notifications are added to it and pushed) and the mission
+// room look-up.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -125,11 +126,14 @@ namespace GameServer
         private void Notify(Account account, IEnumerable<IEvent> events)
         {
             foreach (var completed in events.OfType<MissionCompletedEvent>())
-            {
-                var notification = new NotificationMessageInfo { Type = NotificationMessageType.MissionCompleted, Content = completed, CreationDate = DateTime.UtcNow };
-                account.Notify(notification);
-                this.Send(account, new PlayerNotificationAddedEvent { message = notification });
-            }
+                this.Notify(account, new NotificationMessageInfo { Type = NotificationMessageType.MissionCompleted, Content = completed, CreationDate = DateTime.UtcNow });
+        }
+
+        // Adds the notification to the account's feed and pushes it to the player when connected.
+        public void Notify(Account account, NotificationMessageInfo notification)
+        {
+            account.Notify(notification);
+            this.Send(account, new PlayerNotificationAddedEvent { message = notification });
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the start. Listens on http://127.0.0.1:5080 unless --port N or --urls say otherwise;
-// --mode <ServerMode> and --gamedata <path> are optional.
+// --mode <ServerMode> and --gamedata <path> are optional. Its standard input is the operator's console (Operator).
 using System;
 using System.IO;
 using Evrino.MadDogs.GameParameters;
@@ -19,7 +19,9 @@ namespace GameServer
         public static void Main(string[] args)
         {
             Server server;
-            Build(args, out server).Run();
+            var app = Build(args, out server);
+            new Operator(server).Start(Console.In);
+            app.Run();
         }
 
         public static WebApplication Build(string[] args, out Server server)
