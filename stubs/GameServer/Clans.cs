@@ -1,7 +1,8 @@
 // Stand-in for the game's server: clans (the "clan" web requests and the Clan_<id> rooms), kept in memory. Chat and
 // membership changes are posted as clan messages and sent to the members in the room; removed members are told the
-// room is gone. Donated playcards move between the members' worlds, and the prices of founding and changing a clan
-// leave the payer's world, by the program's strategy commands.
+// room is gone, and a player whose membership another player changed gets a ClanChanged notification. Donated
+// playcards move between the members' worlds, and the prices of founding and changing a clan leave the payer's world,
+// by the program's strategy commands.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -169,7 +170,11 @@ namespace GameServer
                 {
                     var invited = this.server.Accounts.Find(invite.ProfileIdToInvite);
                     if (rank < Clan.OfficerRank || invited == null) throw new InvalidOperationException("The invitation is not allowed.");
-                    if (clan.Applicants.Contains(invited) && invited.ClanId == null) this.AddMember(clan, invited, 0);
+                    if (clan.Applicants.Contains(invited) && invited.ClanId == null)
+                    {
+                        this.AddMember(clan, invited, 0);
+                        this.NotifyClanChanged(clan, invited);
+                    }
                     else clan.Invited.Add(invited);
                     this.Post(clan, account, ClanMessageType.ReceivedInvite, invited.Id);
                     return new ClanInviteResponse();
@@ -191,6 +196,7 @@ namespace GameServer
                     if (kicked == null || rank < Clan.OfficerRank || clan.RankOf(kicked) >= rank) return new SuccessResponse { Success = false };
                     this.Post(clan, account, ClanMessageType.ReceivedKick, new ClanMemberKickedEvent { KickedMemberId = kicked.Id });
                     this.RemoveMember(clan, kicked);
+                    this.NotifyClanChanged(clan, kicked);
                     return new SuccessResponse { Success = true };
                 }
 
@@ -212,7 +218,11 @@ namespace GameServer
                 {
                     if (rank != Clan.LeaderRank) return new SuccessResponse { Success = false };
                     this.Post(clan, account, ClanMessageType.ReceivedDismiss, dismiss.LeaveMessage);
-                    foreach (var member in clan.Members.Keys.ToList()) this.RemoveMember(clan, member);
+                    foreach (var member in clan.Members.Keys.ToList())
+                    {
+                        this.RemoveMember(clan, member);
+                        if (member != account) this.NotifyClanChanged(clan, member);
+                    }
                     return new SuccessResponse { Success = true };
                 }
 
@@ -330,6 +340,12 @@ namespace GameServer
             if (clan.Members.Count == 0) this.clans.Remove(clan.Id);
             else if (wasLeader) clan.Members.OrderByDescending(m => m.Value.Rank).ThenBy(m => m.Value.MembershipDate).First().Value.Rank = Clan.LeaderRank;
             this.Broadcast(clan, new ClanUpdatedEvent());
+        }
+
+        // A player whose membership another player changed is told so in the notification feed.
+        private void NotifyClanChanged(Clan clan, Account account)
+        {
+            this.server.PlayerRooms.Notify(account, new NotificationMessageInfo { Type = NotificationMessageType.ClanChanged, Content = clan.Id, CreationDate = DateTime.UtcNow });
         }
 
         private ClanMessageInfo Post(Clan clan, Account author, ClanMessageType type, object content, bool broadcast = true)
