@@ -248,10 +248,10 @@ namespace UnityEngine
         }
 
         // What a view says of one object of a prefab, a line each: "add <Component>..." (each on a child object of
-        // its own), "carries <Component>..." (on the object itself; a prefab's root gets them above), "type <Component>" (what a field of
-        // a base type holds), "length <n>" (of an array or list field), "click <Component>.<Method> [argument]" (the
-        // method the button's click calls), "set <Component>.<property> <value>" (a value the prefab gives, a card's
-        // width), "text <text>", "inactive".
+        // its own), "carries <Component>..." (on the object itself; a prefab's root gets them above), "type <Component>"
+        // (what a field of a base type holds), "length <n>" (of an array or list field), "click <Component>.<Method>
+        // [argument]" (the method the button's click calls), "set <Component>.<property> <value>" (a value the prefab
+        // gives, a card's width), "text <text>", "inactive".
         private static void ApplyView(GameObject go, string view, int depth)
         {
             foreach (var entry in View(view))
@@ -267,8 +267,8 @@ namespace UnityEngine
                         }
                         break;
                     case "carries":
-                        foreach (var typeName in entry.Skip(1).Where(n => go.FindComponent(FindType(n), false) == null))
-                            AddBlank(go, FindType(typeName), depth, view + "/" + typeName);  // a prefab's root has them already
+                        foreach (var type in entry.Skip(1).Select(FindType).Where(t => go.FindComponent(t, false) == null))
+                            AddBlank(go, type, depth, view + "/" + type.Name);  // a prefab's root has them already
                         break;
                     case "click":
                         var dot = entry[1].LastIndexOf('.');
