@@ -2,6 +2,8 @@ using System.Linq;
 using System.Threading;
 using Assets.Scripts.Game.UI;
 using Assets.Scripts.Game.UI.Canvases;
+using Assets.Scripts.Game.UI.Common.Labels;
+using Assets.Scripts.Game.UI.DataOwner.Components.Weapons;
 using Evrino.MadDogs.Game.Components.Strategy;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -44,15 +46,19 @@ namespace Game.Tests.Services
         }
 
         [Fact]
-        public void AnArmoryCardUpgradesItsWeaponAndAnotherIsSold()
+        public void AWeaponsInfoUpgradesItAndAnothersInfoSellsIt()
         {
             var client = this.Open(UiScreen.UiArmory, "Pistol", 1, "Experience", 100);
 
-            Click("iconTab#4", "itemDataOwner/UiWeaponUpgradeButton", "weaponUpgradeContainer/TextButton(Clone)", "continueButton",
-                "itemDataOwner#2/UiItemSellButton", "buttonsContainer/TextButton(Clone)");
+            Click("iconTab#4", "itemDataOwner/UiItemDisablerComponent/UiItemInfoButtonComponent", "UiWeaponUpgradeButton",
+                "weaponUpgradeContainer/TextButton(Clone)", "continueButton");
+            Assert.Equal("2", UnityEngine.Object.FindObjectOfType<UiItemInfo>().GetComponentInChildren<UiWeaponLevelComponent>().GetComponent<UiLabel>().Text);
+            Click("backButton", "itemDataOwner#2/UiItemDisablerComponent/UiItemInfoButtonComponent", "UiItemSellButton",
+                "buttonsContainer/TextButton(Clone)");
 
             Assert.Equal(2, client.Sgi.GameWorld.Strategy.Items.GetWeapon(Id(client, "Pistol")).Level);
             Assert.Equal(1, Count(client, "Pistol"));
+            Assert.Null(UnityEngine.Object.FindObjectOfType<UiItemInfo>());
         }
 
         [Fact]
@@ -61,7 +67,7 @@ namespace Game.Tests.Services
             var client = this.Open(UiScreen.UiArmory, "ModScope", 1, "Experience", 350);
             var money = Count(client, "Money");
 
-            Click("iconTab#4", "itemDataOwner/UiItemInfoButtonComponent", "UiModificationSlotComponent",
+            Click("iconTab#4", "itemDataOwner/UiItemDisablerComponent/UiItemInfoButtonComponent", "UiModificationSlotComponent",
                 "uiWeaponModification/AddButtonPanel/AddButton", "setButton");
             var pistol = client.Sgi.GameWorld.Strategy.Items.GetWeapon(Id(client, "Pistol"));
             Assert.Equal(new[] { "ModScope" }, pistol.WeaponModificationTemplateIds);
