@@ -208,7 +208,7 @@ namespace GameServer
                 var leave = content as ClanLeaveRequest;
                 if (leave != null)
                 {
-                    this.Post(clan, account, ClanMessageType.ReceivedQuit, leave.LeaveMessage);
+                    this.Post(clan, account, ClanMessageType.ReceivedQuit, leave);
                     this.RemoveMember(clan, account);
                     return new SuccessResponse { Success = true };
                 }
@@ -217,7 +217,7 @@ namespace GameServer
                 if (dismiss != null)
                 {
                     if (rank != Clan.LeaderRank) return new SuccessResponse { Success = false };
-                    this.Post(clan, account, ClanMessageType.ReceivedDismiss, dismiss.LeaveMessage);
+                    this.Post(clan, account, ClanMessageType.ReceivedDismiss, dismiss);
                     foreach (var member in clan.Members.Keys.ToList())
                     {
                         this.RemoveMember(clan, member);
