@@ -1,8 +1,8 @@
 // Stand-in for the game's server: clans (the "clan" web requests and the Clan_<id> rooms), kept in memory. Chat and
 // membership changes are posted as clan messages and sent to the members in the room; removed members are told the
-// room is gone, and a player whose membership another player changed gets a ClanChanged notification. Donated
-// playcards move between the members' worlds, and the prices of founding and changing a clan leave the payer's world,
-// by the program's strategy commands.
+// room is gone, and a player whose membership another player changed gets a ClanChanged notification; an asker is told
+// when it may ask again. Donated playcards move between the members' worlds, and the prices of founding and changing a
+// clan leave the payer's world, by the program's strategy commands.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -233,7 +233,10 @@ namespace GameServer
                 if (ask != null)
                 {
                     if (ask.Quantity > this.server.GameData.ClanSettings.MaxPlaycardsPerRequest) return new SuccessResponse { Success = false };
-                    this.Post(clan, account, ClanMessageType.PlaycardAsked, new ClanPlaycardAskedEvent { AskingMemberId = account.Id, PlaycardTemplateId = ask.PlaycardTemplateId, Quantity = ask.Quantity, ExpirationTime = DateTime.UtcNow.AddDays(1) });
+                    var asked = new ClanPlaycardAskedEvent { AskingMemberId = account.Id, PlaycardTemplateId = ask.PlaycardTemplateId, Quantity = ask.Quantity, ExpirationTime = DateTime.UtcNow.AddDays(1) };
+                    this.Post(clan, account, ClanMessageType.PlaycardAsked, asked);
+                    // The asker may ask again once its ask has expired.
+                    this.server.Hub.SendToRoom(account.Id, PlayerApi.CLAN_ROOM_ID_PREFIX + clan.Id, new ClanPlaycardRequestCooldownEvent { Cooldown = asked.ExpirationTime - DateTime.UtcNow });
                     return new SuccessResponse { Success = true };
                 }
 
