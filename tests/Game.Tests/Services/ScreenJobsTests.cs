@@ -90,12 +90,17 @@ namespace Game.Tests.Services
             // Four fighters of the ranged kinds, for which the raid's road shows a default weapon.
             var squad = new OrderedSet<int>(client.Sgi.GameWorld.Strategy.Items.ListPlaycards()
                 .Select(e => e.GetComponent<ItemComponent>()).Where(item => item.TemplateId != "Bane").Select(item => item.Id));
-            client.Sgi.CommandProcessor.Execute(Enum.GetValues(typeof(RaidMissionTier)).Cast<RaidMissionTier>()
+            var start = Enum.GetValues(typeof(RaidMissionTier)).Cast<RaidMissionTier>()
                 .Select(tier => new StartRaidMissionCommand { Tier = tier, PlaycardItemIds = squad, CarItemId = -1 })
-                .First(command => command.GetCondition().CheckFast(client.Sgi)));
+                .First(command => command.GetCondition().CheckFast(client.Sgi));
+            client.Sgi.CommandProcessor.Execute(start);
+            var mission = client.Sgi.GameWorld.Strategy.RaidMissions.Get(start.Tier);
 
             foreach (var button in new[] { "paidComplete", "card/UiRaidMissionFinishButtonComponent" })
             {
+                // The mission's timer ends with its raid, at the start and after the boost.
+                Assert.Equal(client.Sgi.GameWorld.Strategy.Processes.List(ProcessType.RaidMission).Single().GetComponent<ProcessComponent>().EndTime,
+                    mission.GetComponent<TimerComponent>().Ticks);
                 TypedInput.Execute("click backButton");
                 TypedInput.Execute("click informantButton");
                 Frames(2);
@@ -105,6 +110,7 @@ namespace Game.Tests.Services
 
             Assert.NotNull(client.Ui.UiCanvasManager.FindCanvas<UiReward>());
             Assert.Empty(client.Sgi.GameWorld.Strategy.Processes.List(ProcessType.RaidMission));
+            Assert.Null(mission.GetComponent<TimerComponent>());
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Linq;
 using Evrino.MadDogs.Game.Components.Strategy;
 using Evrino.MadDogs.Game.Events;
 using Evrino.MadDogs.Game.Helpers.Strategy;
@@ -26,6 +27,8 @@ namespace Evrino.MadDogs.Game.Commands.Strategy
 
 			process.EndTime = context.Time.Ticks;
 			process.IsBoosted = true;
+			var raid = context.Resolve<RaidMissionsHelper>().List().FirstOrDefault(e => e.GetComponent<RaidMissionComponent>().ProcessId == this.ProcessId);
+			if (raid != null) raid.AddComponent(new TimerComponent { Ticks = process.EndTime });
 			context.Events.Add(new ProcessBoostedEvent(process.Id, process.Type));
 		}
 	}

@@ -33,6 +33,7 @@ namespace Evrino.MadDogs.Game.Commands.Strategy.Raids
 			var processEntity = processes.Get(raid.ProcessId);
 			var process = processes.GetProcess(processEntity);
 			processEntity.Delete();
+			raidMissions.Get(this.Tier).RemoveComponent<TimerComponent>();
 
 			var itemsHelper = context.Resolve<ItemsHelper>();
 			foreach (var itemId in process.InvolvedItemIds.Where(id => itemsHelper.Find(id) != null))

@@ -50,6 +50,7 @@ namespace Evrino.MadDogs.Game.Commands.Strategy.Tiers
 			raid.PlaycardItemIds = new HashSet<int>(this.PlaycardItemIds);
 			raid.CarItemId = Math.Max(0, this.CarItemId);
 			raid.ProcessId = processId;
+			raidMissions.Get(this.Tier).AddComponent(new TimerComponent { Ticks = process.EndTime });
 			context.Events.Add(new ProcessStartedEvent(process.Id, process.Type, process.StartTime, process.EndTime, process.InvolvedItemIds.ToArray()));
 			context.Events.Add(new RaidMissionStartedEvent(this.Tier, processId));
 		}

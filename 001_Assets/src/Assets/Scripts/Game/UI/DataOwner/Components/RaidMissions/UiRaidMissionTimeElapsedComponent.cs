@@ -30,12 +30,14 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.RaidMissions
         #region private methods
 
         /// <summary>
-        /// Only toggles visibility; the text itself is written by the per-second update.
+        /// Only toggles visibility, shown while the mission's timer runs; the text itself is written by the
+        /// per-second update.
         /// </summary>
         public override void OnDataUpdated()
         {
             var owner = DataOwner as UiRaidMissionDataOwner;
-            if (owner == null || owner.RaidMissionComponent == null)
+            if (owner == null || owner.RaidMissionComponent == null || owner.TimerComponent == null
+                || owner.TimerComponent.Ticks <= DataOwner.GameWorld.Time.Span.Ticks)
             {
                 gameObject.Disable();
                 return;
