@@ -19,8 +19,8 @@ namespace Ads
 
         private string userId;
         /// <summary>
-        /// Only one pending result: a new ShowVideo replaces it, and it is not cleared after
-        /// firing, so a later page event can call it again.
+        /// Only one pending result: a new ShowVideo replaces it, and it is cleared only after a
+        /// credit fires, so after close or error a later page event can call it again.
         /// </summary>
         private Action<bool> videoShowedCallback;
         
@@ -53,7 +53,11 @@ namespace Ads
         public void OnCreditFromWebGl(float value)
         {
             if (videoShowedCallback != null)
-                videoShowedCallback(true);
+            {
+                var callback = videoShowedCallback;
+                videoShowedCallback = null;
+                callback(true);
+            }
         }
 
         public void OnAccumulationFromWebGl(string value)
