@@ -320,12 +320,12 @@ public class AssetBundlesManager : MonoBehaviour
                                IsMustCachinginMemory(www.name, bundlescached)
                 );
         }
-        // Select is lazy and its result is never enumerated, so no Dispose call runs here.
+        // Select is lazy, so ToList enumerates it to run every Dispose call here.
         loaders.Select(x =>
                            {
                                x.Value.Dispose();
                                return false;
-                           });
+                           }).ToList();
 
         // Fires even when some loads failed, so a listener can see both the error event and
         // completion.
