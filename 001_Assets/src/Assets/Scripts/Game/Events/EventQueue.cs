@@ -113,10 +113,9 @@ namespace Assets.Scripts.Game.Events
 
                   }
 
-                    // This is overwritten on every step and for every subscriber, so only the last
-                    // status seen decides rescheduling. Postponed or AcceptedAsLast from an
-                    // earlier subscriber can be lost.
-                    haveDelayedEvents = status != EventStatus.Accepted;
+                    // This accumulates over every step and every subscriber, so any Postponed or
+                    // AcceptedAsLast status seen in this pass leads to rescheduling.
+                    haveDelayedEvents |= status != EventStatus.Accepted;
                     switch (status)
                     {
                         // The cursor stays put, and the same event is offered again on the next
