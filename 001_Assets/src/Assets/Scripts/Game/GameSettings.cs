@@ -155,6 +155,7 @@ namespace Assets.Scripts.Game {
                 Log.Error(string.Format("Failed to read settings from '{0}'({1}). Using default settings.",
                     settingsFilePath, www.error));
                 yield return settings.First();
+                yield break;
             }
             var settingsBytes = www.bytes;
             var memoryStream = new MemoryStream(settingsBytes, 0, settingsBytes.Length, false);
