@@ -132,9 +132,10 @@ namespace Assets.Scripts.Game {
             var getServerStatusAsync = gameInstance.UiManager.ServerApi.GetServerStatus();
             yield return getServerStatusAsync;
             if (getServerStatusAsync.HasErrors) {
-                // Yielding false does not end the iterator; execution continues into GetResult on
-                // the failed call.
-                yield return false;
+                // A failed status call restarts the load chain after WaitTime seconds instead of
+                // reading its result.
+                Invoke("OnContinue", WaitTime);
+                yield break;
             }
 
             ServerStatusResponse serverStatus = getServerStatusAsync.GetResult();
@@ -228,8 +229,9 @@ namespace Assets.Scripts.Game {
             }
 
             // Finishing the bundles alone is not enough; this also waits until a strategy instance
-            // exists and has finished loading before the UI is built.
-            while (stratagyInstance == null || !stratagyInstance.Loading.IsCompleted) {
+            // exists and has finished loading without errors before the UI is built.
+            while (stratagyInstance == null || stratagyInstance.Loading == null
+                   || !stratagyInstance.Loading.IsCompleted || stratagyInstance.Loading.HasErrors) {
                 yield return null;
             }
             stratagyInstance.InitUI();
