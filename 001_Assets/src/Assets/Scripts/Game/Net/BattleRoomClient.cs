@@ -223,7 +223,7 @@ namespace Assets.Scripts.Game.Net
 
             // A state for the revision already held only refreshes the cheat flag; rebuilding the
             // world and processor would throw away stored updates that still apply.
-            if (GameWorld != null && GameWorld.Revision == worldState.GameWorld.Info.Revision)
+            if (GameWorld != null && GameWorld.Revision == worldState.GameWorld.Info.Revision && syncState != SyncState.Conflict && syncState != SyncState.Error)
             {
                 return;
             }
@@ -234,6 +234,7 @@ namespace Assets.Scripts.Game.Net
 
             GameWorld = worldState.GameWorld.ToGameWorld(serviceProvider);
             CommandProcessor = new CommandProcessor(serviceProvider, GameWorld.Time, GameWorld.Revision, OnCommandExecuted);
+            syncState = SyncState.Actual;
 
             // move game time forward in respect to network latency
             if (worldState.GameTime > GameWorld.Time.Span)
