@@ -171,6 +171,7 @@ namespace Assets.Scripts.Game.Net
 					// When the content takes no more, the rest are sent by a later poll.
 					if (pushContent.TryWriteMessage(message) == false) break;
 					messagesProcessed++;
+					pushMessageNumber++;
 				}
 				pushContent.EndWriteMessages();
 
