@@ -79,11 +79,12 @@ namespace Assets.Scripts.Game.Net
             // Slot is the offset from the expected number, wrapped. With size 4, head slot 3 and
             // expected 10, message 12 goes to slot (3 + 2) % 4 = 1.
             var index = (this.headIndex + (messageNumber - this.headMessageNumber)) % this.messages.Length;
+            var wasEmpty = this.messages[index] == null;
             this.messages[index] = message;
 
             this.tailIndex = Math.Max(this.tailIndex, index);
-            // Count grows on every call, so setting the same number twice counts it twice.
-            this.Count += 1;
+            // Count grows only when the slot was empty, so setting the same number twice counts it once.
+            if (wasEmpty) this.Count += 1;
             return true;
         }
 
