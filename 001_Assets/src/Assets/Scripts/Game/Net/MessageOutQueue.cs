@@ -38,8 +38,8 @@ namespace Assets.Scripts.Game.Net
 
         public Int32 FirstMessageNumber { get { return this.headMessageNumber; } }
         /// <summary>
-        /// One past the last stored message, i.e. the number the next enqueued message will have if
-        /// numbers run on from the head.
+        /// The number of the last stored message: the first number plus the count; the next enqueued
+        /// message takes the number after it.
         /// </summary>
         public Int32 LastMessageNumber { get { return this.headMessageNumber + this.Count; } }
         public Int32 Count { get; private set; }
@@ -70,10 +70,10 @@ namespace Assets.Scripts.Game.Net
 
                 this.messages = longerMessages;
                 this.headIndex = 0;
-                this.tailIndex = count - 1;
-                nextTailIndex = count;
+                this.tailIndex = count;
+                nextTailIndex = count + 1;
             }
-            this.messages[nextTailIndex] = message;
+            this.messages[this.tailIndex] = message;
             this.tailIndex = nextTailIndex;
             this.Count += 1;
         }
@@ -83,12 +83,12 @@ namespace Assets.Scripts.Game.Net
             message = null;
             // Bounds follow capacity, not Count, so a number past the stored ones but inside the
             // capacity returns true with a null message.
-            if (messageNumber < this.headMessageNumber || messageNumber >= this.headMessageNumber + this.messages.Length)
+            if (messageNumber <= this.headMessageNumber || messageNumber >= this.headMessageNumber + this.messages.Length)
                 return false;
 
-            // Offset is taken from index 0, not from headIndex, so the mapping only lines up while
-            // headIndex is 0.
-            var indexOffset = (messageNumber - this.headMessageNumber) % this.messages.Length;
+            // Offset is taken from headIndex, which holds the first unacknowledged number
+            // (headMessageNumber + 1), so the mapping follows the ring as the head moves.
+            var indexOffset = (this.headIndex + messageNumber - this.headMessageNumber - 1) % this.messages.Length;
             message = this.messages[indexOffset];
             return true;
         }
@@ -138,7 +138,7 @@ namespace Assets.Scripts.Game.Net
 
         public Boolean InBounds(Int32 messageNumber)
         {
-            // Inclusive on both ends, so the next number still to be enqueued counts as in bounds.
+            // Inclusive on both ends: from the last acknowledged number to the last stored one.
             return messageNumber >= this.FirstMessageNumber && messageNumber <= this.LastMessageNumber;
         }
 
