@@ -98,9 +98,9 @@ namespace Assets.Scripts.Game.Net
             var messages = new List<MessageEnvelope>();
             var isMultipartContent = this.ContentType != null && this.ContentType.StartsWith(MULTIPART_MEDIA_TYPE, StringComparison.OrdinalIgnoreCase);
             int boundaryIndex = !isMultipartContent ? -1 : this.ContentType.IndexOf("boundary=", StringComparison.OrdinalIgnoreCase);
-            // 9 is the length of "boundary="; the rest is trimmed to the first ';' and stripped of
-            // quotes below.
-            var boundary = !isMultipartContent || boundaryIndex < 0 ? String.Empty : this.ContentType.Substring(boundaryIndex + 9);
+            // The boundary parameter value is trimmed to the first ';' and stripped of quotes
+            // below.
+            var boundary = !isMultipartContent ? String.Empty : (this.ContentTypeParams["boundary"] ?? String.Empty);
 
             if (!isMultipartContent)
             {
@@ -303,7 +303,6 @@ namespace Assets.Scripts.Game.Net
             if (this.buffer.Length > 0)
             {
                 var writer = new StreamWriter(this.buffer, System.Text.Encoding.ASCII) { NewLine = "\r\n" };
-                writer.WriteLine();
                 writer.Write("--");
                 writer.Write(this.multipartContentBoundary);
                 writer.WriteLine("--");
