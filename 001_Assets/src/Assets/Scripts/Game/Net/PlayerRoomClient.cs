@@ -139,9 +139,11 @@ namespace Assets.Scripts.Game.Net
                 this.EmitEvent(new CheatModeChangedEvent(this.IsCheatsEnabled));
             }
 
-            // A state at the revision we already hold is skipped, so a reconnect reply at our
-            // current revision keeps pending local updates and the command processor.
-            if (this.GameWorld != null && this.GameWorld.Revision == worldState.GameWorld.Info.Revision) return;
+            // A state at the revision we already hold is skipped unless a forced reload is pending,
+            // so a reconnect reply at our current revision keeps pending local updates and the
+            // command processor.
+            if (this.GameWorld != null && this.GameWorld.Revision == worldState.GameWorld.Info.Revision &&
+                this.syncState != SyncState.Conflict && this.syncState != SyncState.Error) return;
 
             this.worldUpdatesChains.Clear();
             this.worldUpdates.Clear();
