@@ -46,7 +46,7 @@ namespace Assets.Scripts.Game.Net
 		public const String TEXT_PLAIN_TYPE                                = "text/plain";
 		public const String G_ZIP_ENCODING                                 = "gzip";
 		public const String PUT_METHOD                                     = "PUT";
-		public const String POST_METHOD                                    = "PUT";
+		public const String POST_METHOD                                    = "POST";
 		public const String DELETE_METHOD                                  = "DELETE";
 		public const String HEAD_METHOD                                    = "HEAD";
 		public const String CHARSET_HEADER_NAME                            = "charset";
