@@ -184,7 +184,7 @@ namespace Assets.Scripts.Game.Sound.Players
             AudioSourceData asd;
             asd.AudioSource = audioSource;
             asd.IAudioSource = audioSourceTemplate;
-            asd.TimeToEnd = GetDestroyTime(audioSource);
+            asd.TimeToEnd = GetDestroyTime(audioSource) + TimeSpan.FromSeconds(audioSourceTemplate.Delay ?? 0).Ticks;
             asd.GroupId = group;
             return asd;
         }
@@ -199,8 +199,8 @@ namespace Assets.Scripts.Game.Sound.Players
             }
             else
             {
-                // A 2.5 s clip started now ends in 2.5 s; the play delay is not added, so a
-                // delayed one-shot counts as finished early.
+                // A 2.5 s clip started now ends in 2.5 s; the play delay is added by
+                // GetAudioSourceData.
                 return DateTime.UtcNow.AddSeconds(audioSource.clip.length).Ticks;
             }
         }
