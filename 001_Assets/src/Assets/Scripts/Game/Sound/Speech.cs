@@ -72,10 +72,10 @@ namespace Assets.Scripts.Game.Sound {
         private void OnInitialize() {
             var sp1 = OpponentFemaleSpeech;
             string id = Id;
-            MyMaleSpeech.SoundEventId = id;
-            MyFemaleSpeech.SoundEventId = id;
-            OpponentMaleSpeech.SoundEventId = id;
-            sp1.SoundEventId = id;
+            if (MyMaleSpeech != null) MyMaleSpeech.SoundEventId = id;
+            if (MyFemaleSpeech != null) MyFemaleSpeech.SoundEventId = id;
+            if (OpponentMaleSpeech != null) OpponentMaleSpeech.SoundEventId = id;
+            if (sp1 != null) sp1.SoundEventId = id;
         }
         
         #endregion
