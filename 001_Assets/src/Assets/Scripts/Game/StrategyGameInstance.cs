@@ -440,9 +440,9 @@ namespace Assets.Scripts.Game
 				this.joinPlayerRoomAsync = this.playerApi.JoinPlayerRoomAsync(this.GameData);
 				yield return this.joinPlayerRoomAsync;
 
-				this.Player = this.joinPlayerRoomAsync.GetResult();
-				// GetResult is read before HasErrors is checked, so a failed join may throw here
-				// before the reconnect branch runs.
+				this.Player = this.joinPlayerRoomAsync.HasErrors ? null : this.joinPlayerRoomAsync.GetResult();
+				// GetResult is read only when the join succeeded; a failed or empty join goes to
+				// the reconnect branch.
 				if (this.Player == null || this.joinPlayerRoomAsync.HasErrors)
 				{
 					this.NeedToReconnect();
@@ -643,13 +643,12 @@ namespace Assets.Scripts.Game
 				Log.Info(string.Format("Trying to re-authenticate with '{0}' RSA credentials.", rsaCredentials.Identifier));
 
 				var privateKey = (string)rsaCredentials.Properties["RSAPrivateKey"];
-				Promise<PlayerApi> authenticateAsync = this.ServerApi.RsaAuthenticate(rsaCredentials.Identifier, privateKey);
-				yield return authenticateAsync.IgnoreFault();
-				if (authenticateAsync.HasErrors) continue;
+				// The token is refreshed on the current PlayerApi, whose setter throws when one is
+				// already set; a new PlayerApi would open a second connection.
+				Promise refreshAsync = this.playerApi.RefreshAuthToken(rsaCredentials.Identifier, privateKey);
+				yield return refreshAsync.IgnoreFault();
+				if (refreshAsync.HasErrors) continue;
 
-				// The PlayerApi setter throws when a PlayerApi is already set. This makes
-				// re-authentication fail unless the current one has been cleared first.
-				this.PlayerApi = authenticateAsync.GetResult();
 				yield return this.PlayerApi.AuthToken;
 				yield break;
 			}
