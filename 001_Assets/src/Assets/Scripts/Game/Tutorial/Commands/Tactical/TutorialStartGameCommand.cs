@@ -75,7 +75,7 @@ namespace Assets.Scripts.Game.Tutorial.Commands.Tactical
                 // BattleSettings.
                 Effects.AddEffect(speed, effect, context);
 
-                var _rule = _rules.FirstOrDefault(x => x.team == entityInfo.Team.Id && x.TemplateId == entityInfo.TemplateId);
+                var _rule = _rules.FirstOrDefault(x => entityInfo.Team != null && x.team == entityInfo.Team.Id && x.TemplateId == entityInfo.TemplateId);
                 if (_rule != null) {
                     // Stores the live entity id on the rule so the turn order can be rearranged by
                     // id later.
