@@ -221,9 +221,9 @@ namespace Assets.Scripts.Game.Tutorial
         {
             try
             {
-                // On the first frame lastUpdateTime is the default value, so the first step adds
-                // the whole span up to now.
-                if (this.lastUpdateTime < DateTime.UtcNow)
+                // On the first frame lastUpdateTime is the default value, so no time is added
+                // until a previous frame has been recorded.
+                if (this.lastUpdateTime != default(DateTime) && this.lastUpdateTime < DateTime.UtcNow)
                 {
                     this.GameWorld.Time.Span += DateTime.UtcNow - this.lastUpdateTime;
                 }
