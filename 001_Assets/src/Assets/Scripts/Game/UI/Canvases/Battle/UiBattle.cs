@@ -311,9 +311,9 @@ namespace Assets.Scripts.Game.UI.Canvases.Battle
 			int timeOutInSeconds = 0;
 			var isVictory = missionCompletedEvent.IsVictory;
 			var victoryType = missionCompletedEvent.VictoryType;
-			// The condition reads as (isVictory && Demoralize) || Combat, so a Combat result shows
-			// the enemy-surrendered banner and waits 4 seconds even when isVictory is false.
-			if (isVictory && victoryType == MissionVictoryType.Demoralize || victoryType == MissionVictoryType.Combat)
+			// Only a victory by Demoralize or Combat shows the enemy-surrendered banner and waits
+			// 4 seconds.
+			if (isVictory && (victoryType == MissionVictoryType.Demoralize || victoryType == MissionVictoryType.Combat))
 			{
 				enemySurrenderedGameObject.Enable();
 				timeOutInSeconds = 4;
