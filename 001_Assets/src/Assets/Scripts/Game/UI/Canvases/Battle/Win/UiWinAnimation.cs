@@ -113,7 +113,7 @@ namespace Assets.Scripts.Game.UI.Canvases.Battle.Win
             }
 
             // The first three skulls run a "Gold" trigger; the fourth is simply enabled, and
-            // enabling it does not continue the chain.
+            // the chain then continues directly.
             if (i < 3)
             {
                 skulls[i].Animator.SetTrigger("Gold");
@@ -121,6 +121,7 @@ namespace Assets.Scripts.Game.UI.Canvases.Battle.Win
             else
             {
                 skulls[i].gameObject.Enable();
+                ToGold(i + 1);
             }
         }
 
