@@ -1,5 +1,5 @@
 // Stand-in for DOTween (DG.Tweening.ShortcutExtensions): tweens of a Transform. Rotation takes the shortest way
-// on each axis, as DOTween's default RotateMode.Fast does.
+// on each axis, as DOTween's default RotateMode.Fast does; RotateMode.FastBeyond360 goes the whole way to the end value.
 using UnityEngine;
 
 namespace DG.Tweening
@@ -26,9 +26,10 @@ namespace DG.Tweening
             }, endValue, duration, Interpolation.Lerp), target);
         }
 
-        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            return DOTween.Start(new ValueTweener<Vector3>(() => target.localRotation.eulerAngles, v => target.localRotation = Quaternion.Euler(v), endValue, duration, Interpolation.LerpAngles), target);
+            var interpolate = mode == RotateMode.FastBeyond360 ? (System.Func<Vector3, Vector3, float, Vector3>)Interpolation.Lerp : Interpolation.LerpAngles;
+            return DOTween.Start(new ValueTweener<Vector3>(() => target.localRotation.eulerAngles, v => target.localRotation = Quaternion.Euler(v), endValue, duration, interpolate), target);
         }
     }
 }

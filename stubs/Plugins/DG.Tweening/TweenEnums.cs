@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening): easing types, loop types and the callback delegate.
+// Stand-in for DOTween (DG.Tweening): easing types, loop types, rotation modes and the callback delegate.
 namespace DG.Tweening
 {
     public enum Ease
@@ -13,6 +13,12 @@ namespace DG.Tweening
     {
         Restart,
         Yoyo
+    }
+
+    public enum RotateMode
+    {
+        Fast,
+        FastBeyond360
     }
 
     public delegate void TweenCallback();

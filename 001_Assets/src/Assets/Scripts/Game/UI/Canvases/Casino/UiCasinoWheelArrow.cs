@@ -35,7 +35,7 @@ namespace Assets.Scripts.Game.UI.Canvases.Casino
 			var angle = actualAngle - 360f * 3f;
 			this.sequence = DOTween.Sequence();
 			this.sequence.SetEase(Ease.InOutCubic);
-			this.sequence.Append(this.transform.DOLocalRotate(new Vector3(0f, 0f, angle), UnityEngine.Random.Range(spinTimeRange.x, spinTimeRange.y)));
+			this.sequence.Append(this.transform.DOLocalRotate(new Vector3(0f, 0f, angle), UnityEngine.Random.Range(spinTimeRange.x, spinTimeRange.y), RotateMode.FastBeyond360));
 			this.sequence.AppendCallback(OnCompleteSequence);
 		}
 		private void OnCompleteSequence()
