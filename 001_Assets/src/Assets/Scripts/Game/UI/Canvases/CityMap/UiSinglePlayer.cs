@@ -95,7 +95,7 @@ namespace Assets.Scripts.Game.UI.Canvases.CityMap
 				UiManager.ShowServerMessagePopUp(null);
 				return;
 			}
-			// The button stays disabled after this. Only a rebuilt screen turns it back on.
+			// The button stays disabled after this unless no PVE mission is available.
 			battleButton.interactable = false;
 			SoundManager.PlayUiSound(UiSound.BattlePrepareBattleStart);
 
@@ -104,8 +104,12 @@ namespace Assets.Scripts.Game.UI.Canvases.CityMap
 				.Where(c => UiManager.StrategyGameInstance.GameData.GetMissionTemplate(c.TemplateId).Type == MissionType.PVE)
 				.ToList();
 
-			// If no PVE mission is available, Count is 0, so Range returns 0 and the indexer
-			// throws.
+			// If no PVE mission is available, the button is turned back on and nothing starts.
+			if (missions.Count == 0)
+			{
+				battleButton.interactable = true;
+				return;
+			}
 			var missionToStart = Random.Range(0, missions.Count);
 			var missionComponent = missions[missionToStart];
 			var mission = UiManager.StrategyGameInstance.GameData.GetMissionTemplate(missionComponent.TemplateId);
