@@ -109,12 +109,14 @@ namespace Assets.Scripts.Game.UI.Canvases.Messages
 
 		/// <summary>
 		/// Picks 4 distinct random cards. If the player owns fewer than 4 distinct templates, the
-		/// loop never ends.
+		/// list holds all of them.
 		/// </summary>
 		private List<string> GetPlaycards()
 		{
 			var playcards = new List<string>();
-			while (playcards.Count < 4)
+			var target = Math.Min(4, GameWorld.Strategy.Items.ListPlaycards()
+				.Select(p => p.GetComponent<PlaycardComponent>().TemplateId).Distinct().Count());
+			while (playcards.Count < target)
 			{
 				var playcard = GetRandomPlaycard();
 				if (playcards.Contains(playcard))
