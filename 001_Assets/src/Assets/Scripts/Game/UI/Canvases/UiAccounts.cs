@@ -113,7 +113,7 @@ namespace Assets.Scripts.Game.UI.Canvases
                 {
                     object serverAddress;
                     // Accounts with no stored address are treated as local-server accounts.
-                    if (info.Properties == null || !info.CustomState.TryGetValue("ServerAdress", out serverAddress))
+                    if (info.Properties == null || info.CustomState == null || !info.CustomState.TryGetValue("ServerAdress", out serverAddress))
                     {
                         serverAddress = ServerAddressLocal;
                     }
