@@ -51,6 +51,7 @@ namespace Assets.Scripts.Game.UI.Canvases
 
         private int currentPage = 1;
         private int maxPages = 1;
+        private bool isMatching;
 
         public override void Initialize()
         {
@@ -159,12 +160,15 @@ namespace Assets.Scripts.Game.UI.Canvases
                 }
             }
 
+            maxPages = Math.Max(1, (templates.Count + maxCountOnPage - 1) / maxCountOnPage);
+            currentPage = Math.Min(currentPage, maxPages);
+            UpdateButtons();
+
             var index = 0;
-            foreach (var template in templates)
+            foreach (var template in templates.Skip(GetStartedIndexForPage()))
             {
-                // Null for items taken from the second sale list, since the lookup uses only
-                // itemsOnSale.
-                var shopLot = itemsOnSale.FirstOrDefault(s => s.Item.Id == template.Id);
+                // Falls back to the second sale list for items taken from it.
+                var shopLot = itemsOnSale.FirstOrDefault(s => s.Item.Id == template.Id) ?? itemsOnSale2.FirstOrDefault(s => s.Item.Id == template.Id);
 
                 // Post-increment: with maxCountOnPage 8, elements 0 to 7 are filled and the ninth
                 // stops the loop.
@@ -264,10 +268,11 @@ namespace Assets.Scripts.Game.UI.Canvases
             }
 
             // Matchmaking statuses decide whether the back button works; every other event enables
-            // it again.
+            // it again unless matchmaking is in progress.
             if (eventObject is MatchmakerStatusEvent)
             {
                 var mse = (MatchmakerStatusEvent) eventObject;
+                isMatching = mse.Status != MatchmakingStatus.Sleeping;
 
                 switch (mse.Status)
                 {
@@ -289,7 +294,7 @@ namespace Assets.Scripts.Game.UI.Canvases
             }
             else
             {
-                UiBackButton.ChangeState(true);
+                UiBackButton.ChangeState(!isMatching);
                 multiplayerBlock.Offer(eventObject);
             }
         }
