@@ -200,7 +200,7 @@ namespace Assets.Scripts.Game.UI.Canvases
 
         private void Update()
         {
-            if (inputWasFocused && 
+            if (inputWasFocused && sendButton.interactable &&
                 (Input.GetKey(KeyCode.Return) ||
                  Input.GetKey(KeyCode.KeypadEnter)))
             {
@@ -379,6 +379,10 @@ namespace Assets.Scripts.Game.UI.Canvases
                 return;
             }
             SetPublicClanInfo(info);
+            if (!isMembersMode)
+            {
+                FillMembers();
+            }
             editButton.gameObject.Disable();
             sendMessageButton.gameObject.Disable();
             submissionsButton.gameObject.Disable();
