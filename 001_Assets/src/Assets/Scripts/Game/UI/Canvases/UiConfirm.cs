@@ -99,12 +99,15 @@ namespace Assets.Scripts.Game.UI.Canvases
             defaultCancelBackGroundButton.onClick.RemoveAllListeners();
             defaultCancelBackGroundButton.onClick.AddListener(delegate
             {
+                if (backgroundButtonDisabled)
+                {
+                    return;
+                }
                 if (needInternetConnection)
                 { 
                     if (ConnectionStatusChecker.CheckInternetAvailability())
                     { 
-                        // Returns early when the background is disabled, but the action below
-                        // still runs.
+                        // Closes the pop-up, then runs the action.
                         BackGroundCancelPressed();
                         action();
                     }
