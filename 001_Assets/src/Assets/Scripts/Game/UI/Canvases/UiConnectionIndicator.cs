@@ -552,7 +552,7 @@ namespace Assets.Scripts.Game.UI.Canvases
         /// </summary>
         private void CloseConnectionChangeState(bool state)
         {
-            connectionClosed = state;
+            connectionClosed = !state;
             needToCheeckConnection = false;
             if (state)
             {
