@@ -262,8 +262,8 @@ namespace Assets.Scripts.Game.UI.Canvases {
                 card.Entity = playcardEntity;
             }
             // Locked templates only fill the slots the owned cards left free on this page. They
-            // are taken from the start of the filtered list each time, not offset by page.
-            var hiddenPlaycardsBySpecialization = hiddenPlaycards.Where(t => PlaycardSpecializationPredicate(t, currentSpecialization)).Take(maxCountOnPage - gangCardsPool.ActiveElementsCount).ToList();
+            // continue after the owned cards, offset by the slots earlier pages already used.
+            var hiddenPlaycardsBySpecialization = hiddenPlaycards.Where(t => PlaycardSpecializationPredicate(t, currentSpecialization)).Skip(Math.Max(0, (currentPage - 1) * maxCountOnPage - playcardsInGangBySpecialization.Count)).Take(maxCountOnPage - gangCardsPool.ActiveElementsCount).ToList();
             foreach (var playcardTemplate in hiddenPlaycardsBySpecialization) {
                 var card = gangCardsPool.GetNextElement();
                 card.Entity = null;
