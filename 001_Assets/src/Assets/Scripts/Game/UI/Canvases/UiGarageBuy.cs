@@ -96,6 +96,8 @@ namespace Assets.Scripts.Game.UI.Canvases
 
             if (!carsTabPanel.TrySetSelection(0))
                 card.gameObject.Disable();
+            else
+                card.gameObject.Enable();
         }
 
         public override void EachSecondUpdate()
