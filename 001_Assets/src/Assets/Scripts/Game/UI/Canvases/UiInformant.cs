@@ -153,9 +153,10 @@ namespace Assets.Scripts.Game.UI.Canvases {
                 UiRaidMissionDataOwner raidOwner = ((UiItemTab)toggle).DataOwner as UiRaidMissionDataOwner;
 
                 if (!toggle.IsSelected || raidOwner == null) { continue; }
-                // Reselecting the same tier is skipped, so a started raid does not reload its
-                // characters or restart its visuals.
-                if (currentRaidOwner != null && currentRaidOwner.RaidMissionComponent.Tier == raidOwner.RaidMissionComponent.Tier) { continue; }
+                // Reselecting the same mission in the same state is skipped, so a started raid does
+                // not reload its characters or restart its visuals.
+                bool shownStarted = IsStarted(toggle as UiItemTab);
+                if (currentRaidOwner != null && currentRaidOwner.Entity == raidOwner.Entity && paidComplete.gameObject.activeSelf == shownStarted) { currentRaidOwner = raidOwner; continue; }
                 currentRaidOwner = raidOwner;
 
                 // A raid counts as started here only while it is not yet complete; completed raids
