@@ -118,7 +118,10 @@ namespace Assets.Scripts.Game.UI.Canvases
             if (!string.IsNullOrEmpty(tierData.CarTemplateId))
             {
                 carEntity = GameWorld.Strategy.Items.ListCars(tierData.CarTemplateId).FirstOrDefault();
-                OnCarSelected(carEntity);
+                if (carEntity != null)
+                {
+                    OnCarSelected(carEntity);
+                }
             }
 
             int cardsInTierData = tierData.PlayecardsTemplateId.Count;
@@ -146,15 +149,15 @@ namespace Assets.Scripts.Game.UI.Canvases
                 // The count check cannot fire inside this loop, since i stays below the count read
                 // before it; entries removed later only shrink the list after the loop.
                 card.Entity = tierData.PlayecardsTemplateId.Count <= i ? null : tierDataCard;
-                if (card.PlaycardComponent != null && playcardDataOwner.PlaycardComponent != null)
+                if (card.PlaycardComponent != null)
                 {
                     bool hasOccupation = card.Entity != null && 
                                          card.Entity.GetComponent<OccupationComponent>() != null;
-                    // This checks the template card's component, not the restored card, so any
-                    // result here marks every restored card as redundant alike.
-                    bool cardInSquad = StrategyCommand.Check.PlaycardIsInSquad(StrategyGameInstance, playcardDataOwner.PlaycardComponent.Id) == true;
+                    // This checks the restored card's own component, so each card is judged on
+                    // its own state.
+                    bool cardInSquad = StrategyCommand.Check.PlaycardIsInSquad(StrategyGameInstance, card.PlaycardComponent.Id) == true;
                     if (hasOccupation || cardInSquad || card.PlaycardComponent.SquadId > 0 ||
-                        playcardDataOwner.PlaycardTemplate.Visibility == PlaycardTemplateVisibility.Hidden)
+                        GameData.GetPlaycardTemplate(card.PlaycardComponent.TemplateId).Visibility == PlaycardTemplateVisibility.Hidden)
                     {
                         // Redundant slots are cleared after the loop, since removing from the
                         // saved lists here would shift the indexes the loop still reads.
