@@ -75,7 +75,7 @@ namespace Assets.Scripts.Game.UI.Canvases
             // the next line.
             currentProgress = savedValue + (progress * (1 - savedValue));
 
-            currentProgress = progress > currentProgress ? currentProgress : progress;
+            currentProgress = Mathf.Min(currentProgress, Mathf.Max(progress, savedValue));
 
             progressImage.fillAmount = currentProgress;
             progressText.text = ((int) (currentProgress * 100f)) + "%";
