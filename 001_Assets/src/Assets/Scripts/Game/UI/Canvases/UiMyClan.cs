@@ -21,6 +21,7 @@ namespace Assets.Scripts.Game.UI.Canvases
         public override void Initialize()
         {
             base.Initialize();
+            askCardsButton.onClick.AddListener(OnAskButtonClicked);
         }
 
         private void OnClanClicked()
