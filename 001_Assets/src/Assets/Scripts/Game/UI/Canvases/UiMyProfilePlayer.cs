@@ -687,6 +687,7 @@ namespace Assets.Scripts.Game.UI.Canvases
              // The clan block is rebuilt only when the shown profile's clan matches the local
              // player's clan, since that is the clan the update concerns.
              if ((eventObject is PrivateClanInfoUpdatedEvent) 
+                && this.currentProfile != null
                 && this.currentProfile.ClanId == this.StrategyGameInstance.ProfileInfo.ClanId)
             {
                 this.clanBlock.SetProfile(currentProfile);
