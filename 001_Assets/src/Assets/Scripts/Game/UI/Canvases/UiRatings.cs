@@ -44,9 +44,11 @@ namespace Assets.Scripts.Game.UI.Canvases
 				ratingItem.transform.SetParent(transform, false);
 				ratingItem.userRatingInfo = userInfo;
 				// Uses the first ladder step whose Score is at least the user's score. With steps
-				// 100/L1 and 200/L2, a score of 150 gets L2. Find returns null above the top step,
-				// so the .Level read throws.
-				ratingItem.userLevel = response.UserScoreLadder.Find(ladder => ladder.Score >= userInfo.Score).Level;
+				// 100/L1 and 200/L2, a score of 150 gets L2. A score above the top step gets the
+				// top step's level.
+				var ladderStep = response.UserScoreLadder.Find(ladder => ladder.Score >= userInfo.Score)
+					?? response.UserScoreLadder[response.UserScoreLadder.Count - 1];
+				ratingItem.userLevel = ladderStep.Level;
 				ratingItem.gameObject.SetActive(true);
 			}
 
