@@ -108,7 +108,13 @@ namespace Assets.Scripts.Game.UI.Common.Buttons.BuyButton
             }
             else
             {
-                var min = this.priceItems.First(pair => !this.ItemsIsEnough(pair.Key, pair.Value));
+                var min = this.priceItems.FirstOrDefault(pair => !this.ItemsIsEnough(pair.Key, pair.Value));
+                if (min.Key == null)
+                {
+                    base.OnButtonClicked();
+                    return;
+                }
+
                 UiCanvas.UiManager.PopUpHelper.NotEnoughtMoney(min.Key, min.Value, UiSound.ShopBuyItemFail);
             }
         }
