@@ -40,7 +40,7 @@ namespace Assets.Scripts.Game.UI.Common.Canvas
 			// Pivot on the left edge, vertically centred, so the picture fits in from the left.
 			gameObject.GetComponent<RectTransform>().pivot = new Vector2 { x = 0, y = 0.5f };
 
-			var aspectFitter = GetComponent<AspectRatioFitter>() ?? gameObject.AddComponent<AspectRatioFitter>();
+			var aspectFitter = GetComponent<AspectRatioFitter>() != null ? GetComponent<AspectRatioFitter>() : gameObject.AddComponent<AspectRatioFitter>();
 			aspectFitter.aspectMode = AspectRatioFitter.AspectMode.FitInParent;
 			// The fitter keeps the sprite's texture proportions, e.g. 512 by 1024 gives 0.5.
 			aspectFitter.aspectRatio = (float)draggableImage.sprite.texture.width / (float)draggableImage.sprite.texture.height;
