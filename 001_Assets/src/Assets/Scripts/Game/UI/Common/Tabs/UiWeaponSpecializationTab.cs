@@ -39,9 +39,9 @@ namespace Assets.Scripts.Game.UI.Common.Tabs
             var color = IsSelected?selectedColor : isEnabled? normalColor : disabledColor;
             icon.color = color;
             text.color = color;
-            // The normal state image is colored before the null check below, so normalState must
-            // be assigned.
-            normalState.GetComponent<Image>().color = color;
+            // The normal state image is colored only when normalState is assigned.
+            if (normalState != null)
+                normalState.GetComponent<Image>().color = color;
 
             if (normalState != null)
                 normalState.SetActiveFast(!IsSelected);
