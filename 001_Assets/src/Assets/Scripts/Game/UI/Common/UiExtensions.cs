@@ -88,8 +88,7 @@ namespace Assets.Scripts.Game.UI.Common
             if (mode == LayoutPaddingMode.ExcludeFromWidth)
             {
                 var difference = parentWidth;
-                difference = horizontalLayoutGroup.padding.left = horizontalLayoutGroup.padding.left -
-                                                                  horizontalLayoutGroup.padding.right;
+                difference = horizontalLayoutGroup.padding.left + horizontalLayoutGroup.padding.right;
                 parentWidth = parentWidth - difference;
             }
 
@@ -126,8 +125,7 @@ namespace Assets.Scripts.Game.UI.Common
             if (mode == LayoutPaddingMode.ExcludeFromWidth)
             {
                 var difference = parentWidth;
-                difference = horizontalLayoutGroup.padding.left = horizontalLayoutGroup.padding.left -
-                                                                  horizontalLayoutGroup.padding.right;
+                difference = horizontalLayoutGroup.padding.left + horizontalLayoutGroup.padding.right;
                 parentWidth = parentWidth - difference;
             }
 
