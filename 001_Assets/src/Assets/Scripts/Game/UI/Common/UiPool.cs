@@ -125,7 +125,7 @@ namespace Assets.Scripts.Game.UI.Common
                 this.ClearExcessElements();
             }
 
-            return element;
+            return this.list.Contains(element) ? element : null;
         }
 
         /// <summary>
@@ -173,15 +173,15 @@ namespace Assets.Scripts.Game.UI.Common
 
         private void ClearExcessElements()
         {
-            // Removes from the end of the list and decrements ElementsCount once per removed
-            // element, handed out or not.
+            // Removes from the end of the list and decrements ElementsCount only for removed
+            // elements that were handed out.
             while (this.list.Count > this.LimitElementsCount + this.firstElementIndex)
             {
                 var element = this.list.Last();
                 UnityEngine.Object.DestroyImmediate(element.gameObject.transform.gameObject);
                 this.list.RemoveAt(this.list.Count - 1);
 
-                this.ElementsCount--;
+                this.ElementsCount = Math.Min(this.ElementsCount, this.list.Count);
             }
         }
 
