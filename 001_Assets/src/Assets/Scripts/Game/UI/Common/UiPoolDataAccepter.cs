@@ -169,7 +169,7 @@ namespace Assets.Scripts.Game.UI.Common
                     nextElement.gameObject.transform.SetSiblingIndex(index);
                 }
 
-                this.ElementsCount--;
+                if (this.ElementsCount > this.firstElementIndex) this.ElementsCount--;
             }
         }
 
