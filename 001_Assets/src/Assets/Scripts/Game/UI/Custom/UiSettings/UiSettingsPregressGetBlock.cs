@@ -72,14 +72,15 @@ namespace Assets.Scripts.Game.UI.Custom.UiSettings
                     loginCode = string.Empty;
                     codeLabel.gameObject.Disable();
                     button.gameObject.Enable();
+                    coroutine = null;
                 }
             }
         }
 
         private void OnButtonClick()
         {
-            // Blocks repeat requests while coroutine is set. It is never cleared here, so each
-            // instance requests at most once.
+            // Blocks repeat requests while coroutine is set. It is cleared when the code expires
+            // and the button is shown again.
             if (coroutine != null)
             {
                 return;
