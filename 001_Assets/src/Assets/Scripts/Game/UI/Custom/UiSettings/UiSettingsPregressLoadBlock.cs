@@ -45,8 +45,8 @@ namespace Assets.Scripts.Game.UI.Custom.UiSettings
             // the text is non-empty; any other click shows the field and syncs the button.
             if (inputField.gameObject.activeSelf && coroutine == null && !string.IsNullOrEmpty(inputField.text))
             {
-                // The button stays disabled from here on, and the coroutine field is never
-                // cleared, so only one login attempt runs per block.
+                // The button stays disabled while the login runs, and the coroutine field is
+                // cleared only when the login fails, so only one login attempt runs at a time.
                 button.SetInteractable(false);
                 coroutine = new Coroutine<object>(ReLoginiIthCodeAsync(inputField.text));
             }
@@ -69,6 +69,8 @@ namespace Assets.Scripts.Game.UI.Custom.UiSettings
             {
                 canvas.UiManager.PopUpHelper.Notification("Server Error", string.Empty, "Ok");
                 Debug.LogError(loginWithCodeAsync.Error);
+                coroutine = null;
+                button.SetInteractable(!string.IsNullOrEmpty(inputField.text));
                 yield break;
             }
             var playerApi = loginWithCodeAsync.GetResult();
