@@ -42,7 +42,7 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Cases
         protected override void EachSecondUpdate()
         {
             var isFinished = process.IsFinished(DataOwner.GameWorld.Time);
-            gameObject.SetActive(!isFinished);
+            gameObject.SetActive(true);
 
             // Clearing process after the switch makes the open label get set only once, because
             // ManualUpdate skips a null process.
