@@ -101,6 +101,7 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Cases
             }
             else
             {
+                priceText.gameObject.Enable();
                 // Half the font size is passed for the smaller unit part of the formatted time.
                 priceText.text = UiTimeHelper.ParseProcessTime(dataOwner.CaseTemplate.TimeToOpen, priceText.fontSize / 2);
             }
