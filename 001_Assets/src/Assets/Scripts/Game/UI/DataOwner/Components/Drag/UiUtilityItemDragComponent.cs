@@ -52,14 +52,18 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Drag
             var playcardDataOwner = (targetDataOwner as UiPlaycardDataOwner) ?? targetDataOwner.gameObject.GetComponentInParent<UiPlaycardDataOwner>();
 
             // An empty card slot passes the drop on to its "UtilityItem" child owner, if present.
-            // GetComponentInParent can return that same owner, which would call this again without
-            // end.
+            // Only an owner on the child itself is taken, so the drop is not passed back to the
+            // card.
             if (playcardDataOwner != null && playcardDataOwner.PlaycardComponent == null)
             {
                 var targetUtilityItemTransform = targetDataOwner.transform.Find("UtilityItem");
                 if (targetUtilityItemTransform != null)
                 {
-                    this.DragAction(targetUtilityItemTransform.GetComponentInParent<UiDataOwner>());
+                    var utilityItemDataOwner = targetUtilityItemTransform.GetComponent<UiDataOwner>();
+                    if (utilityItemDataOwner != null)
+                    {
+                        this.DragAction(utilityItemDataOwner);
+                    }
                 }
 
                 return;
