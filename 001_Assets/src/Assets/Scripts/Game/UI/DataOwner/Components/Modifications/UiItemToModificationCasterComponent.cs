@@ -14,8 +14,7 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Modifications
     {
       var item = this.DataOwner as UiItemDataOwner;
       var owner = GetComponent<UiWeaponModificationDataOwner>();
-      // Anything that is not a weapon modification clears the entity and leaves the template as it
-      // was.
+      // Anything that is not a weapon modification clears the entity, and with it the template.
       if (item == null || item.ItemTemplate == null || item.ItemTemplate.Type != Evrino.MadDogs.GameParameters.ItemType.ModificationForWeapon)
       {
         owner.Entity = null;
