@@ -129,7 +129,10 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Playcards.WeaponManagement
             // A null Charges hides only the count label itself, while its parent stays enabled.
             if (countItemsLabel != null)
                 if (chargeCount != null)
+                {
                     countItemsLabel.text = chargeCount.Value.ToString();
+                    countItemsLabel.gameObject.Enable();
+                }
                 else
                     countItemsLabel.gameObject.Disable();
 
@@ -176,7 +179,10 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Playcards.WeaponManagement
 
             if (powerItemsLabel != null)
                 if (damage > 0)
+                {
                     powerItemsLabel.text = damage.ToString();
+                    powerItemsLabel.gameObject.Enable();
+                }
                 else
                     powerItemsLabel.gameObject.Disable();
 
