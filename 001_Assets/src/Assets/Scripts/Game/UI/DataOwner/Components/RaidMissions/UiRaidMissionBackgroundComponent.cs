@@ -21,6 +21,8 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.RaidMissions
                 gameObject.Disable();
                 return;
             }
+
+            gameObject.Enable();
             
             if (dataOwner.TimerComponent == null)
             {
