@@ -19,8 +19,10 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.ShopLots
         public override void OnDataUpdated()
         {
             base.OnDataUpdated();
-            // Runs after the base update, so this visibility overrides the base one. The button
-            // shows only when more than five can still be bought.
+            if (!gameObject.activeSelf)
+                return;
+            // Runs after the base update, so while the base leaves the button shown this visibility
+            // overrides the base one. The button shows only when more than five can still be bought.
             gameObject.SetActiveFast(GetCount()>5);
         }
     }
