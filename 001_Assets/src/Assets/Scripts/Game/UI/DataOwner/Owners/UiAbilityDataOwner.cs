@@ -28,6 +28,7 @@ namespace Assets.Scripts.Game.UI.DataOwner.Owners {
             set {
                 ability = value;
                 abilityTemplate = null;
+                utilityItemTemplate = null;
                 OnDataUpdated();
             }
         }
