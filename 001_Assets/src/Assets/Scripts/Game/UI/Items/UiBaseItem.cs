@@ -18,9 +18,9 @@ namespace Assets.Scripts.Game.UI.Items {
 
         protected virtual void OnDataUpdated() {
             if (Data == null) {
-                // Null data clears only overrideSprite, so the last assigned sprite can still show
-                // underneath.
+                // Null data clears both overrideSprite and the assigned sprite, so no icon remains.
                 iconImage.overrideSprite = null;
+                iconImage.sprite = null;
                 return;
             }
             var d = (IUiBaseItemData)Data;
