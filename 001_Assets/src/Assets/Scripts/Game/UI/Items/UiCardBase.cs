@@ -20,9 +20,10 @@ namespace Assets.Scripts.Game.UI.Items
 
         protected override void OnDataUpdated()
         {
-            // The base class assigns the icon first. Null data still reaches the cast below, and
-            // dereferencing it throws.
+            // The base class assigns the icon first. Null data returns before the cast below.
             base.OnDataUpdated();
+            if (Data == null)
+                return;
             var cardBaseData = (IUiCardBaseData) Data;
 
             masteryPointsLabel.Text = cardBaseData.MasteryPoints.ToString();
