@@ -102,11 +102,12 @@ namespace Assets.Scripts.Game.UI.Profiles
 
 				if (UiManager.ClanInfo != null && profile.ClanId == UiManager.ClanInfo.Id)
 				{
-					// First throws if the shown player is missing from the cached members of the
+					// The rank stays empty if the shown player is missing from the cached members of the
 					// viewer's clan.
-					rank.text = GameData
-						.GetLocalizationString("UiClanRank_" + UiManager.ClanInfo.Members
-							.First(m => m.Id == profile.Id).Rank).Text;
+					var shownMember = UiManager.ClanInfo.Members.FirstOrDefault(m => m.Id == profile.Id);
+					if (shownMember != null)
+						rank.text = GameData
+							.GetLocalizationString("UiClanRank_" + shownMember.Rank).Text;
 				}
 
 				if (!changeRankEnabled) return;
