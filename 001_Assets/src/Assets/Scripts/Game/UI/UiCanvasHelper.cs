@@ -90,6 +90,8 @@ namespace Assets.Scripts.Game.UI
 			// Repeats the call made just above; removing it changes nothing.
 			Object.DontDestroyOnLoad( newCanvas );
 
+			component.IsPopUp = isPopUp;
+
 			// The canvas is initialized before it is listed, so the visibility updates below
 			// already see it.
 			InitializeCanvas( component );
