@@ -1144,10 +1144,13 @@ namespace Assets.Scripts.Game.UI
             var sw = System.Diagnostics.Stopwatch.StartNew(); sw.Reset(); sw.Start();
             var getServerStatusAsync = ServerApi.GetServerStatus();
             yield return getServerStatusAsync;
-            // Yielding false here does not end the coroutine. Execution continues with the next
-            // step, and the last value yielded decides the result.
+            // On an error false is yielded and the coroutine ends; the last value yielded
+            // decides the result.
             if (getServerStatusAsync.HasErrors)
+            {
                 yield return false; 
+                yield break;
+            }
             Log.Debug("Auth GameState: " + GameState+", SGI is null:"+(RealStrategyGameInstance==null));
             if (RealStrategyGameInstance != null)
             {
@@ -1162,7 +1165,10 @@ namespace Assets.Scripts.Game.UI
             var authenticateAsync = new Coroutine<PlayerApi>(auth.Authorize(GameSettings));
             yield return authenticateAsync;
             if (authenticateAsync.HasErrors)
+            {
                 yield return false;
+                yield break;
+            }
             Log.Debug("Auth auth"+ sw.Elapsed.TotalSeconds);sw.Reset(); sw.Start();
             CreateStrategyGameInstance();
             Log.Debug("Auth create SGI"+ sw.Elapsed.TotalSeconds);sw.Reset(); sw.Start();
@@ -1171,7 +1177,10 @@ namespace Assets.Scripts.Game.UI
             while (RealStrategyGameInstance.Loading == null || !RealStrategyGameInstance.Loading.IsCompleted)
                 yield return null;
             if (RealStrategyGameInstance.Loading.HasErrors)
+            {
                 yield return false;
+                yield break;
+            }
             Log.Debug("Auth is complete" + sw.Elapsed.TotalSeconds);sw.Reset(); sw.Start();
             yield return true;
         }
