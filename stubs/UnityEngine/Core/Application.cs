@@ -60,6 +60,11 @@ namespace UnityEngine
             get { return RuntimePlatform.Android; }
         }
 
+        public static bool isMobilePlatform
+        {
+            get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; }
+        }
+
         internal static string DataFolder
         {
             get

@@ -8,8 +8,8 @@ namespace Assets.Scripts.Game.UI.Utils
     {
         private void Start()
         {
-            // Switched on in Start, so the object's saved active state does not decide this.
-            this.gameObject.Enable();
+            // Set in Start from the platform, so the object's saved active state does not decide this.
+            this.gameObject.SetActive(Application.isMobilePlatform);
         }
     }
 }
