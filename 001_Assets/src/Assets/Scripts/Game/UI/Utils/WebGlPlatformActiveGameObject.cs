@@ -8,8 +8,8 @@ namespace Assets.Scripts.Game.UI.Utils
     {
         private void Start()
         {
-            // Switched off in Start, so the object's saved active state does not decide this.
-            this.gameObject.Disable();
+            // Set in Start, so the object's saved active state does not decide this.
+            this.gameObject.SetActive(Application.platform == RuntimePlatform.WebGLPlayer);
         }
     }
 }
