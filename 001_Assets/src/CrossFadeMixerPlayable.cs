@@ -101,9 +101,9 @@ public class CrossFadeMixerPlayable : CustomAnimationPlayable
             }
             else
             {
-                // Once the fade is done the outgoing input is removed, so the mixer's input count
-                // drops below two.
-                animatorMixer.RemoveInput((int)__freePort);
+                // Once the fade is done the outgoing input keeps zero weight, so the mixer still
+                // has two inputs.
+                animatorMixer.SetInputWeight((int)__freePort, 0.0f);
                 m_InTransition = false;
             }
         }
