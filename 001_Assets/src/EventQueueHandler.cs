@@ -101,8 +101,8 @@ public class EventQueueHandler : IEventSubscriber {
             // Started events are marked withdrawn rather than removed inside the loop above, so
             // indexes stay valid while it runs; they are pruned here.
             events.RemoveAll(x => x.isWithdrawn);
-            // A sequence removed through RemoveActions or Clear never lowers its link count, so
-            // that link may stay busy until Clear resets the counts.
+            // A sequence removed through RemoveActions lowers its link count there; Clear resets
+            // the counts itself.
             actionsInProcess.RemoveAll(x => x.IsComplete);
             yield return null;
         }
@@ -229,7 +229,8 @@ public class EventQueueHandler : IEventSubscriber {
         }
 
        // Skips the queue and the link wait; the link count is still raised.
-       AddEventToExecute(evt);
+       if (evt != null)
+           AddEventToExecute(evt);
     }
 
     public void RemoveEvents(Func<EventWrapper, bool> predicate) {
@@ -251,6 +252,8 @@ public class EventQueueHandler : IEventSubscriber {
     public void RemoveActions(Func<SequenceOfAction, bool> predicate) {
         var findedActions = actionsInProcess.Where(predicate).ToList();
         foreach (SequenceOfAction findedAction in findedActions) {
+            if (!findedAction.IsComplete)
+                linkCountEventInProcess.AddOrIncrement(findedAction.evt.linkId, -1);
             actionsInProcess.Remove(findedAction);
         }
     }
