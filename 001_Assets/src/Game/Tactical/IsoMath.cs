@@ -92,8 +92,8 @@ namespace Game.Tactical
             //x && z isPoint;
             return new Vector3
             {
-                x = coord.x / (2 * COS) - coord.z,
-                z = -(coord.x / (2 * COS)) - coord.z,
+                x = coord.x / (2 * COS) - coord.z / (2 * SIN),
+                z = -(coord.x / (2 * COS)) - coord.z / (2 * SIN),
             };
         }
 
