@@ -221,9 +221,9 @@ namespace Game.Tactical.View
             result.mainTargetPosition = e.TargetPosition;
 
             var events = TacticalViewInstance.Instance.EventsQueue.events;
-            // Any pending roll-failed event for the same ability template makes the whole use a
+            // Any pending roll-failed event for the same source, command and ability template makes the whole use a
             // failure. Returns null in that case, and nothing is consumed.
-            var nexEvent = events.FirstOrDefault(x => !x.isWithdrawn && x.evt is AbilityRollFailedEvent && (x.evt as AbilityRollFailedEvent).AbilityTemplateId == e.AbilityTemplateId);
+            var nexEvent = events.FirstOrDefault(x => !x.isWithdrawn && x.sourceId == evt.sourceId && x.commandId == evt.commandId && x.evt is AbilityRollFailedEvent && (x.evt as AbilityRollFailedEvent).AbilityTemplateId == e.AbilityTemplateId);
             if (nexEvent != null)
             {
                 return null;
