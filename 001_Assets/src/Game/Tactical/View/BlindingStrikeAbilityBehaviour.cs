@@ -18,9 +18,11 @@ namespace Game.Tactical.View
             var targetId = evt.targetId;
             var target = TacticalViewInstance.Instance.GetEntityByID(int.Parse(targetId));
             // Checked before extraction, so a missing target leaves the queue's events unconsumed.
-            // ActivatedAbility then stays true.
+            // ActivatedAbility is then cleared and the owner's action is completed.
             if (target == null)
             {
+                this.Owner.OnActionComplete();
+                this.ActivatedAbility = false;
                 return new SequenceOfAction();
             }
 
@@ -31,6 +33,8 @@ namespace Game.Tactical.View
             var effects = this.ExtractAbilityEffects(evt);
 			if (effects == null)
 			{
+				this.Owner.OnActionComplete();
+				this.ActivatedAbility = false;
 				return new SequenceOfAction();
 			}
 				
