@@ -15,7 +15,7 @@ namespace Game.Tactical.View
 			// Events in the queue that match this use are pulled from the waiting list and handed
 			// straight to execution, so the swap movement plays together with the ability.
 			var list = TacticalViewInstance.Instance.EventsQueue.events.Where(x => x.linkId == evt.linkId && 
-				(x.evt as EntityHasMovedEvent != null) && x.sourceId == Owner.Id.ToString() || x.sourceId == evt.targetId).ToArray();
+				(x.evt as EntityHasMovedEvent != null) && (x.sourceId == Owner.Id.ToString() || x.sourceId == evt.targetId)).ToArray();
 
 			// The matches were copied with ToArray because the loop changes the list it came from.
 			foreach (var item in list)
