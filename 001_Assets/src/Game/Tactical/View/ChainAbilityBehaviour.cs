@@ -257,6 +257,8 @@ namespace Game.Tactical.View
 						if(info.IsName("end") && Mathf.Repeat(info.normalizedTime, 1f) >= .8f)
 							_isDrag = false;
 					}
+					else
+						_isDrag = false;
 				}
 			}
 		}
