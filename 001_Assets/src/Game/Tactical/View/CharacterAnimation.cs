@@ -194,9 +194,12 @@ namespace Game.Tactical.View
             // and the start node is cross-faded over 0.1 s on the given layer.
             this.WaitWhile(() => _animator.isInitialized, () =>
             {
-                this.WaitFrame(() => _animator.enabled = true, 1);
-                if (!string.IsNullOrEmpty(startNode))
-                    _animator.CrossFade(startNode, 0.1f, layer);
+                this.WaitFrame(() =>
+                {
+                    _animator.enabled = true;
+                    if (!string.IsNullOrEmpty(startNode))
+                        _animator.CrossFade(startNode, 0.1f, layer);
+                }, 1);
 
                 // Only logs when the controller lacks a MovementBehaviour; setup still goes on.
                 var movBh = _animator.GetBehaviour<MovementBehaviour>();
@@ -214,11 +217,16 @@ namespace Game.Tactical.View
         public SequenceOfAction MoveByPath(List<Point> path, Vector3 nearEnemyTargetOrthoPos)
         {
 
-            // A null path yields an empty sequence; an empty list is not guarded, and reading
-            // path[0] in the log would throw.
+            // A null path yields an empty sequence. An empty list means the unit already stands on
+            // its target, so its own tile is moved to as a one-point path, which completes at once.
             if (path == null)
             {
                 return new SequenceOfAction();
+            }
+
+            if (path.Count == 0)
+            {
+                return movement.Move(new[] { TileMath.OrthoToUnit(movement.orthoPosition) }, nearEnemyTargetOrthoPos);
             }
 
             var unitPath = new Vector3[path.Count];
@@ -260,7 +268,7 @@ namespace Game.Tactical.View
                 startRotation = owner.holders.Spine.rotation;
                 // Pitch and yaw are applied on top of the current spine rotation, while its
                 // current roll is kept.
-                targetRotation = Quaternion.Euler(pitch, yaw, (startRotation).eulerAngles.z) * startRotation;
+                targetRotation = Quaternion.Euler(pitch, yaw, 0.0f) * startRotation;
 
             }
             if (!IsCaptureTorsoBone || torsoRotationComplete)
