@@ -134,7 +134,7 @@ namespace Game.Tactical.View
         /// </summary>
         protected void Explode(Grenade g)
         {
-            if (!ActivatedAbility)
+            if (!ActivatedAbility && _activeGrenade == null)
                     return;
 
             if (_activeGrenade != null)
