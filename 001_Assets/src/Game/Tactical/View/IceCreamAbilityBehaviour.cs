@@ -24,7 +24,7 @@ namespace Game.Tactical.View
 
         /// <summary>
         /// Returns an empty sequence when no effects can be extracted. In that case
-        /// ActivatedAbility stays set, so the animation event handlers remain live.
+        /// ActivatedAbility is cleared and the owner's action is completed at once.
         /// </summary>
         public override SequenceOfAction Use(EventWrapper evt)
         {
@@ -37,7 +37,11 @@ namespace Game.Tactical.View
             // handler and the final step read and change effects.targets.
             effects = ExtractAbilityEffects(evt);            
             if (effects == null)
+            {
+                ActivatedAbility = false;
+                Owner.OnActionComplete();
                 return new SequenceOfAction();
+            }
 
             var targetOrthoPosition = new Vector3().From(e.TargetPosition);
             var angle = 0f;
