@@ -481,6 +481,7 @@ namespace Game.Tactical.View
             foreach (var item in grids)
             {
                 _poolgrids.Add(item);
+                Destroy(item.GetComponent<MeshFilter>().sharedMesh);
                 item.SetActive(false);
             }
 
