@@ -314,7 +314,7 @@ namespace Game.Tactical.View
 			var eventList = TacticalViewInstance.Instance.EventsQueue.events;
 
             //if all attack missed
-            var isAttackMissed = eventList.FirstOrDefault(x => !x.isWithdrawn && x.evt is AbilityRollFailedEvent && (x.evt as AbilityRollFailedEvent).AbilityTemplateId == _evt.AbilityTemplateId) != null;
+            var isAttackMissed = eventList.FirstOrDefault(x => x != null && !x.isWithdrawn && x.sourceId == evnt.sourceId && x.commandId == evnt.commandId && x.evt is AbilityRollFailedEvent && (x.evt as AbilityRollFailedEvent).AbilityTemplateId == _evt.AbilityTemplateId) != null;
 
             if (isAttackMissed)
 		    {
