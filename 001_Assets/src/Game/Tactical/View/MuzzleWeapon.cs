@@ -25,7 +25,7 @@ namespace Game.Tactical.View
         /// </summary>
         public void Stop()
         {
-            animator.ResetTrigger("Shot");
+            if (animator != null) animator.ResetTrigger("Shot");
         }
 
         /// <summary>
