@@ -291,6 +291,7 @@ namespace Game.Tactical.View
                     }
                 }
                 moveRange = obj.cacheInfo.data.Movement.GetMoveRange(ActionPoints);
+                moveRangeMinusOne = moveRange + 1;
             }
 
             HashSet<Point> zone = new HashSet<Point>();
@@ -1017,7 +1018,7 @@ namespace Game.Tactical.View
         {
             get
             {
-#if UNITY_EDITOR || DEV
+#if UNITY_EDITOR
                 return UnityEditor.EditorPrefs.GetBool("IsDebugScene");
 #else
                 return false;
