@@ -443,12 +443,13 @@ namespace Game.Tactical.View
 
                         // RaycastNonAlloc reuses the two-slot hits buffer, so at most two
                         // occluders per ray are flagged. Slots beyond the returned count keep
-                        // earlier results, which is why entries are skipped only when their
-                        // transform is null.
-                        if(Physics.RaycastNonAlloc(ray, hits, 2000, maskLayerStaticObject) > 0)
+                        // earlier results, so only the returned count of entries is read.
+                        int hitCount = Physics.RaycastNonAlloc(ray, hits, 2000, maskLayerStaticObject);
+                        if(hitCount > 0)
                         {
-                            foreach(var hit in hits)
+                            for(int i = 0; i < hitCount; i++)
                             {
+                                var hit = hits[i];
                                 if(hit.transform == null)
                                 {
                                     continue;
@@ -466,10 +467,12 @@ namespace Game.Tactical.View
                         pos = obj.transform.position - new Vector3(TileMath.tileSize * 0.3f, 0f, -TileMath.tileSize * 0.3f);
                         dir = ProjectToCameraPlane(pos);
                         ray = new Ray(dir, (pos - dir));
-                        if (Physics.RaycastNonAlloc(ray, hits, 2000, maskLayerStaticObject) > 0)
+                        hitCount = Physics.RaycastNonAlloc(ray, hits, 2000, maskLayerStaticObject);
+                        if (hitCount > 0)
                         {
-                            foreach (var hit in hits)
+                            for (int i = 0; i < hitCount; i++)
                             {
+                                var hit = hits[i];
                                 if (hit.transform == null)
                                 {
                                     continue;
@@ -2504,9 +2507,11 @@ namespace Game.Tactical.View
                 });
             }
 
-            // defaultAbility is null when no ability matches, and accessing TemplateId on it
-            // throws.
-            stuff.abilities.SetCurrentAbility(defaultAbility.TemplateId);
+            // defaultAbility is null when no ability matches; then no current ability is set.
+            if (defaultAbility != null)
+            {
+                stuff.abilities.SetCurrentAbility(defaultAbility.TemplateId);
+            }
 
             stuff.Visible = !(team != PlayerTeam && IsInvisibleStuff(data));
             allEntities.Add(data.Id, stuff);
@@ -2804,8 +2809,9 @@ namespace Game.Tactical.View
                 {
                     if (!info.IsAlive)
                     {
-                        UnregisterObject(allEntities[stuffId]);
-                        allEntities[stuffId].Die(Vector3.zero);
+                        var deadStuff = allEntities[stuffId];
+                        UnregisterObject(deadStuff);
+                        deadStuff.Die(Vector3.zero);
                     }
                     else
                     {
