@@ -154,7 +154,7 @@ namespace Game.Tactical.View
         	}
 
         	propertyBlock.SetColor("_Color", options.color);
-            propertyBlock.SetVector("_MainTex", options.offsetTexture);
+            propertyBlock.SetVector("_MainTex_ST", new Vector4(1f, 1f, options.offsetTexture.x, options.offsetTexture.y));
             propertyBlock.SetFloat("_Offset", options.offsetUnits);
             propertyBlock.SetFloat("_Factor", options.offsetFactor);
             propertyBlock.SetFloat("_TexturePower", options.texturePower);
