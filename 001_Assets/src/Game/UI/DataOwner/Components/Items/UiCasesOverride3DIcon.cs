@@ -23,7 +23,7 @@ namespace Game.UI.DataOwner.Components.Items
             }
             else
             {
-                this.spriteToChange.sprite = UiResourcesHelper.Load<Sprite>(string.Concat("Icons/Items/", caseDataOwner.CaseTemplate.Item.IconSet.Small.Name, "Safecracker_small"));
+                this.spriteToChange.sprite = UiResourcesHelper.Load<Sprite>(string.Concat("Icons/Items/", caseDataOwner.CaseTemplate.Item.IconSet.Small.Name));
                 // These are global shader properties, so they change every material that reads
                 // them, not only this sprite.
                 Shader.SetGlobalColor("_backlightColor", Color.black);
