@@ -193,7 +193,7 @@ namespace Game.UI.Road
                 assets.Add(path);
 
                 WeaponTemplate weapon = this.GetWeaponTemplate(gameData, gameData.GetPlaycardTemplate(card.TemplateId), card.RangeWeaponItemId, strategyHelpers);
-                if (weapon.Prefab != null)
+                if (weapon != null && weapon.Prefab != null)
                 {
                     assets.Add(weapon.Prefab.FullPath);
                 }
@@ -264,7 +264,7 @@ namespace Game.UI.Road
 
         /// <summary>
         /// A weapon id of 0 means no item is equipped, so the specialization's default weapon is
-        /// used. An unknown template gives null, and callers read Prefab from that result without
+        /// used. An unknown template gives null, and AddWeapon reads Prefab from that result without
         /// checking.
         /// </summary>
         private Evrino.MadDogs.GameParameters.WeaponTemplate GetWeaponTemplate(Evrino.MadDogs.GameParameters.GameData gameData, Evrino.MadDogs.GameParameters.PlaycardTemplate playcardTemplate, int weaponId, StrategyHelpers strategyHelpers)
@@ -323,7 +323,11 @@ namespace Game.UI.Road
 
             ICharacter characterView = character.GetComponent<ICharacter>();
             {
-                RaidWeaponManager raidWeaponManager = characterView.transform.gameObject.AddComponent<RaidWeaponManager>();
+                RaidWeaponManager raidWeaponManager = characterView.transform.gameObject.GetComponent<RaidWeaponManager>();
+                if (raidWeaponManager == null)
+                {
+                    raidWeaponManager = characterView.transform.gameObject.AddComponent<RaidWeaponManager>();
+                }
                 raidWeaponManager.SetOwner(characterView);
 
                 WeaponManager weaponManager = characterView.transform.GetComponent<WeaponManager>();
