@@ -177,7 +177,7 @@ public class PathFinder
 
         int maxSteps = 15000;
         for (int step = 0;
-             !CompareNode(node, eNode) || step >= maxSteps;
+             !CompareNode(node, eNode) && step < maxSteps;
              step++)
         {
             #region Find nearest nodes
@@ -199,8 +199,8 @@ public class PathFinder
                 {
                     //a - current node, b - vertical node, c - horizontal node
                     PNode a = GetNode(i, j, map[i,j]);
-                    PNode b = GetNode(i, j, map[(int)node.orthoPos.x, (int)a.orthoPos.z]);
-                    PNode c = GetNode(i, j, map[(int)a.orthoPos.x, (int)node.orthoPos.z]);
+                    PNode b = GetNode(node.orthoPos.x, a.orthoPos.z, map[(int)node.orthoPos.x, (int)a.orthoPos.z]);
+                    PNode c = GetNode(a.orthoPos.x, node.orthoPos.z, map[(int)a.orthoPos.x, (int)node.orthoPos.z]);
 
                     //go to next node if it is invalid
                     if (a == null || b == null || c == null) continue;
@@ -211,10 +211,10 @@ public class PathFinder
                     if (a.type != 0 || b.type != 0 || c.type != 0) continue;
 
                     //straight way
-                    PNode s = GetNode(node.orthoPos.x, a.orthoPos.z, CellState.Normal);
+                    PNode s = GetNode(node.orthoPos.x, a.orthoPos.z, map[(int)node.orthoPos.x, (int)a.orthoPos.z]);
                     // s and t are the two orthogonal cells between node and a. A diagonal step
                     // needs both to be open, so a path never cuts a blocked corner.
-                    PNode t = GetNode(a.orthoPos.x, node.orthoPos.z, CellState.Normal);
+                    PNode t = GetNode(a.orthoPos.x, node.orthoPos.z, map[(int)a.orthoPos.x, (int)node.orthoPos.z]);
                     if (s == null || t == null) continue;
                     //go to next node if straight ways are not empty(node.type != 0)
                     if (s.type != 0 || t.type != 0) continue;
@@ -274,6 +274,12 @@ public class PathFinder
                 return a.f.CompareTo(b.f);
             });
             node = Shift(_open);
+        }
+
+        if (!CompareNode(node, eNode))
+        {
+            Debug.Log("step>=maxSteps");
+            return null;
         }
 
         return BuildPath(sNode, eNode);
