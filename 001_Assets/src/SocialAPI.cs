@@ -462,6 +462,7 @@ public class SocialAPI : MonoBehaviour {
             if(result.ResultDictionary.ContainsKey("error")) {
                 var error = (Dictionary<string, object>)result.ResultDictionary["error"];
                 Debug.Log(error["message"]);
+                callback(false);
             }
             else {
                 // A missing did_complete key counts as false.
