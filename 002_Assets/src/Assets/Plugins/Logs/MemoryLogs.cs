@@ -6,13 +6,14 @@ using UnityEngine;
 namespace Assets.Plugins.Logs
 {
 	/// <summary>
-	/// Process-wide store of formatted log lines, kept in a fixed 10000-slot array. Not
-	/// synchronized.
+	/// Process-wide store of formatted log lines, kept in a fixed 10000-slot array. Log
+	/// calls are synchronized.
 	/// </summary>
 	public static class MemoryLogs
 	{
 		private static readonly string[] Messages = new string[10000];
 		private static int CurrentIndex = 0;
+		private static readonly object LogLock = new object();
 
 		private static bool IsSubscribedOnUnityLogs = false;
 		public static void SubscribeOnUnityLogs()
@@ -38,19 +39,22 @@ namespace Assets.Plugins.Logs
 			if (string.IsNullOrEmpty(message)) return;
 			if (level == null) level = "DEBUG";
 
-			if (CurrentIndex == Messages.Length)
+			lock (LogLock)
 			{
-				// When full, the newest three quarters are kept: 10000 / 4 * 3 = 7500 lines move
-				// to the front and the oldest 2500 are dropped.
-				var numberToRemove = Messages.Length / 4 * 3;
-				Array.Copy(Messages, Messages.Length - numberToRemove, Messages, 0, numberToRemove);
-				CurrentIndex = numberToRemove;
-				Array.Clear(Messages, CurrentIndex, Messages.Length - CurrentIndex);
-			}
+				if (CurrentIndex == Messages.Length)
+				{
+					// When full, the newest three quarters are kept: 10000 / 4 * 3 = 7500 lines move
+					// to the front and the oldest 2500 are dropped.
+					var numberToRemove = Messages.Length / 4 * 3;
+					Array.Copy(Messages, Messages.Length - numberToRemove, Messages, 0, numberToRemove);
+					CurrentIndex = numberToRemove;
+					Array.Clear(Messages, CurrentIndex, Messages.Length - CurrentIndex);
+				}
 
-			// Each line carries its own newline, so Encode can concatenate lines without
-			// separators.
-			Messages[CurrentIndex++] = string.Format(CultureInfo.InvariantCulture, "{0:G} [{1}] {2}{3}", DateTime.UtcNow, level, message, Environment.NewLine);
+				// Each line carries its own newline, so Encode can concatenate lines without
+				// separators.
+				Messages[CurrentIndex++] = string.Format(CultureInfo.InvariantCulture, "{0:G} [{1}] {2}{3}", DateTime.UtcNow, level, message, Environment.NewLine);
+			}
 		}
 
 		public static void Clear()
