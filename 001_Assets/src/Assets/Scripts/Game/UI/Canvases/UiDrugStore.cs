@@ -49,6 +49,8 @@ namespace Assets.Scripts.Game.UI.Canvases
             // hidden so it shows no stale lot.
             if (!shopLotsTabPanel.TrySetSelection())
                 card.gameObject.Disable();
+            else
+                card.gameObject.Enable();
         }
 
         private bool ItemFilter(ShopLot shopLot)
