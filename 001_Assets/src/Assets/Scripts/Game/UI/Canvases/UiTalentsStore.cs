@@ -61,11 +61,15 @@ namespace Assets.Scripts.Game.UI.Canvases
             // Scrolls back to the top after the lots are repopulated.
             scrollRect.verticalNormalizedPosition = 1;
 
-            // With no lots, nothing is selected and the detail card is hidden. It is not
-            // re-enabled here if lots later appear.
+            // With no lots, nothing is selected and the detail card is hidden. It shows again
+            // once lots appear.
             if (!shopLotsTabPanel.TrySetSelection(0))
             {
                 card.gameObject.Disable();
+            }
+            else
+            {
+                card.gameObject.Enable();
             }
         }
 
