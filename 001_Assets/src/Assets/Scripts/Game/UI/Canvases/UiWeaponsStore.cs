@@ -89,6 +89,10 @@ namespace Assets.Scripts.Game.UI.Canvases
             {
                 card.gameObject.Disable();
             }
+            else
+            {
+                card.gameObject.Enable();
+            }
         }
 
         /// <summary>
