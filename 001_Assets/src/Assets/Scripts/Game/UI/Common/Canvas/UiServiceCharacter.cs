@@ -27,7 +27,7 @@ namespace Assets.Scripts.Game.UI.Common.Canvas
 		public void SetCharacter(UiServiceCharacterType character)
 		{
 			characterType = character;
-			var draggableImage = GetComponent<Image>() ?? gameObject.AddComponent<Image>();
+			var draggableImage = GetComponent<Image>() != null ? GetComponent<Image>() : gameObject.AddComponent<Image>();
 			// None loads a transparent sprite, so the image stays in place but shows nothing.
 			if (characterType == UiServiceCharacterType.None)
 			{
