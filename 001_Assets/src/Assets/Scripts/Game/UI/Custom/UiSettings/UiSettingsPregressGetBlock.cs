@@ -79,8 +79,8 @@ namespace Assets.Scripts.Game.UI.Custom.UiSettings
 
         private void OnButtonClick()
         {
-            // Blocks repeat requests while coroutine is set. It is cleared when the code expires
-            // and the button is shown again.
+            // Blocks repeat requests while coroutine is set. It is cleared when the request fails
+            // or the code expires, and the button is shown again.
             if (coroutine != null)
             {
                 return;
@@ -99,6 +99,8 @@ namespace Assets.Scripts.Game.UI.Custom.UiSettings
             {
                 canvas.UiManager.PopUpHelper.Notification("Server Error", string.Empty, "Ok");
                 Debug.LogError(attachLoginCodeAsync.Error);
+                coroutine = null;
+                button.gameObject.Enable();
                 yield break;
             }
 
