@@ -120,9 +120,9 @@ namespace Game.Tactical.View
 
 			var events = TacticalViewInstance.Instance.EventsQueue.events;
 
-			// Any AbilityRollFailedEvent for this template, anywhere in the queue, makes the whole
-			// use return null.
-			var abilityRollEvt = events.FirstOrDefault(x => !x.isWithdrawn && x.evt is Evrino.MadDogs.Game.Events.AbilityRollFailedEvent && (x.evt as Evrino.MadDogs.Game.Events.AbilityRollFailedEvent).AbilityTemplateId == _evt.AbilityTemplateId);
+			// Any AbilityRollFailedEvent for this template from the same source and command makes the
+			// whole use return null.
+			var abilityRollEvt = events.FirstOrDefault(x => !x.isWithdrawn && x.sourceId == evnt.sourceId && x.commandId == evnt.commandId && x.evt is Evrino.MadDogs.Game.Events.AbilityRollFailedEvent && (x.evt as Evrino.MadDogs.Game.Events.AbilityRollFailedEvent).AbilityTemplateId == _evt.AbilityTemplateId);
 			if(abilityRollEvt != null)
 			{
 				//failed evt was skipped
