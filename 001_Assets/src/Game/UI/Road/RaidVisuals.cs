@@ -264,8 +264,7 @@ namespace Game.UI.Road
 
         /// <summary>
         /// A weapon id of 0 means no item is equipped, so the specialization's default weapon is
-        /// used. An unknown template gives null, and AddWeapon reads Prefab from that result without
-        /// checking.
+        /// used. An unknown template gives null, and callers check for it before reading Prefab.
         /// </summary>
         private Evrino.MadDogs.GameParameters.WeaponTemplate GetWeaponTemplate(Evrino.MadDogs.GameParameters.GameData gameData, Evrino.MadDogs.GameParameters.PlaycardTemplate playcardTemplate, int weaponId, StrategyHelpers strategyHelpers)
         {
@@ -335,7 +334,7 @@ namespace Game.UI.Road
 
                 int rangeWeaponItemId = data.RangeWeaponItemId;
                 WeaponTemplate weaponTemplate = this.GetWeaponTemplate(gameData, playcardTemplate, rangeWeaponItemId, strategyHelpers);
-                WeaponPrefab weaponPrefab = weaponTemplate.Prefab;
+                WeaponPrefab weaponPrefab = weaponTemplate != null ? weaponTemplate.Prefab : null;
                 WeaponType weaponType = playcardTemplate.WeaponSpecialization;
 
                 if (weaponPrefab != null)
