@@ -1,9 +1,11 @@
 using System;
 using System.Linq;
 using Assets.Scripts.Game;
+using Assets.Scripts.Game.Net;
 using Evrino.MadDogs.Game;
 using Evrino.MadDogs.Game.Commands.Strategy.Casino;
 using Evrino.MadDogs.Game.Commands.Strategy.Cheats;
+using Evrino.MadDogs.Server.Api.Channels;
 using Evrino.MadDogs.Server.Api.Channels.PlayerRoom;
 using Evrino.MadDogs.Server.Api.Rest;
 using UnityEngine.UI;
@@ -48,6 +50,20 @@ namespace Game.Tests.Start
             Assert.Equal(parts, instance.GameWorld.Strategy.Items.GetQuantity("WeaponParts"));
         }
 
+        // The channel's send window, numbered from 1 as the channel numbers its messages: each unconfirmed message is found
+        // by its number, also after the ring has grown and after the server has confirmed the first one.
+        [Fact]
+        public void TheSendWindowFindsEachUnconfirmedMessageByItsNumber()
+        {
+            var window = new MessageOutQueue(2);
+            for (var i = 0; i < 3; i++)
+                window.Enqueue(new MessageEnvelope { Number = window.LastMessageNumber + 1 });
+            Assert.Equal(new[] { 1, 2, 3 }, Numbers(window, 1, 2, 3));
+
+            window.PushHead(1);
+            Assert.Equal(new[] { 2, 3 }, Numbers(window, 2, 3));
+        }
+
         [Fact]
         public void ServerRestartMessageFromTheFeedBlocksBattlesAndShowsTheCountdown()
         {
@@ -70,6 +86,12 @@ namespace Game.Tests.Start
         private GameServer.PlayerWorld ServerWorld()
         {
             return this.Server.PlayerRooms.GetWorld(this.Server.Accounts.All.Single());
+        }
+
+        private static int[] Numbers(MessageOutQueue window, params int[] numbers)
+        {
+            MessageEnvelope message;
+            return numbers.Select(n => window.TryGet(n, out message) && message != null ? message.Number : 0).ToArray();
         }
 
         private static int Money(GameWorld world)
