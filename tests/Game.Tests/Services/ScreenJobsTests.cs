@@ -9,6 +9,7 @@ using Evrino.MadDogs.Game.Commands.Strategy.Tiers;
 using Evrino.MadDogs.Game.Components.Strategy;
 using Evrino.MadDogs.GameParameters;
 using Evrino.MadDogs.Server.Api.Channels.BattleRoom;
+using Game.UI.Helpers;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -111,6 +112,27 @@ namespace Game.Tests.Services
             Assert.NotNull(client.Ui.UiCanvasManager.FindCanvas<UiReward>());
             Assert.Empty(client.Sgi.GameWorld.Strategy.Processes.List(ProcessType.RaidMission));
             Assert.Null(mission.GetComponent<TimerComponent>());
+        }
+
+        [Fact]
+        public void ARaidDraftWhoseCarIsGoneReopensWithoutIt()
+        {
+            var client = Open();
+            TypedInput.Execute("click informantButton");
+            var tier = Enum.GetValues(typeof(RaidMissionTier)).Cast<RaidMissionTier>().First(t => client.Sgi.GameWorld.Strategy.RaidMissions.Get(t) != null);
+            // The draft names the muscle car, which a new account does not hold (or has sold since).
+            UiInformantTiersHelper.SaveTier(tier, new UiInformantTierData { CarTemplateId = "CarMuscle" });
+            try
+            {
+                client.Ui.UiScreenManager.RedirectTo(UiScreen.QuestInformation, new Dictionary<string, string> { { "Tier", tier.ToString() } });
+                Frames(2);
+
+                Assert.NotNull(client.Ui.UiCanvasManager.FindCanvas<UiInformantMission>());
+            }
+            finally
+            {
+                UiInformantTiersHelper.RemoveTier(tier);
+            }
         }
 
         [Fact]
