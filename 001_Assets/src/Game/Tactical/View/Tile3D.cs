@@ -1,149 +1,216 @@
-using System.Collections;
+using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Evrino.MadDogs.GameParameters;
+
 
 namespace Game.Tactical.View
 {
-	/// <summary>
-	/// Per-cell grid data; i and j are the integer cell indices and orthoPosition is the cell
-	/// position on the XZ plane.
-	/// </summary>
-	public struct VisualGridData  {
-		public int i;
-		public int j;
-		public int type;
-		public Vector2 phaseShiftUV;
-		public Vector3 dir;
-		public bool isEnemyGrid;
-		public Vector3 orthoPosition;
-		public CellBorders borders;
+    [RequireComponent(typeof(MeshRenderer))]
+    [RequireComponent(typeof(MeshFilter))]
+    [ExecuteInEditMode]
+    [Serializable]
+    public class Tile3D : MonoBehaviour
+    {
+        public Mesh mesh { get; protected set; }
+        public Renderer render { get; protected set; }
 
-		/// <summary>
-		/// Here orthoPosition is built from the indices with y fixed at 0, and all four borders
-		/// take the tile type.
-		/// </summary>
-		public VisualGridData (int inxI, int inxJ, VisualTileType tileType) {
-			i = inxI;
-			j = inxJ;
-			orthoPosition = new Vector3(i,0 ,j);
-			type = (int)tileType;
+        protected List<Vector3> _vertices;
+        protected List<Color> _colors;
 
-			phaseShiftUV = new Vector2 ();
-			dir = new Vector3();
-			isEnemyGrid = false;
-			borders = new CellBorders(tileType);
-		}
+        public MeshFilter meshFilter { get; protected set; }
 
-		/// <summary>
-		/// The indices come from truncating ortho.x and ortho.z toward zero, so a negative
-		/// fractional coordinate such as -0.5 becomes 0, not -1.
-		/// </summary>
-		public VisualGridData (Vector3 ortho, VisualTileType tileType) {
-			i = (int)ortho.x;
-			j = (int)ortho.z;
-			orthoPosition = ortho;
-			type = (int)tileType;
 
-			phaseShiftUV = new Vector2 ();
-			dir = new Vector3();
-			isEnemyGrid = false;
-			borders = new CellBorders(tileType);
-		}
+        public float size = 1f;
+        protected bool _isVisible;
+        public Color color;
+        public MaterialPropertyBlock propertyBlock;
 
-		public VisualGridData (int inxI, int inxJ, VisualTileType tileType, CellBorders borders, Vector2 phaseShiftUV = new Vector2 (), Vector3 dir = new Vector3 (), bool isEnemyGrid = false) {
-			i = inxI;
-			j = inxJ;
-			orthoPosition = new Vector3(i,0 ,j);
-			type = (int)tileType;
-
-			this.phaseShiftUV = phaseShiftUV;
-			this.dir = dir;
-			this.isEnemyGrid = isEnemyGrid;
-			this.borders = borders;
-		}
-
-		/// <summary>
-		/// The given borders object is stored as a reference, so cells built from the same instance
-		/// share their borders.
-		/// </summary>
-		public VisualGridData (Vector3 ortho ,VisualTileType tileType , CellBorders farBorder , Vector2 phaseShiftUV = new Vector2 (), Vector3 dir = new Vector3(),  bool isEnemyGrid = false) {
-			i = (int)ortho.x;
-			j = (int)ortho.z;
-			orthoPosition = ortho;
-			type = (int)tileType;
-			borders = farBorder;
-
-			this.phaseShiftUV = phaseShiftUV;
-			this.dir = dir;
-			this.isEnemyGrid = isEnemyGrid;
-		}
-    }
-
-    /// <summary>
-    /// Collects the corner vertices that lie along one side of a tile.
-    /// </summary>
-    public class BorderVertex {
-        public List<BVertex> vertexes;
-        public TileBorder border;
-
-        public BorderVertex (TileBorder b) {
-            vertexes = new List<BVertex> ();
-            border = b;
-        }
-
-        public void AddVectex (TileCorner c , int i , Side s) {
-            vertexes.Add (new BVertex(c, i, s)); 
-        }
-    }
-
-    public class BVertex {
-        public int index;
-        public TileCorner corner;
-        public Side side;
-        public BVertex (TileCorner c , int i , Side s) {
-            corner = c;
-            index = i; 
-            side = s;
-        }
-    }
-
-    /// <summary>
-    /// Enumeration always yields the borders in the order Top, Bottom, Left, Right.
-    /// </summary>
-    public class CellBorders : IEnumerable, IEnumerable<Border> {
-        public Border Top = new Border() { side = TileBorder.Top };
-        public Border Bottom = new Border() { side = TileBorder.Bottom };
-        public Border Left = new Border() { side = TileBorder.Left };
-        public Border Right = new Border() { side = TileBorder.Right };
+        protected GridMaterialOptions options = new GridMaterialOptions();
 
         /// <summary>
-        /// Each cell gets its own four Border objects from the field initialisers, so changing one
-        /// cell's borders never touches another's.
+        /// The property block is read before CreateMesh and SetColor run, because SetColor needs
+        /// the mesh and vertex list that CreateMesh fills.
         /// </summary>
-        public CellBorders (VisualTileType defaultType = VisualTileType.Unused) {
-            Top.type = Bottom.type = Right.type = Left.type = defaultType;
-        }
-        IEnumerator IEnumerable.GetEnumerator() {
-            return GetEnumerator();
-        }
-
-        public IEnumerator<Border> GetEnumerator() {
-            yield return Top;
-            yield return Bottom;
-            yield return Left;
-            yield return Right;
+        void Awake()
+        {
+            render = GetComponent<Renderer>();
+            propertyBlock = new MaterialPropertyBlock();
+            render.GetPropertyBlock(propertyBlock);
+            meshFilter = GetComponent<MeshFilter>();
+            meshFilter.mesh = CreateMesh();
+            SetColor(color);
         }
 
-        ////логическое сложение типов
-        public static CellBorders operator |(CellBorders c1, CellBorders c2) {
-            var result = new CellBorders (VisualTileType.Unused);
-            result.Top.type = c1.Top.type | c2.Top.type;
-            result.Bottom.type = c1.Bottom.type | c2.Bottom.type;
-            result.Right.type = c1.Right.type | c2.Right.type;
-            result.Left.type = c1.Left.type | c2.Left.type ;
+        /// <summary>
+        /// Builds a flat quad of side size centred on the origin in the XZ plane, with UVs matching
+        /// the corners.
+        /// </summary>
+        protected Mesh CreateMesh()
+        {
 
-            return result;
-    }
+            mesh = new Mesh();
+
+            var d = size * 0.5f;
+
+            _vertices = new List<Vector3>()
+            {
+                new Vector3(d,0,d),
+                new Vector3(d,0,-d),
+                new Vector3(-d,0,d),
+                new Vector3(-d,0,-d)
+            };
+
+
+            var uvs = new List<Vector2>()
+            {
+                new Vector2(1,1),
+                new Vector2(1,0),
+                new Vector2(0,1),
+                new Vector2(0,0)
+            };
+
+
+            // Two triangles that share the 2-1 edge cover the quad.
+            var triangles = new int[] { 0, 1, 2, 2, 1, 3 };
+
+            _colors = new List<Color>();
+            for (int i = 0; i < _vertices.Count; i++)
+            {
+                _colors.Add(new Color());
+            }
+
+            mesh.SetVertices(_vertices);
+            mesh.SetUVs(0, uvs);
+            mesh.SetTriangles(triangles, 0);
+            return mesh;
+
+        }
+
+        /// <summary>
+        /// Precondition: CreateMesh must have run already, otherwise _vertices and mesh are null.
+        /// </summary>
+        public void SetColor(Color c)
+        {
+            for (int i = 0; i < _vertices.Count; i++)
+            {
+                _colors[i] = c;
+            }
+
+            mesh.SetColors(_colors);
+            color = c;
+        }
+
+        public virtual bool IsVisible
+        {
+            get
+            {
+                return _isVisible;
+            }
+            set
+            {
+                _isVisible = value;
+                render.enabled = value;
+            }
+        }
+
+        public void SetPosition(Vector3 pos)
+        {
+            transform.position = pos;
+        }
+
+        public void SetLocalPosition(Vector3 pos)
+        {
+            transform.localPosition = pos;
+        }
+
+        public Vector3 GetLocalPosition()
+        {
+            return transform.localPosition;
+        }
+
+        /// <summary>
+        /// Copies the fields one by one so the caller's options object is not shared; isAnimate is
+        /// not copied.
+        /// </summary>
+        public void SetOptions(GridMaterialOptions options)
+        {
+            this.options.color = options.color;
+            this.options.offsetFactor = options.offsetFactor;
+            this.options.offsetTexture = options.offsetTexture;
+            this.options.offsetUnits = options.offsetUnits;
+            this.options.texture = options.texture;
+            this.options.texturePower = options.texturePower;
+            this.options.vertexColorPower = options.vertexColorPower;
+        }
+
+        /// <summary>
+        /// Nothing happens before Awake has created the property block.
+        /// </summary>
+        public void UpdateMaterial()
+        {
+        	if (propertyBlock == null)
+        	{
+        		return;
+        	}
+
+        	propertyBlock.SetColor("_Color", options.color);
+            propertyBlock.SetVector("_MainTex_ST", new Vector4(1f, 1f, options.offsetTexture.x, options.offsetTexture.y));
+            propertyBlock.SetFloat("_Offset", options.offsetUnits);
+            propertyBlock.SetFloat("_Factor", options.offsetFactor);
+            propertyBlock.SetFloat("_TexturePower", options.texturePower);
+            propertyBlock.SetFloat("_VertexColorLerp", options.vertexColorPower);
+
+            // The texture is only set when one is given, so a null option keeps the block's
+            // existing texture.
+            if (options.texture != null)
+            {
+				propertyBlock.SetTexture ("_MainTex", options.texture);
+			}
+            render.SetPropertyBlock(propertyBlock);
+
+        }
+
+        public bool IsAnimate
+        {
+            get
+            {
+                return options.isAnimate;
+            }
+
+            set
+            {
+                options.isAnimate = value;
+            }
+        }
+
+
+        public void SetOffset(float offset)
+        {
+            options.offsetFactor = offset;
+        }
+
+        /// <summary>
+        /// Offsets add up, for example 0.5 then 0.25 gives 0.75; the change only shows after
+        /// UpdateMaterial is called.
+        /// </summary>
+        public void AddOffset(float offset)
+        {
+            options.offsetFactor = options.offsetFactor + offset;
+        }
+
+        public void SetTextureOffset(Vector2 value)
+        {
+            options.offsetTexture = value;
+        }
+
+
+        /// <summary>
+        /// This key is meant for grouping tiles that share options and material, but joining the
+        /// two numbers as text can make different pairs produce the same string.
+        /// </summary>
+        public string GetHash()
+        {
+            return this.options.GetHashCode().ToString() + render.sharedMaterial.GetInstanceID().ToString();
+        }
     }
 }
