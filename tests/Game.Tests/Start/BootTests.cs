@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests.Start
 {
-    // Job 1 (boot, sign in and load), the sign-in rule of issue 10 and the daily case started on connect.
+    // Boot, sign in and load; a closed server stops the load before sign-in; the daily case starts on connect.
     public class BootTests : StartTest
     {
         [Fact]

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Game.Tests.Start
 {
-    // Jobs 24 and 25 (clans and clan chat) and 26 (profile name and ratings).
+    // Clans and clan chat, the profile's name and the ratings.
     public class SocialTests : StartTest
     {
         [Fact]

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Game.Tests.Start
 {
-    // Job 3 (the client's world and the server's copy stay in step) and job 4 (the notification feed).
+    // The client's world and the server's copy stay in step; the notification feed.
     public class SyncTests : StartTest
     {
         [Fact]

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Game.Tests.Strategy
 {
-    // Raids, squad car, casino and daily quests (jobs 13, 21, 22, 23): squads, timers, periods and cooldowns.
+    // Raids, squad car, casino and daily quests: squads, timers, periods and cooldowns.
     public class ActivityRulesTests : StrategyTest
     {
         private static PlayRouletteCommand Roll(string betId, RouletteRollType rollType)

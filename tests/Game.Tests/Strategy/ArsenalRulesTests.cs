@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Game.Tests.Strategy
 {
-    // Squad, fighters, arsenal and talents (jobs 10-12, 14): places, slots, specialisations, levels, costs, busy fighters.
+    // Squad, fighters, arsenal and talents: places, slots, specialisations, levels, costs, busy fighters.
     public class ArsenalRulesTests : StrategyTest
     {
         private void LevelUpTo(int level)

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests.Strategy
 {
-    // Opening cases (job 7): opening slots, VIP double slots, the opening timer, boosts and the star case.
+    // Opening cases: opening slots, VIP double slots, the opening timer, boosts and the star case.
     public class CaseRulesTests : StrategyTest
     {
         private int[] Cases(string templateId, int count)

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests.Strategy
 {
-    // Shops and VIP (jobs 6, 9): refusals by the condition names the buy and sell buttons switch on, limits, periods.
+    // Shops and VIP: refusals by the condition names the buy and sell buttons switch on, limits, periods.
     public class ShopRulesTests : StrategyTest
     {
         private static SellItemCommand Sell(int itemId, int count)
