@@ -48,7 +48,7 @@ namespace Game.Tests.Start
         [Fact]
         public void JoiningAnotherPlayersOpenClanOpensItsRoom()
         {
-            var other = this.FoundRavens();
+            this.FoundRavens();
             var instance = Boot().RealStrategyGameInstance;
 
             var found = Await(instance.PlayerApi.ListClans("Rav")).Clans.Single();

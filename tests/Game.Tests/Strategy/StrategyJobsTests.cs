@@ -21,7 +21,7 @@ namespace Game.Tests.Strategy
     public class StrategyJobsTests : StrategyTest
     {
         [Fact]
-        public void Job06_BuyWeaponInShop()
+        public void BuyWeaponInShop()
         {
             Give("Money", 1000);
             Run(new PurchaseWeaponCommand { ShopLotId = 6, Count = 1 });
@@ -30,7 +30,7 @@ namespace Game.Tests.Strategy
         }
 
         [Fact]
-        public void Job07_OpenCase()
+        public void OpenCaseAndTakeItsContent()
         {
             Give("SilverCase", 1);
             Run(new StartCaseOpenCommand { CaseItemId = Id("SilverCase") });
@@ -44,7 +44,7 @@ namespace Game.Tests.Strategy
         }
 
         [Fact]
-        public void Job09_BuyVip()
+        public void BuyVip()
         {
             Give("RealMoney", 10);
             Run(new PurchaseItemCommand { ShopLotId = 3, Count = 1 });
@@ -54,7 +54,7 @@ namespace Game.Tests.Strategy
         }
 
         [Fact]
-        public void Job10_ManageSquad()
+        public void ManageSquad()
         {
             Give("Bane", 1);
             int bane = Id("Bane"), barger = Id("Barger");
@@ -65,7 +65,7 @@ namespace Game.Tests.Strategy
         }
 
         [Fact]
-        public void Job11_LevelUpFighter()
+        public void LevelUpFighter()
         {
             Give("Barger", 2);
             Run(new UpgradePlaycardCommand { PlaycardItemId = Id("Barger") });
@@ -76,7 +76,7 @@ namespace Game.Tests.Strategy
         }
 
         [Fact]
-        public void Job12_ManageArsenal()
+        public void ManageArsenal()
         {
             int alf = Id("Alf"), pistol = Id("Pistol");
             Run(Equip(alf, pistol, ItemSlot.RangedWeapon));
@@ -94,7 +94,7 @@ namespace Game.Tests.Strategy
         }
 
         [Fact]
-        public void Job13_ChooseSquadCar()
+        public void ChooseSquadCar()
         {
             Give("CarMuscle", 1);
             Run(new SetCarToSquadCommand { CarItemId = Id("CarMuscle") });
@@ -103,7 +103,7 @@ namespace Game.Tests.Strategy
         }
 
         [Fact]
-        public void Job14_TrainTalent()
+        public void TrainTalent()
         {
             Give("TalentToughness", 1);
             Run(new StartTalentTrainingCommand { PlaycardItemId = Id("Alf"), TalentItemId = Id("TalentToughness") });
@@ -114,7 +114,7 @@ namespace Game.Tests.Strategy
         }
 
         [Fact]
-        public void Job21_SendSquadOnRaid()
+        public void SendSquadOnRaid()
         {
             var squad = RaidSquad();
             Run(new UpdateRaidMissionsCommand());
@@ -130,7 +130,7 @@ namespace Game.Tests.Strategy
         }
 
         [Fact]
-        public void Job22_SpinCasinoWheel()
+        public void SpinCasinoWheel()
         {
             Run(new PlayRouletteCommand { BetId = "FreeBet", RollType = RouletteRollType.Free });
             Run(new PlayRouletteCommand { BetId = "Bet100", RollType = RouletteRollType.Normal });
@@ -140,7 +140,7 @@ namespace Game.Tests.Strategy
         }
 
         [Fact]
-        public void Job23_CompleteDailyQuest()
+        public void CompleteDailyQuest()
         {
             Assert.True(this.TryRefreshDailyQuests());
             Assert.Equal(3, GameWorld.Strategy.DailyQuests.List().Count());
@@ -152,7 +152,7 @@ namespace Game.Tests.Strategy
         }
 
         [Fact]
-        public void Job28_LevelUpOnExperienceUpToTheLastLevel()
+        public void LevelUpOnExperienceUpToTheLastLevel()
         {
             Give("Experience", 10000);
             Assert.True(this.TryLevelUp());
