@@ -5,7 +5,7 @@ namespace Assets.Scripts.Game.UI
     // steps as the steps they alias; the declaration order (Case2 before CaseBoost, ProcessStart
     // last) makes ToString (the dialogue id) return the step's own name. ProcessStart is
     // CaseUnlock2: the second case's opening starts in it, and its boost button shows from then on.
-    // Finished is 22: UiCanvas.ShowTutorial locks the screen only for steps below 22.
+    // Finished is 22: UiCanvas.ShowTutorial locks the screen only for steps below it.
     public enum TutorialStep
     {
         None,

@@ -1118,7 +1118,7 @@ namespace Assets.Scripts.Game.UI
             // The delay before reconnecting grows by 5 seconds per failed attempt and is capped at
             // MaxReconnectAttemptsTime, for example 0, 5, 10 up to 30 seconds, which is reached on
             // the seventh attempt and kept after that.
-            currentReconnectTime = 5 * reconnectAttemptsCount;
+            currentReconnectTime = ReconnectAttempTime * reconnectAttemptsCount;
             currentReconnectTime = Mathf.Clamp(currentReconnectTime, 0, MaxReconnectAttemptsTime);
             // The counter is raised after the delay is computed, so the first attempt waits 0
             // seconds. It is reset to zero only after a successful restart.

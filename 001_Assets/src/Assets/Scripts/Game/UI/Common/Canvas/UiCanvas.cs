@@ -328,9 +328,9 @@ namespace Assets.Scripts.Game.UI.Common.Canvas
 
 			if (UiManager != null && !UiManager.UiScreenManager.IsBattle)
 			{ 
-				// Steps from 22 up and the comics step get no tutorial lock; battle screens never
+				// Steps from Finished up and the comics step get no tutorial lock; battle screens never
 				// get one.
-				if (step != TutorialStep.Comics && (int)step < 22)
+				if (step != TutorialStep.Comics && step < TutorialStep.Finished)
 				{
 					UiCanvasManager.GetOrCreateTutorialLock();
 				}
