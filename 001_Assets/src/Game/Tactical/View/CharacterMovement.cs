@@ -356,8 +356,8 @@ namespace Game.Tactical.View
                     // each direction.
                     if (OnStep != null)
                     {
-                        var rfewf = _animator.GetFloat("RU");
-                        if (rfewf > 0.5f)
+                        var footPhase = _animator.GetFloat("RU");
+                        if (footPhase > 0.5f)
                         {
                             if (!_onceStep)
                             {
@@ -365,7 +365,7 @@ namespace Game.Tactical.View
                                 OnStep.Invoke(this.forwardSpeed > _walkSpeed);
                             }
                         }
-                        else if (rfewf < 0.5f && _onceStep)
+                        else if (footPhase < 0.5f && _onceStep)
                         {
                             _onceStep = false;
                             OnStep.Invoke(this.forwardSpeed > _walkSpeed);

@@ -15,7 +15,7 @@ namespace Game.Tactical.View
 
         public SpriteRenderer tileBg;
 
-        private bool _anum;
+        private bool _isSelected;
 
         /// <summary>
         /// Background colour of the counter when active and when not.
@@ -61,11 +61,11 @@ namespace Game.Tactical.View
         {
             // Skips the animator call when the state has not changed, so the transition is not
             // restarted.
-            if (isSelected == _anum)
+            if (isSelected == _isSelected)
             {
                 return;
             }
-            _anum = isSelected;
+            _isSelected = isSelected;
             _animator.SetBool("select", isSelected);
         }
 
