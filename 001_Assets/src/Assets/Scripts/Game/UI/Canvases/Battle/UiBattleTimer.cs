@@ -369,7 +369,7 @@ namespace Assets.Scripts.Game.UI.Canvases.Battle
             base.ShowTutorial(step);
 
             // Before tutorial step Battle4_0 the end-turn button is hidden.
-            if ((int)step < (int)TutorialStep.Battle4_0)
+            if (step < TutorialStep.Battle4_0)
                 endTurnButton.gameObject.Disable();
         }
     }

@@ -31,17 +31,17 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Items
     {
       UiItemDataOwner dataOwner = (UiItemDataOwner) this.DataOwner;
       // An empty slot has no item component, so a click on it does nothing.
-      if ((UnityEngine.Object) dataOwner == (UnityEngine.Object) null || dataOwner.ItemComponent == null)
+      if (dataOwner == null || dataOwner.ItemComponent == null)
         return;
       ItemSlot targetSlot;
-      if (((ItemTemplate) dataOwner.ItemTemplate).Type == ItemType.Weapon)
+      if (dataOwner.ItemTemplate.Type == ItemType.Weapon)
       {
         WeaponTemplate weaponTemplate = dataOwner.GameData.GetWeaponTemplate(dataOwner.ItemComponent.TemplateId);
         // Weapons go to the melee slot when melee and to the secondary slot otherwise; items that
         // are neither weapon nor power throw.
-        targetSlot = !((WeaponTemplate) weaponTemplate).IsMelee() ? ItemSlot.WeaponSecondary : ItemSlot.WeaponMelee;
+        targetSlot = !weaponTemplate.IsMelee() ? ItemSlot.WeaponSecondary : ItemSlot.WeaponMelee;
       }
-      else if (((ItemTemplate) dataOwner.ItemTemplate).Type == ItemType.Power)
+      else if (dataOwner.ItemTemplate.Type == ItemType.Power)
         targetSlot = ItemSlot.Skill;
       else
         throw new ArgumentOutOfRangeException(string.Format("Equiped item is strange"));
@@ -56,8 +56,8 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Items
       }
       else
       {
-        RequirementCheckResult checkResult = ((IEnumerable<RequirementCheckResult>) ((IRequirementChecker) unequipItemCommand.GetCondition()).Check((IServiceProvider) this.DataOwner.StrategyGameInstance, true)).FirstOrDefault<RequirementCheckResult>();
-        Debug.LogWarning((object) ("Something WRONG  " + checkResult));
+        RequirementCheckResult checkResult = unequipItemCommand.GetCondition().Check(this.DataOwner.StrategyGameInstance, true).FirstOrDefault();
+        Debug.LogWarning("Something WRONG  " + checkResult);
       }
     }
 
@@ -68,9 +68,9 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Items
     public override void OnDataUpdated()
     {
       UiItemDataOwner uiItemDataOwner = this.DataOwner as UiItemDataOwner;
-      if ((UnityEngine.Object) uiItemDataOwner == (UnityEngine.Object) null || uiItemDataOwner.ItemComponent == null)
+      if (uiItemDataOwner == null || uiItemDataOwner.ItemComponent == null)
         return;
-      bool? nullable = StrategyCommand.Check.ItemIsEquipped((IServiceProvider) uiItemDataOwner.StrategyGameInstance, uiItemDataOwner.ItemComponent.Id);
+      bool? nullable = StrategyCommand.Check.ItemIsEquipped(uiItemDataOwner.StrategyGameInstance, uiItemDataOwner.ItemComponent.Id);
       this.GetComponent<Button>().interactable = nullable.HasValue && nullable.Value;
     }
   }

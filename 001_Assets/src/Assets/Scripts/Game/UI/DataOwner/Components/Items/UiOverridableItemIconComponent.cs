@@ -19,10 +19,10 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Items
     public override void OnDataUpdated()
     {
       UiItemDataOwner uiItemDataOwner1 = this.DataOwner as UiItemDataOwner;
-      if ((UnityEngine.Object) uiItemDataOwner1 == (UnityEngine.Object) null || uiItemDataOwner1.ItemTemplate == null)
+      if (uiItemDataOwner1 == null || uiItemDataOwner1.ItemTemplate == null)
       {
         // Clearing the override rather than the sprite restores the base image for empty slots.
-        this.GetComponent<Image>().overrideSprite = (Sprite) null;
+        this.GetComponent<Image>().overrideSprite = null;
       }
       else
       {
