@@ -47,10 +47,7 @@ namespace Assets.Scripts.Game.UI.Canvases
 
             // When nothing can be selected, for example no matching lots, the detail card is
             // hidden so it shows no stale lot.
-            if (!shopLotsTabPanel.TrySetSelection())
-                card.gameObject.Disable();
-            else
-                card.gameObject.Enable();
+            card.gameObject.SetActiveFast(shopLotsTabPanel.TrySetSelection());
         }
 
         private bool ItemFilter(ShopLot shopLot)

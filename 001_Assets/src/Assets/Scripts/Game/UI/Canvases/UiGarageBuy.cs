@@ -94,10 +94,7 @@ namespace Assets.Scripts.Game.UI.Canvases
 
             scrollRect.verticalNormalizedPosition = 1f;
 
-            if (!carsTabPanel.TrySetSelection(0))
-                card.gameObject.Disable();
-            else
-                card.gameObject.Enable();
+            card.gameObject.SetActiveFast(carsTabPanel.TrySetSelection(0));
         }
 
         public override void EachSecondUpdate()

@@ -63,14 +63,7 @@ namespace Assets.Scripts.Game.UI.Canvases
 
             // With no lots, nothing is selected and the detail card is hidden. It shows again
             // once lots appear.
-            if (!shopLotsTabPanel.TrySetSelection(0))
-            {
-                card.gameObject.Disable();
-            }
-            else
-            {
-                card.gameObject.Enable();
-            }
+            card.gameObject.SetActiveFast(shopLotsTabPanel.TrySetSelection(0));
         }
 
         private void OnLotSelected(IUiData data)

@@ -85,14 +85,7 @@ namespace Assets.Scripts.Game.UI.Canvases
             scrollRect.verticalNormalizedPosition = 1;
 
             // When the list is empty no lot can be selected, so the detail card is hidden.
-            if (!shopLotsTabPanel.TrySetSelection(0))
-            {
-                card.gameObject.Disable();
-            }
-            else
-            {
-                card.gameObject.Enable();
-            }
+            card.gameObject.SetActiveFast(shopLotsTabPanel.TrySetSelection(0));
         }
 
         /// <summary>
