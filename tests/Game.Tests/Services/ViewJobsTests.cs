@@ -1,6 +1,7 @@
 using Assets.Scripts.Game.UI;
 using Assets.Scripts.Game.UI.Canvases;
 using Assets.Scripts.Game.UI.Canvases.Casino;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -66,6 +67,19 @@ namespace Game.Tests.Services
 
             Assert.Equal(0, client.Sgi.GameWorld.Strategy.Player.GetRouletteFreeRolls());
             Assert.NotNull(client.Ui.UiCanvasManager.FindCanvas<UiReward>());
+        }
+
+        [Fact]
+        public void TheWheelFindsTheSectorsOfTalentsModificationsAndUtilityItems()
+        {
+            var client = Open(UiScreen.UiCasinoWheel);
+            var wheel = client.Ui.UiCanvasManager.FindCanvas<UiCasinoWheel>();
+            var data = client.Sgi.GameData;
+
+            Assert.True(wheel.IsItemInDropType(data.GetItemTemplate("TalentToughness"), CaseDropType.CarTalents));
+            Assert.True(wheel.IsItemInDropType(data.GetItemTemplate("ModScope"), CaseDropType.CarModifications));
+            Assert.True(wheel.IsItemInDropType(data.GetItemTemplate("Grenade"), CaseDropType.Inventories));
+            Assert.False(wheel.IsItemInDropType(data.GetItemTemplate("Money"), CaseDropType.Inventories));
         }
 
         private Client Open(UiScreen screen, string itemTemplateId = null, int quantity = 0)

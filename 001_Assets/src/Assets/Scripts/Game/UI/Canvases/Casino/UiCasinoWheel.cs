@@ -253,8 +253,7 @@ namespace Assets.Scripts.Game.UI.Canvases.Casino
 		}
 
 		/// <summary>
-		/// Only the six types listed here are matched; CarTalents, CarModifications and Inventories
-		/// throw, although GetIconByType has icons for them.
+		/// Matches the sector types that GetIconByType has icons for; any other type throws.
 		/// </summary>
 		public bool IsItemInDropType(ItemTemplate itemTemplate, CaseDropType dropType)
 		{
@@ -272,6 +271,12 @@ namespace Assets.Scripts.Game.UI.Canvases.Casino
 					return itemTemplate.Id == "RealMoney";
 				case CaseDropType.Cars:
 					return itemTemplate.Type == ItemType.CAR;
+				case CaseDropType.CarTalents:
+					return itemTemplate.Type == ItemType.Talent;
+				case CaseDropType.CarModifications:
+					return itemTemplate.Type == ItemType.WeaponModification;
+				case CaseDropType.Inventories:
+					return itemTemplate.Type == ItemType.UtilityItem;
 			}
 			throw new ArgumentOutOfRangeException("dropType", dropType, null);
 		}
