@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Assets.Scripts.Game;
 using Assets.Scripts.Game.Commands;
+using Assets.Scripts.Game.Tutorial;
+using Assets.Scripts.Game.Tutorial.Commands.Tactical;
 using Evrino.MadDogs.Artemis;
 using Evrino.MadDogs.Game;
 using Evrino.MadDogs.Game.Ai;
@@ -183,7 +186,23 @@ namespace Game.Tests.Battle
             Assert.Null(EventWrapper.Create(new EndOfTurnEvent(TeamId.None, 0), null, null, 3));
         }
 
-        private void Begin()
+        [Fact]
+        public void TheTutorialStartPlacesTheRuledFightersAndWalksTheOthersToTheirStart()
+        {
+            var start = new TutorialStartGameCommand();
+            start.SetRules(new List<TutorialRules>
+            {
+                new TutorialRules { team = TeamId.Team1, TemplateId = "Barger", Position = new Point(5, 3) },
+                new TutorialRules { team = TeamId.Team2, TemplateId = "TutorBola", Position = new Point(6, 8), Order = 1 }
+            });
+            this.Begin(start);
+
+            Assert.Equal(new Point(5, 3), this.Info("Barger").Position);
+            Assert.Equal(new Point(6, 8), this.Info("TutorBola").Position);
+            Assert.Equal(new Point(7, 2), this.Info("Alf").Position);
+        }
+
+        private void Begin(Command start = null)
         {
             this.battle = new GameObject("battle").AddComponent<LocalBattle>();
             this.battle.Begin(Data.Value);
@@ -193,7 +212,7 @@ namespace Game.Tests.Battle
                 var team = (TeamId)Enum.Parse(typeof(TeamId), fighter.Split(':')[1]);
                 this.Run(new SpawnPlaycardCommand { PlaycardTemplateId = fighter.Split(':')[0], Team = team, Position = this.Tactical.Grid.GetSpawnPoint(team) });
             }
-            this.Run(new StartGameCommand());
+            this.Run(start ?? new StartGameCommand());
         }
 
         private ExecutionResult<Command> Run(Command command, string toRevision = null)

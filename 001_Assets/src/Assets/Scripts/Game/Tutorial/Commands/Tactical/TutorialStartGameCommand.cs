@@ -55,7 +55,7 @@ namespace Assets.Scripts.Game.Tutorial.Commands.Tactical
             mission.Turn = 1;
 
             var alternating = new List<EntityInfo>();
-            // Cars are pulled at random from this bag when no rule fixes their position.
+            // Cars that no rule places are pulled at random from this bag after the loop.
             var carsBag = new MagicBag<EntityInfo>(20);
             foreach (var entityInfo in all)
             {
@@ -82,8 +82,8 @@ namespace Assets.Scripts.Game.Tutorial.Commands.Tactical
                     _rule.id = entityInfo.Id;
                 }           
 
-                // Only team cars outside Noname are walked to starting points.
-                if (entityInfo.Playcard != null && entityInfo.Team != null && entityInfo.Team.Id != TeamId.Noname)
+                // Only team cars outside Noname that no rule places are walked to starting points.
+                if (_rule == null && entityInfo.Playcard != null && entityInfo.Team != null && entityInfo.Team.Id != TeamId.Noname)
                 {
                     carsBag.Add(entityInfo);
                 }
@@ -95,20 +95,21 @@ namespace Assets.Scripts.Game.Tutorial.Commands.Tactical
 
                 if (_rule != null) {
                     Common.Teleport(entityInfo, Identity.World, _rule.Position, context);
-                } else {
-                    // The pulled car can be any car added so far, not necessarily the current
-                    // entity.
-                    var car = carsBag.Pull(gameRandom);
-                    var startingPoint = gridHelper.GetStartingPoint(car.Team.Id);
-                    var route = moveGraph.GetMovementRoute(car.Position, startingPoint);
+                }
+            }
 
-                    // A null route means no path to the starting point, and the car stays where it
-                    // is.
-                    if (route != null)
-                    {
-                        Common.Walk(car, Identity.World, route, context);
-                    }
-                }                               
+            while (carsBag.Count > 0)
+            {
+                var car = carsBag.Pull(gameRandom);
+                var startingPoint = gridHelper.GetStartingPoint(car.Team.Id);
+                var route = moveGraph.GetMovementRoute(car.Position, startingPoint);
+
+                // A null route means no path to the starting point, and the car stays where it
+                // is.
+                if (route != null)
+                {
+                    Common.Walk(car, Identity.World, route, context);
+                }
             }
 
             // Distinct teams in the order they were first met, for example 4-1-3-2.
