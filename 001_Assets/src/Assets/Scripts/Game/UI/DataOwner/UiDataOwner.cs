@@ -20,6 +20,10 @@ namespace Assets.Scripts.Game.UI.DataOwner {
             }
         }
 
+        public void Unsubscribe(UiDataOwnerComponent subscriber) {
+            subscribers.Remove(subscriber);
+        }
+
         public void OnDataUpdated() {
             // Marks data as set even when it is null, so later subscribers are still notified.
             dataIsSetted = true;

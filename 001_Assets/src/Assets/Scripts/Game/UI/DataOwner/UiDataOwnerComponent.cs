@@ -70,6 +70,12 @@ namespace Assets.Scripts.Game.UI.DataOwner
             DataOwner.Subscribe(this);
         }
         
+        protected virtual void OnDestroy()
+        {
+            if (DataOwner != null)
+                DataOwner.Unsubscribe(this);
+        }
+
         public virtual void OnDataUpdated() { }
 
         public virtual void ManualUpdate()

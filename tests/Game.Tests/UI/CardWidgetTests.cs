@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Assets.Scripts.Game.UI.DataOwner;
+using Assets.Scripts.Game.UI.DataOwner.Components.Items;
+using Assets.Scripts.Game.UI.DataOwner.Owners;
+using Evrino.MadDogs.GameParameters;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.UI
+{
+    // The widgets of a card, each wired to the card's data owner as a prefab wires them, follow the owner's data.
+    public class CardWidgetTests : EngineTest
+    {
+        private static readonly Lazy<GameData> Data = new Lazy<GameData>(() =>
+        {
+            using (var file = File.OpenRead(Path.Combine(Application.streamingAssetsPath, "gamedata.json")))
+                return new GameData(file);
+        });
+
+        [Fact]
+        public void ARemovedWidgetNoLongerFollowsItsCard()
+        {
+            var card = new GameObject("card").AddComponent<UiItemDataOwner>();
+            var name = Widget<UiItemNameComponent>(card);
+            var label = name.GetComponent<Text>();
+            Frames(1);
+            card.ItemTemplate = Data.Value.GetItemTemplate("Pistol");
+            var shown = label.text;
+
+            UnityEngine.Object.Destroy(name);
+            Frames(1);
+            card.ItemTemplate = Data.Value.GetItemTemplate("Grenade");
+
+            Assert.Equal(Data.Value.GetItemTemplate("Pistol").DisplayName, shown);
+            Assert.Equal(shown, label.text);
+        }
+
+        private static T Widget<T>(UiDataOwner card) where T : UiDataOwnerComponent
+        {
+            var widget = new GameObject(typeof(T).Name).AddComponent<T>();
+            typeof(UiDataOwnerComponent).GetField("DataOwner", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(widget, card);
+            return widget;
+        }
+    }
+}
