@@ -226,20 +226,20 @@ namespace Ads
         private void OnRequestFail(RequestError requestError)
         {
             Debug.Log("MobileAdsHelper: OnRequestError: " + requestError.Description);
-            // The failure has no placement id, so every pending request callback gets false and
-            // all are cleared.
-            foreach (string key in rewardedVideoAdsRequestCallbacks.Keys)
+            // The failure has no placement id, so every pending request callback gets false. All
+            // are cleared first, so a callback that requests again keeps its new request.
+            Dictionary<string, Action<bool>> pending = new Dictionary<string, Action<bool>>(rewardedVideoAdsRequestCallbacks);
+            ClearRewardedVideoAdsRequestCallbacks();
+            foreach (string key in pending.Keys)
             {
                 if (key == null)
                     continue;
 
-                if (rewardedVideoAdsRequestCallbacks[key] != null)
+                if (pending[key] != null)
                 {
-                    rewardedVideoAdsRequestCallbacks[key](false);
+                    pending[key](false);
                 }
             }
-
-            ClearRewardedVideoAdsRequestCallbacks();
         }
 
         private void OnAdStarted(Ad ad)
