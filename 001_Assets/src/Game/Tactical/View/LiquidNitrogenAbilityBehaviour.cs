@@ -129,9 +129,8 @@ namespace Game.Tactical.View
 				return null;
 			}
 
-			// This compares each wrapper's evt with the wrapper passed in, so the scan starts at
-			// index 0 unless that exact match exists.
-			var findWrapper = events.FirstOrDefault(x => x != null && x.evt == evnt);
+			// The scan starts after the wrapper passed in, or at index 0 when it is not queued.
+			var findWrapper = events.FirstOrDefault(x => x != null && x == evnt);
 
 			var eventId = 0;
 			if(findWrapper != null)
