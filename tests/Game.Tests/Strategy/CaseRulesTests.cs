@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Assets.Scripts.Game.Tutorial.Commands.Strategy;
 using Assets.Scripts.Game.UI.Helpers;
 using Evrino.MadDogs.Game.Commands.Strategy;
 using Evrino.MadDogs.Game.Commands.Strategy.Cases;
@@ -38,6 +39,14 @@ namespace Game.Tests.Strategy
             this.TryConvertPremium();
             Start(silver[1]);
             Assert.Equal("CouldOpenAnotherCase", Refused(new StartCaseOpenCommand { CaseItemId = silver[2] }));
+        }
+
+        [Fact]
+        public void ACaseTheTutorialStartsOpeningIsHeldByItsProcess()
+        {
+            var steel = Cases("SteelCase", 1)[0];
+            Run(new TutorialStartCaseOpenCommand { CaseItemId = steel });
+            Assert.Equal("ItemIsNotOccupied", Refused(new StartCaseOpenCommand { CaseItemId = steel }));
         }
 
         [Fact]

@@ -52,8 +52,8 @@ namespace Assets.Scripts.Game.Tutorial.Commands.Strategy
             var processEntity = context.GameWorld.World.CreateCaseOpenProcess(processId, CaseItemId, startTime, endTime);
             var process = processesHelper.GetProcess(processEntity);
 
-            // The case goes back to the Inventory occupation after its opening process is created.
-            Items.ChangeInstanceOccupation(CaseItemId, Occupation.Inventory, context);
+            // The case is occupied by its opening process once that process is created.
+            Items.ChangeInstanceOccupation(CaseItemId, Occupation.Process, context, processId);
 
             context.Events.Add(new ProcessStartedEvent(process.Id, process.Type, process.StartTime, process.EndTime, process.InvolvedItemIds.ToArray()));
             // The duration sent is endTime minus startTime, so it reflects any override above.
