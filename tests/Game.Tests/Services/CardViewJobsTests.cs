@@ -62,6 +62,19 @@ namespace Game.Tests.Services
         }
 
         [Fact]
+        public void ClosingAllPopupsClosesTheSellConfirmWithoutSelling()
+        {
+            var client = this.Open(UiScreen.UiArmory, "Pistol", 1);
+
+            Click("iconTab#4", "itemDataOwner/UiItemDisablerComponent/UiItemInfoButtonComponent", "UiItemSellButton");
+            Assert.True(client.Ui.UiCanvasManager.TryDestroyAllPopups());
+            Frames(2);
+
+            Assert.Null(client.Ui.UiCanvasManager.FindCanvas<UiConfirm>());
+            Assert.Equal(2, Count(client, "Pistol"));
+        }
+
+        [Fact]
         public void AModificationIsFittedFromAWeaponsInfoAndTakenOffForItsPrice()
         {
             var client = this.Open(UiScreen.UiArmory, "ModScope", 1, "Experience", 350);

@@ -334,8 +334,8 @@ namespace Assets.Scripts.Game.UI
 		}
 
 		public T CreateNewPopup<T>() where T : UiCanvas {
-			// Always makes a new instance, even if one of this type exists; IsPopUp stays false.
-			return CreateCanvas<T>();
+			// Always makes a new instance, even if one of this type exists.
+			return CreateCanvas<T>( null, true );
 		}
 
 		public bool TryToHideCanvas<T>() where T : UiCanvas {
