@@ -139,7 +139,7 @@ namespace Assets.Scripts.Game.UI.Canvases
         /// <summary>
         /// An empty or null text falls back to the localized cancel label. Listener order is sound,
         /// then close, then the action; with needInternetConnection and no connection the pop-up
-        /// stays open but the action still runs.
+        /// stays open and the action does not run.
         /// </summary>
         public UiButtonComponent AddTextButton(UiButtonStyleEnum style, string text, UnityAction action = null, UiSound sound = UiSound.CancelButton, bool needInternetConnection = false)
         {
@@ -168,7 +168,13 @@ namespace Assets.Scripts.Game.UI.Canvases
             // A null action gives a button that only plays its sound and closes.
             if (action != null)
             {
-                uiButtonComponent.OnClick.AddListener(action);
+                uiButtonComponent.OnClick.AddListener(delegate
+                {
+                    if (!needInternetConnection || ConnectionStatusChecker.CheckInternetAvailability())
+                    {
+                        action();
+                    }
+                });
             }
             return uiButtonComponent;
         }
