@@ -52,7 +52,7 @@ namespace Assets.Scripts.Game.UI.Canvases.Battle
 
             // Snap back to cancel so the same line can be picked again.
             GetComponent<Dropdown>().value = options.Count;
-            SoundManager.GetPlayer<SpeechSoundPlayer>().PlayDialogue(name, SoundManager.UiSoundContainer, SoundManager.UiSoundContainer);
+            SoundManager.GetPlayer<SpeechSoundPlayer>().PlayDialogue(options[index].Id, SoundManager.UiSoundContainer, SoundManager.UiSoundContainer);
         }
     }
 }
