@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using Assets.Scripts.Game.UI.DataOwner;
 using Assets.Scripts.Game.UI.DataOwner.Components.Items;
+using Assets.Scripts.Game.UI.DataOwner.Components.Playcards.PlaycardInfo;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
 using Evrino.MadDogs.GameParameters;
 using UnityEngine;
@@ -36,6 +37,19 @@ namespace Game.Tests.UI
 
             Assert.Equal(Data.Value.GetItemTemplate("Pistol").DisplayName, shown);
             Assert.Equal(shown, label.text);
+        }
+
+        [Fact]
+        public void TheMeleeMarkShowsForEveryMeleeSpecialisation()
+        {
+            var card = new GameObject("card").AddComponent<UiPlaycardDataOwner>();
+            var mark = Widget<UiPlaycardMeleeSpecializationDisablerComponent>(card);
+            Frames(1);
+
+            card.PlaycardTemplate = Data.Value.GetPlaycardTemplate("Bane");
+            Assert.True(mark.gameObject.activeSelf);
+            card.PlaycardTemplate = Data.Value.GetPlaycardTemplate("Alf");
+            Assert.False(mark.gameObject.activeSelf);
         }
 
         private static T Widget<T>(UiDataOwner card) where T : UiDataOwnerComponent

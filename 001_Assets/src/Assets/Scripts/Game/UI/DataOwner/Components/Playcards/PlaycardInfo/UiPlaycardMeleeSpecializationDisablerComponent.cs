@@ -4,8 +4,7 @@ using Evrino.MadDogs.GameParameters;
 
 namespace Assets.Scripts.Game.UI.DataOwner.Components.Playcards.PlaycardInfo {
     /// <summary>
-    /// Shows this object only when the card's melee specialisation is exactly WeaponType.Melee; any
-    /// other value, including None, hides it.
+    /// Shown for any melee specialisation other than None; a missing owner or template hides it.
     /// </summary>
     public class UiPlaycardMeleeSpecializationDisablerComponent : UiDataOwnerComponent {
         public override void OnDataUpdated() {
@@ -19,7 +18,7 @@ namespace Assets.Scripts.Game.UI.DataOwner.Components.Playcards.PlaycardInfo {
                 return;
             }
 
-            gameObject.SetActive(playcardOwner.MeleeSpecialization == WeaponType.Melee);
+            gameObject.SetActive(playcardOwner.MeleeSpecialization != WeaponType.None);
         }
     }
 }
