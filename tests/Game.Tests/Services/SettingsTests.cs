@@ -61,6 +61,26 @@ namespace Game.Tests.Services
             Assert.Equal(0.7f, client.Ui.CustomState.GetFloat("SoundVolume"));
         }
 
+        [Fact]
+        public void DuringTheTutorialTheSoundButtonIsDrawnAboveIt()
+        {
+            var client = SignedIn();
+            client.Ui.UiTutorial.Init();
+            try
+            {
+                var button = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UiSoundButton"));
+                Frames(1);
+
+                var canvas = button.GetComponent<Canvas>();
+                Assert.True(canvas.overrideSorting);
+                Assert.Equal(50, canvas.sortingOrder);
+            }
+            finally
+            {
+                client.Ui.UiTutorial.FinishTutorial();
+            }
+        }
+
         private static object SavedVolume(Client client)
         {
             var account = client.Sgi.PlayerApi.GetAccount();

@@ -12,6 +12,7 @@ namespace UnityEngine
     }
 
     [RequireComponent(typeof(RectTransform))]
+    [DisallowMultipleComponent]
     public sealed class Canvas : Behaviour
     {
         private RenderMode m_RenderMode;

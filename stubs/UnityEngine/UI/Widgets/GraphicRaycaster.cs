@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : UIBehaviour
     {
         public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)

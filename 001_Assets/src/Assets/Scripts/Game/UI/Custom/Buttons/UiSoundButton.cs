@@ -34,9 +34,9 @@ namespace Assets.Scripts.Game.UI.Custom.Buttons
             }
             
             // During the tutorial, its own canvas with sorting order 50 draws and accepts clicks
-            // above other UI; the raycaster makes it clickable.
+            // above other UI; the raycaster makes it clickable and brings the canvas it requires.
             this.gameObject.AddComponent<GraphicRaycaster>();
-            var canvas = this.gameObject.AddComponent<Canvas>();
+            var canvas = this.gameObject.GetComponent<Canvas>();
             if (canvas != null)
             {
                 canvas.overrideSorting = true;
