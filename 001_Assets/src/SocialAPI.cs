@@ -99,8 +99,8 @@ public class SocialAPI : MonoBehaviour {
     }
 
     /// <summary>
-    /// Because GetCurrentSocialService always reports googlePlay, this reaches the default branch
-    /// and the callback gets null; the vk, ok and fb branches run only if that service is reported.
+    /// GetCurrentSocialService always reports googlePlay, so the Google profile is loaded; the vk,
+    /// ok and fb branches run only if that service is reported.
     /// </summary>
     public void GetSocialNetworkProfile(Action<UserProfile> callback) {
         GetCurrentSocialService(delegate (bool success, SocialService service) {
@@ -113,6 +113,9 @@ public class SocialAPI : MonoBehaviour {
                         callback((UserProfile)re);
                     }); break;
                     case SocialService.fb: GetProfileFB(delegate (object re) {
+                        callback((UserProfile)re);
+                    }); break;
+                    case SocialService.googlePlay: GetProfileGoog(delegate (object re) {
                         callback((UserProfile)re);
                     }); break;
                     default: callback(null); break;
