@@ -215,19 +215,22 @@ namespace Ads
             Debug.Log("MobileAdsHelper: OnAdNotAvailable adFormat " + adFormat);
             // Without an ad the pending requests are answered, as on a failed request.
             if (adFormat != AdFormat.REWARDED_VIDEO) return;
-            foreach (string key in new List<string>(rewardedVideoAdsRequestCallbacks.Keys))
-            {
-                Action<bool> callback = rewardedVideoAdsRequestCallbacks[key];
-                rewardedVideoAdsRequestCallbacks[key] = null;
-                if (callback != null) callback(false);
-            }
+            FailPendingRequests();
         }
 
         private void OnRequestFail(RequestError requestError)
         {
             Debug.Log("MobileAdsHelper: OnRequestError: " + requestError.Description);
-            // The failure has no placement id, so every pending request callback gets false. All
-            // are cleared first, so a callback that requests again keeps its new request.
+            // The failure has no placement id, so every pending request callback gets false.
+            FailPendingRequests();
+        }
+
+        /// <summary>
+        /// Every pending request callback gets false. All are cleared first, so a callback that
+        /// requests again keeps its new request.
+        /// </summary>
+        private void FailPendingRequests()
+        {
             Dictionary<string, Action<bool>> pending = new Dictionary<string, Action<bool>>(rewardedVideoAdsRequestCallbacks);
             ClearRewardedVideoAdsRequestCallbacks();
             foreach (string key in pending.Keys)
