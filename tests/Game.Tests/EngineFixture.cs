@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using Xunit;
 
@@ -10,6 +11,13 @@ namespace Game.Tests
     // Every test starts from an empty engine whose data folder is a fresh temporary one.
     public abstract class EngineTest : IDisposable
     {
+        // The game data that ships with the main code, read once.
+        protected static readonly Lazy<GameData> ShippedGameData = new Lazy<GameData>(() =>
+        {
+            using (var file = File.OpenRead(Path.Combine(Application.streamingAssetsPath, "gamedata.json")))
+                return new GameData(file);
+        });
+
         protected readonly string DataDir;
 
         protected EngineTest()

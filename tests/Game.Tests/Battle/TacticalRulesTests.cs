@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Assets.Scripts.Game;
 using Assets.Scripts.Game.Commands;
@@ -26,12 +25,6 @@ namespace Game.Tests.Battle
     // at (4,2); turn order Barger, TutorBola, Alf; the capture zone is (5..6, 5..6).
     public class TacticalRulesTests : EngineTest
     {
-        private static readonly Lazy<GameData> Data = new Lazy<GameData>(() =>
-        {
-            using (var file = File.OpenRead(Path.Combine(Application.streamingAssetsPath, "gamedata.json")))
-                return new GameData(file);
-        });
-
         private LocalBattle battle;
 
         private TacticalHelpers Tactical
@@ -205,7 +198,7 @@ namespace Game.Tests.Battle
         private void Begin(Command start = null)
         {
             this.battle = new GameObject("battle").AddComponent<LocalBattle>();
-            this.battle.Begin(Data.Value);
+            this.battle.Begin(ShippedGameData.Value);
             this.Run(new InitializeCommand { MissionTemplateId = "PVE_1", FirstTurnTeam = TeamId.Team1, NpcTeam = TeamId.None, WorldLevel = 1, NumberOfTeams = 2 });
             foreach (var fighter in new[] { "Barger:Team1", "TutorBola:Team2", "Alf:Team1" })
             {

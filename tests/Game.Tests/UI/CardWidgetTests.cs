@@ -1,11 +1,8 @@
-using System;
-using System.IO;
 using System.Reflection;
 using Assets.Scripts.Game.UI.DataOwner;
 using Assets.Scripts.Game.UI.DataOwner.Components.Items;
 using Assets.Scripts.Game.UI.DataOwner.Components.Playcards.PlaycardInfo;
 using Assets.Scripts.Game.UI.DataOwner.Owners;
-using Evrino.MadDogs.GameParameters;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -15,12 +12,6 @@ namespace Game.Tests.UI
     // The widgets of a card, each wired to the card's data owner as a prefab wires them, follow the owner's data.
     public class CardWidgetTests : EngineTest
     {
-        private static readonly Lazy<GameData> Data = new Lazy<GameData>(() =>
-        {
-            using (var file = File.OpenRead(Path.Combine(Application.streamingAssetsPath, "gamedata.json")))
-                return new GameData(file);
-        });
-
         [Fact]
         public void ARemovedWidgetNoLongerFollowsItsCard()
         {
@@ -28,14 +19,14 @@ namespace Game.Tests.UI
             var name = Widget<UiItemNameComponent>(card);
             var label = name.GetComponent<Text>();
             Frames(1);
-            card.ItemTemplate = Data.Value.GetItemTemplate("Pistol");
+            card.ItemTemplate = ShippedGameData.Value.GetItemTemplate("Pistol");
             var shown = label.text;
 
             UnityEngine.Object.Destroy(name);
             Frames(1);
-            card.ItemTemplate = Data.Value.GetItemTemplate("Grenade");
+            card.ItemTemplate = ShippedGameData.Value.GetItemTemplate("Grenade");
 
-            Assert.Equal(Data.Value.GetItemTemplate("Pistol").DisplayName, shown);
+            Assert.Equal(ShippedGameData.Value.GetItemTemplate("Pistol").DisplayName, shown);
             Assert.Equal(shown, label.text);
         }
 
@@ -46,9 +37,9 @@ namespace Game.Tests.UI
             var mark = Widget<UiPlaycardMeleeSpecializationDisablerComponent>(card);
             Frames(1);
 
-            card.PlaycardTemplate = Data.Value.GetPlaycardTemplate("Bane");
+            card.PlaycardTemplate = ShippedGameData.Value.GetPlaycardTemplate("Bane");
             Assert.True(mark.gameObject.activeSelf);
-            card.PlaycardTemplate = Data.Value.GetPlaycardTemplate("Alf");
+            card.PlaycardTemplate = ShippedGameData.Value.GetPlaycardTemplate("Alf");
             Assert.False(mark.gameObject.activeSelf);
         }
 
